@@ -1,0 +1,29 @@
+using Autodesk.Revit.DB;
+
+namespace Busbar_2019_2020_2021.Commands
+{
+    public  static class CommonParameters
+    {
+        public static readonly BuiltInParameter InstanceMarkId = BuiltInParameter.ALL_MODEL_MARK;
+        public static readonly string InstanceMark = LabelUtils.GetLabelFor(InstanceMarkId);
+        public static readonly BuiltInParameter CommentsId = BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS;
+        public static readonly string Comments = LabelUtils.GetLabelFor(CommentsId);
+        public static readonly BuiltInParameter TypeNameId = BuiltInParameter.ALL_MODEL_TYPE_NAME;
+        public static readonly string TypeName = LabelUtils.GetLabelFor(TypeNameId);
+        public static readonly BuiltInParameter FamilyNameId = BuiltInParameter.ALL_MODEL_FAMILY_NAME;
+        public static readonly string FamilyName = LabelUtils.GetLabelFor(FamilyNameId);
+        public static readonly BuiltInParameter WidthId = BuiltInParameter.RBS_CURVE_WIDTH_PARAM;
+        public static readonly string Width = LabelUtils.GetLabelFor(WidthId);
+        public static readonly BuiltInParameter HeightId = BuiltInParameter.RBS_CURVE_HEIGHT_PARAM;
+        public static readonly string Height = LabelUtils.GetLabelFor(HeightId);
+        public static readonly BuiltInParameter LengthId = BuiltInParameter.CURVE_ELEM_LENGTH;
+        public static readonly string Length = LabelUtils.GetLabelFor(LengthId);
+        public static readonly BuiltInParameter LevelId = BuiltInParameter.SCHEDULE_LEVEL_PARAM;
+        public static readonly string Level = LabelUtils.GetLabelFor(LevelId);
+        public static readonly BuiltInParameter RefLevelId = BuiltInParameter.RBS_START_LEVEL_PARAM;
+        public static readonly string RefLevel = LabelUtils.GetLabelFor(RefLevelId);
+        public static readonly BuiltInParameter SizeId = BuiltInParameter.RBS_CALCULATED_SIZE;
+        public static readonly string Size = LabelUtils.GetLabelFor(SizeId);
+ 
+    }
+}

@@ -1,0 +1,29 @@
+#region Namespaces
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using static Busbar_2019_2020_2021.App;
+using Busbar_2019_2020_2021.Forms;
+#endregion
+
+namespace Busbar_2019_2020_2021.Commands.App.UI
+{
+    [Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
+    internal class InsertFamily : IExternalCommand
+    {
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            if (Helper.DocumentIsRevitProject(commandData))
+            {
+                CombData.WhichOne = 1;
+                UIApplication uiapp = commandData.Application;
+
+                ExternalEvent exEvent = ExternalEvent.Create(new ExHandlerGenericForm());
+                empty_form form_run = new empty_form(exEvent, uiapp, commandData);
+                form_run.Show();
+            }
+            
+            return Result.Succeeded;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace Busbar_2019_2020_2021.Commands.App.UI
+{
+    /// <summary>
+    /// Selects the E-LINE KD product group and opens the interface for it.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class ElineKdOpener : IExternalCommand
+    {
+        // Product group selected by this command.
+        private string productGroupName = "E-LINE KD";
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            // Set the main product group to "E-LINE KD" and mark it as selected in the application
+            ProductStandarts.Main_Group = productGroupName;
+            Busbar_2019_2020_2021.App.selectedproduct = ProductStandarts.Main_Group;
+
+            // Launch the application interface
+            Helper.OpenInterface();
+
+            // Refresh and disable specific UI elements for streamlined operation with KD standard
+            UI_Manager.RefreshTextBoxesForKd();
+            UI_Manager.DisableUnnessearyButtonsForKd();
+
+            return Result.Succeeded;
+        }
+    }
+}

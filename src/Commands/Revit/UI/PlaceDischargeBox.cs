@@ -1,0 +1,101 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+
+namespace Busbar_2025.Commands.App.UI
+{
+    public class PlaceDischargeBox
+    {
+        private static List<string> UsedIds = new List<string>();
+        private const double DISCHARGE_BOX_SPACING = 50.0 / 1.016;
+        List<ElementId> elements = new List<ElementId>();
+        Document doc;
+        XYZ Direction = new XYZ();
+        XYZ Location = new XYZ();
+        double lineLength;
+        FamilySymbol Symbol;
+        TypeBinding Box_Type;
+        public PlaceDischargeBox(Document document, List<ElementId> _elements)
+        {
+            doc = document;
+            elements = _elements;
+            Symbol = Helper.InsertElement(doc, "DischargeBox", "DischargeBox");
+
+            if (!Symbol.IsActive)
+            {
+                Symbol.Activate();
+                doc.Regenerate();
+            }
+            if (!UsedIds.Contains(doc.GetElement(elements.First()).LookupParameter("LineId").AsString()))
+            {
+                DeleteIfExist(doc.GetElement(elements.First()));
+                UsedIds.Add(doc.GetElement(elements.First()).LookupParameter("LineId").AsString());
+            }
+        }
+        private void DeleteIfExist(Element element)
+        {
+            string id = string.Empty;
+            for (int i = 0; i < UsedIds.Count(); i++)
+            {
+                if (element.LookupParameter("LineId").AsString().Equals(UsedIds[i]))
+                {
+                    id = UsedIds[i];
+                    break;
+                }
+            }
+            var elemsToDelete = new FilteredElementCollector(doc)
+                   .OfClass(typeof(FamilyInstance))
+                   .Where(a => a.LookupParameter(Language.Query("Comments")).AsString().Equals(id))
+                   .ToList();
+            foreach (var elem in elemsToDelete)
+            { doc.Delete(elem.Id); }
+            doc.Regenerate();
+        }
+        public void PlaceDischargeBoxes()
+        {
+            try
+            {
+                foreach (ElementId id in elements)
+                {
+                    var element = doc.GetElement(id);
+
+                    lineLength += ElementLength(element);
+                    if (lineLength >= DISCHARGE_BOX_SPACING)
+                    {
+                        FamilyInstance axd = (FamilyInstance)doc.Create.NewFamilyInstance(Location, Symbol, Direction, element, StructuralType.NonStructural);
+                        Parameter prr = axd.LookupParameter(Language.Query("Comments"));
+                        prr.Set(element.LookupParameter("LineId").AsString());
+                        lineLength = 0;
+                    }
+                }
+            }
+            catch (Exception x)
+            {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), x.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
+        }
+        private double ElementLength(Element element)
+        {
+            var trans = ((Autodesk.Revit.DB.Instance)element).GetTransform();
+            var connectors = Helper.GetConnectors(element);
+            List<Connector> pLeSet = new List<Connector>();
+            double length = 0;
+            foreach (Connector connector in connectors)
+            {
+                pLeSet.Add(connector);
+            }
+            for (int i = 0; i < pLeSet.Count(); i++)
+            {
+                length += trans.Origin.DistanceTo(pLeSet[i].Origin);
+
+            }
+            Direction = Line.CreateBound(pLeSet.First().Origin, pLeSet.Last().Origin).Direction;
+            Location = trans.Origin;
+            return length;
+        }
+
+    }
+}

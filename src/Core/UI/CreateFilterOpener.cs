@@ -1,0 +1,59 @@
+using Autodesk.Revit.DB;
+using Busbar_2025.UserForms;
+using System;
+using System.Linq;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.UI;
+using Busbar_2025.mySqlEvents;
+using Transaction = Autodesk.Revit.DB.Transaction;
+
+
+namespace Busbar_2025.Commands.App.UI
+{
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    class CreateFilterOpener : IExternalCommand
+    {
+        UsageCalculater click_calculator = new UsageCalculater();
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            if (Helper.DocumentIsRevitProject(commandData))
+            {
+                int Forms = System.Windows.Forms.Application.OpenForms.OfType<RouteFilterForm>().Count();
+
+                
+                if(Helper.Query_of_User() == "1")
+                {
+                    if (Forms == 0)
+                    {
+                        click_calculator.ClickLog_R2(Busbar_2025.App.user_Informations.Email,
+                        InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), 
+                        ProductStandarts.Main_Group,
+                        ActiveProject.Id,
+                        PlugIn_Info.Panel_Name);
+
+                        RouteFilterEventHandler routeFilterEventHandler = new RouteFilterEventHandler();
+                        RouteFilterForm routeFilterForm = new RouteFilterForm(
+                                                          ExternalEvent.Create(routeFilterEventHandler),
+                                                          commandData.Application);
+                        routeFilterEventHandler.Form = routeFilterForm;
+                        routeFilterForm.Show();
+                    }
+                    else
+                    {
+                        System.Windows.Forms.Application.OpenForms.OfType<RouteFilterForm>().First().BringToFront();
+                      
+                        LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Form already opened!"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                    }
+                }
+                else
+                {
+                    LoginForm frm = new LoginForm();
+                    frm.Show();
+                }
+            }
+
+            return Result.Succeeded;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace Busbar_2025.EasyBusbarEntegration
+{
+    public class ProjectJsonData
+    {
+        public string type { get; set; }
+        public string projectName { get; set; }
+        public string unit { get; set; }
+        public string owner { get; set; }
+        public List<ElementJsonDatas> children { get; set; }
+    }
+}
