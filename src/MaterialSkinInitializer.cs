@@ -1,4 +1,3 @@
-using Busbar_2025.Commands.Info_Model_Forms;
 using Busbar_2025.MaterialSkinFiles;
 using Busbar_2025.MaterialSkinFiles.Controls;
 using System;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Windows;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     class PlugInButtons
     {

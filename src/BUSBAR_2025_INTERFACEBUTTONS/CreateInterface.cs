@@ -361,7 +361,7 @@ namespace Busbar_2025.Commands.App.UI
                             }
                         }
                     }
-                    Buttons.Close_or_Open_Buttons_RegardingToDatabase(isUpdated: false);
+                    Buttons.Close_or_Open_Buttons_RegardingToDatabase(status: false);
                     Autodesk.Windows.ComponentManager.UIElementActivated += ComponentManager_UIElementActivated;
                 }
             }

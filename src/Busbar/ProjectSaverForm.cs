@@ -581,8 +581,8 @@ namespace Busbar_2025.UserForms
                 projectPropertiesListBox.Items.Clear();
                 projectPropertiesListBox.Items.Add("Loading project information...");
 
-                var projectName = App.UI.ActiveProject.Name;
-                var projectNumber = App.UI.ActiveProject.Number;
+                var projectName = Commands.App.UI.ActiveProject.Name;
+                var projectNumber = Commands.App.UI.ActiveProject.Number;
                 var projectDescription = "";
                 var projectHistory = "";
 
@@ -594,8 +594,8 @@ namespace Busbar_2025.UserForms
                 foreach (var project in userProjectsJson["Projects"])
                 {
                     if (((project["plugin_id"]).ToString() == "1") &&
-                        (App.UI.ActiveProject.Name.Equals((project["project_name"]).ToString())) &&
-                        (App.UI.ActiveProject.Number.Equals((project["project_number"]).ToString())))
+                        (Commands.App.UI.ActiveProject.Name.Equals((project["project_name"]).ToString())) &&
+                        (Commands.App.UI.ActiveProject.Number.Equals((project["project_number"]).ToString())))
                     {
                         projectDescription = project["project_description"].ToString();
                         projectHistory = $"Created: {project["created_at"]} | Updated: {project["updated_at"]}";
@@ -646,8 +646,8 @@ namespace Busbar_2025.UserForms
 
             foreach (var project in projects)
             {
-                if (activeProjectOnly && !(App.UI.ActiveProject.Name.Equals(project.Name) &&
-                    App.UI.ActiveProject.Number.Equals(project.Number)))
+                if (activeProjectOnly && !(Commands.App.UI.ActiveProject.Name.Equals(project.Name) &&
+                    Commands.App.UI.ActiveProject.Number.Equals(project.Number)))
                     continue;
 
                 
@@ -723,7 +723,7 @@ namespace Busbar_2025.UserForms
 
         private void ProcessNewLines(Dictionary<string, string> revitLines)
         {
-            var existingLines = projectSaveManager.GetLines(GetUserInformations.Email(), App.UI.ActiveProject.Name);
+            var existingLines = projectSaveManager.GetLines(GetUserInformations.Email(), Commands.App.UI.ActiveProject.Name);
             var newLines = revitLines
                 .Where(revitLine => !existingLines.Any(existing =>
                     existing.LineName.Equals(revitLine.Key)))
@@ -734,7 +734,7 @@ namespace Busbar_2025.UserForms
             {
                 var projectNode = new TreeNode
                 {
-                    Text = App.UI.ActiveProject.Name + " (New Lines)",
+                    Text = Commands.App.UI.ActiveProject.Name + " (New Lines)",
                     Tag = "New lines in project",
                     Name = DateTime.Now.ToString(),
                     ImageIndex = 0,
@@ -778,7 +778,7 @@ namespace Busbar_2025.UserForms
                 {
                     foreach (var kvp in result)
                     {
-                        projectSaveManager.CreateLine(GetUserInformations.Email(), App.UI.ActiveProject.Name, kvp.Key, kvp.Value);
+                        projectSaveManager.CreateLine(GetUserInformations.Email(), Commands.App.UI.ActiveProject.Name, kvp.Key, kvp.Value);
                     }
                     MessageBox.Show("Lines saved successfully!", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     LoadActiveProjectValues();
@@ -802,9 +802,9 @@ namespace Busbar_2025.UserForms
                 try
                 {
                     projectSaveManager.DeleteLine(GetUserInformations.Email(),
-                        App.UI.ActiveProject.Name,
+                        Commands.App.UI.ActiveProject.Name,
                         selectedActiveProjectNode.Text,
-                        App.UI.ActiveProject.Number);
+                        Commands.App.UI.ActiveProject.Number);
 
                     MessageBox.Show("The busbar line has been deleted.", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     LoadActiveProjectValues();
@@ -823,7 +823,7 @@ namespace Busbar_2025.UserForms
             try
             {
                 handler.MethodName = "InsertLine";
-                handler.Parameters = new object[] { App.UI.ActiveProject.Name, selectedActiveProjectNode.Text };
+                handler.Parameters = new object[] { Commands.App.UI.ActiveProject.Name, selectedActiveProjectNode.Text };
                 exEvent.Raise();
                 this.Close();
             }
@@ -848,7 +848,7 @@ namespace Busbar_2025.UserForms
             try
             {
                 string targetProjectName = activeProjectOnly ?
-                    App.UI.ActiveProject.Name :
+                    Commands.App.UI.ActiveProject.Name :
                     selectedSavedProjectNode?.Text;
 
                 if (string.IsNullOrEmpty(targetProjectName)) return;
@@ -899,8 +899,8 @@ namespace Busbar_2025.UserForms
                 string projectName = projectData.ProjectName;
 
                 
-                if (!string.IsNullOrEmpty(App.UI.ActiveProject.Name) &&
-                    App.UI.ActiveProject.Name.Equals(projectName, StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrEmpty(Commands.App.UI.ActiveProject.Name) &&
+                    Commands.App.UI.ActiveProject.Name.Equals(projectName, StringComparison.OrdinalIgnoreCase))
                 {
                     MessageBox.Show("Cannot delete the active project. Please switch to another project first.",
                         "Active Project Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);

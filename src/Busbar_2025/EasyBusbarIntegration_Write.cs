@@ -24,7 +24,6 @@ using Newtonsoft.Json.Linq;
 using JsonSerializer = Newtonsoft.Json.JsonSerializer;
 using Busbar_2025.EasyBusbarEntegration.Services;
 using Busbar_2025.Commands;
-using Busbar_2025.Models;
 using Busbar_2025.EasyBusbarEntegration.Exceptions;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Analysis;

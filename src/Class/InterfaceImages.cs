@@ -14,7 +14,7 @@ namespace Busbar_2025.Commands
     public class InterfaceImages
     {
         JObject Images;
-        string downloadPath = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\EAE Busbar\Images\InterfaceImages";
+        string downloadPath = @"C:\Users\" + Busbar_2025.App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + Busbar_2025.App.revitversion + @"\EAE Busbar\Images\InterfaceImages";
         string JKey = string.Empty;
         public List<string> imageNameList = new List<string>();
         public InterfaceImages(JObject JImages, string JObjectKey)
@@ -32,7 +32,7 @@ namespace Busbar_2025.Commands
                 WebClient webClient = new WebClient();
                 string fileName = Path.GetFileName(imageUrl);
                 string filePath = Path.Combine(imagesFolderPath, fileName);
-                webClient.DownloadFile(imageUrl, filePath);
+                webClient.DownloadFile(Helper.ServerUrl(imageUrl), filePath);
             }
             catch { }
         }
@@ -41,10 +41,10 @@ namespace Busbar_2025.Commands
         {
             foreach (JToken item in Images[JKey])
             {
-                string imageDirectory = ((string)item["button_picture"]).Replace(((string)item["button_picture"]).Split("/").Last(), "");
-                string downloadImageUrl = imageDirectory + "2025/" + ((string)item["button_picture"]).Split("/").Last();
+                string imageDirectory = ((string)item["button_picture"]).Replace(((string)item["button_picture"]).Split('/').Last(), "");
+                string downloadImageUrl = imageDirectory + "2025/" + ((string)item["button_picture"]).Split('/').Last();
                 DownloadImage(downloadImageUrl, downloadPath);
-                imageNameList.Add(((string)item["button_picture"]).Split("/").Last().ToString());
+                imageNameList.Add(((string)item["button_picture"]).Split('/').Last().ToString());
             }
         } /// <summary> Görsel indirirken görsel klasörünün içini boşaltan metot.</summary>
         private void ImageDirectory(string dirpath)
@@ -72,7 +72,7 @@ namespace Busbar_2025.Commands
 
         public BitmapImage GenerateImage(string ImageName)
         {
-            return new BitmapImage(new Uri(downloadPath + "/" + ImageName.Split("/").Last().ToString(), UriKind.Absolute));
+            return new BitmapImage(new Uri(downloadPath + "/" + ImageName.Split('/').Last().ToString(), UriKind.Absolute));
         }
     }
 }

@@ -1,5 +1,4 @@
 using Autodesk.Revit.ApplicationServices;
-using Busbar_2025.Library;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +8,7 @@ namespace Busbar_2025.Commands
 {
     internal class Language 
     {
-        static LanguageType RevitLanguage = App.uiapp2.ControlledApplication.Language;
+        static LanguageType RevitLanguage = Busbar_2025.App.uiapp2.ControlledApplication.Language;
         public static int LanguageIndex = (int)RevitLanguage;
         static JObject all_words = null;
         static JObject revit_languages = null;

@@ -2,7 +2,6 @@ using System;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Busbar_2025.Handlers;
 using Busbar_2025.UserForms;
 using System.Windows.Forms;
 

@@ -111,14 +111,14 @@ namespace Busbar_2025.Commands
         private List<ParameterStructure> GenerateLineParameters()
         {
             List<ParameterStructure> resultList = new List<ParameterStructure>();
-            resultList.Add(new ParameterStructure() { Name = "Line Name", StorageType = StorageType.String, Value = "Line " + App.count.ToString() });
+            resultList.Add(new ParameterStructure() { Name = "Line Name", StorageType = StorageType.String, Value = "Line " + Busbar_2025.App.count.ToString() });
             resultList.Add(new ParameterStructure() { Name = "LineId", StorageType = StorageType.String, Value = System.Guid.NewGuid().ToString() });
             resultList.Add(new ParameterStructure() { Name = "EL_NominalCurrent", StorageType = StorageType.Double, Value = ProductFormSelectedValues.ProductAmper / unitType.UnitFactor });
             resultList.Add(new ParameterStructure() { Name = "EL_BarCount", StorageType = StorageType.Integer, Value = ProductFormSelectedValues.ProductConfuguration });
             resultList.Add(new ParameterStructure() { Name = "EL_BusbarMaterial", StorageType = StorageType.Integer, Value = ProductFormSelectedValues.ProductMaterial });
             resultList.Add(new ParameterStructure() { Name = "EL_IPRate", StorageType = StorageType.Integer, Value = ProductFormSelectedValues.ProductDegree });
             resultList.Add(new ParameterStructure() { Name = "EL_NominalCurrentCode", StorageType = StorageType.Integer, Value = ProductFormSelectedValues.ProductBusbarCode });
-            App.count++;
+            Busbar_2025.App.count++;
             return resultList;
         }
 

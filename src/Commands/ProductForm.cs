@@ -1,6 +1,6 @@
 using Autodesk.Revit.DB.Mechanical;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     internal class ReferanceDuct
     {

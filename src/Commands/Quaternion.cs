@@ -1,7 +1,7 @@
 using Autodesk.Revit.DB;
 using System;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class Quaternion
     {

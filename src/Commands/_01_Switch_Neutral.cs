@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System;
 
-namespace Busbar_2025
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
     public class SwitchNeutral : IExternalCommand
@@ -14,17 +14,17 @@ namespace Busbar_2025
             {
                 UIDocument uidoc = commandData.Application.ActiveUIDocument;
                 Document doc = uidoc.Document;
-                UserForms.UsageCalculater calculater = new();
+                UsageCalculater calculater = new();
                 if (Helper.Query_of_User() == "1")
                 {
                     try
                     {
 
-                        if (Busbar_2025.Switch.Case().Equals(0))
+                        if (Switch.Case().Equals(0))
                         {
                             BusbarDirectionManager _manager = new(doc, uidoc, DirectionModifyWorkingFor.Neutral_Direction);
                             _manager.ChangeDirection();
-                            calculater.ClickLog_R2(App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                            calculater.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
 
 
                         }
@@ -32,7 +32,7 @@ namespace Busbar_2025
                         {
                             BusbarDirectionManager _manager = new(doc, uidoc, DirectionModifyWorkingFor.Electrical_Direction);
                             _manager.ChangeDirection();
-                            calculater.ClickLog_R2(App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                            calculater.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
 
                         }
 

@@ -4,7 +4,7 @@ using Autodesk.Revit.UI;
 using System;
 
 
-namespace Busbar_2025._03_Split_Operation
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
     public class Split : IExternalCommand

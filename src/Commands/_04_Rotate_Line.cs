@@ -4,7 +4,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using System;
 
-namespace Busbar_2025._05_Rotate_Bus_bar
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
     public class RotateLine : IExternalCommand
@@ -80,8 +80,8 @@ namespace Busbar_2025._05_Rotate_Bus_bar
 
                                 }
                             }
-                            UserForms.UsageCalculater calculater = new();
-                            calculater.ClickLog_R2(App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                            UsageCalculater calculater = new();
+                            calculater.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
                             RotateLine.Commit();
                             LineProps.MoveForwardAndBack(doc, element);
                         }

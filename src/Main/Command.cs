@@ -178,10 +178,10 @@ namespace Busbar_2025.Commands
 
                     foreach (var connector in connectors)
                     {
-                        var closestElectricalDirection = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.Electrical_Direction,closestConnector: connector);
-                        var closestElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.Electrical_Direction, closestConnector: connector,isPoint:true);
+                        var closestElectricalDirection = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.Electrical_Direction,referenceConnector: connector);
+                        var closestElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.Electrical_Direction, referenceConnector: connector,getOriginOfFace: true);
                         var closestNeutralDirection = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, connector);
-                        var closestNeutralDirectionPoint = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, connector,isPoint:true);
+                        var closestNeutralDirectionPoint = LineProps.GetFaceDirectionByArea(switchElements[i].Element, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, connector,getOriginOfFace: true);
                         BusbarConnectorInfo info = new BusbarConnectorInfo()
                         {
                             Id = connector.Id,

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Busbar_2019_2020_2021.SapDataManagerAPI
+namespace Busbar_2025.SapDataManagerAPI
 {
     public class Characteristic
     {

@@ -1,4 +1,4 @@
-namespace Busbar_2019_2020_2021.SapDataManagerAPI
+namespace Busbar_2025.SapDataManagerAPI
 {
     public class ProductSearchRequest
     {

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Busbar_2025.Extensions;
 using Busbar_2025.SapExport;
 using Busbar_2025.SapExport.Models;
 using System;

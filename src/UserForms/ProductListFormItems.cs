@@ -83,7 +83,7 @@ namespace Busbar_2025.UserForms
                         List<string> elementIds = null;
                         if (productRow.Cells["UnicId"].Value.ToString() != null)
                         {
-                            elementIds = productRow.Cells["UnicId"].Value.ToString().Split("|").ToList();
+                            elementIds = productRow.Cells["UnicId"].Value.ToString().Split('|').ToList();
                         }
 
 
@@ -195,7 +195,7 @@ namespace Busbar_2025.UserForms
 
             foreach (var sptype in supportTypes)
             {
-                List<string> elements = sptype.usuableProductGroup.Split(",").ToList();
+                List<string> elements = sptype.usuableProductGroup.Split(',').ToList();
                 bool isUsable = false;
                 foreach (var element in elements)
                 {
@@ -275,7 +275,7 @@ namespace Busbar_2025.UserForms
             {
                 foreach (var type in supportTypes)
                 {
-                    List<string> elements = type.usuableProductGroup.Split(",").ToList();
+                    List<string> elements = type.usuableProductGroup.Split(',').ToList();
                     bool isUsable = false;
                     foreach (var element in elements)
                     {

@@ -835,13 +835,13 @@ namespace Busbar_2025.UserForms
             }
 
             ActiveProject.Set(
-                projectId: projectId,
-                projectCode: projectNumber,
-                projectName: projectName,
-                projectCity: projectCity,
-                projectCountry: projectCountry,
-                projectInsertDate: createdAt,
-                projectUpdateDate: updatedAt
+                id: projectId,
+                number: projectNumber,
+                name: projectName,
+                city: projectCity,
+                country: projectCountry,
+                createdAt: createdAt,
+                updatedAt: updatedAt
             );
             CreateInterface.UpdateActiveProjectUI();
 

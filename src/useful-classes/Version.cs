@@ -10,7 +10,6 @@ using Application = System.Windows.Forms.Application;
 using TaskDialogIcon = Autodesk.Revit.UI.TaskDialogIcon;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using Busbar_2025.Handlers;
 using System.Security.Cryptography;
 using System.Reflection;
 using System.Diagnostics;

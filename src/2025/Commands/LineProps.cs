@@ -520,7 +520,7 @@ namespace Busbar_2025.Commands
             {
                 if (string.IsNullOrEmpty(LineId))
                 {
-                    LineId = GetParmeterValue<string>(App.doc, element, "LineId");
+                    LineId = GetParmeterValue<string>(Busbar_2025.App.doc, element, "LineId");
                     if (!string.IsNullOrEmpty(LineId))
                     {
                         CheckParCount++;
@@ -528,7 +528,7 @@ namespace Busbar_2025.Commands
                 }
                 if (string.IsNullOrEmpty(Line_Name))
                 {
-                    Line_Name = GetParmeterValue<string>(App.doc, element, "Line Name");
+                    Line_Name = GetParmeterValue<string>(Busbar_2025.App.doc, element, "Line Name");
                     if (!string.IsNullOrEmpty(Line_Name))
                     {
                         CheckParCount++;
@@ -536,7 +536,7 @@ namespace Busbar_2025.Commands
                 }
                 if (string.IsNullOrEmpty(EL_NominalCurrent))
                 {
-                    EL_NominalCurrent = (GetParmeterValue<double>(App.doc, element, "EL_NominalCurrent") * 3000) / VolumeConvert + "";
+                    EL_NominalCurrent = (GetParmeterValue<double>(Busbar_2025.App.doc, element, "EL_NominalCurrent") * 3000) / VolumeConvert + "";
                     if (!string.IsNullOrEmpty(EL_NominalCurrent))
                     {
                         CheckParCount++;
@@ -544,7 +544,7 @@ namespace Busbar_2025.Commands
                 }
                 if (string.IsNullOrEmpty(EL_NominalCurrentCode))
                 {
-                    EL_NominalCurrentCode = GetParmeterValue<int>(App.doc, element, "EL_NominalCurrentCode").ToString();
+                    EL_NominalCurrentCode = GetParmeterValue<int>(Busbar_2025.App.doc, element, "EL_NominalCurrentCode").ToString();
                     if (!string.IsNullOrEmpty(EL_NominalCurrentCode))
                     {
                         CheckParCount++;
@@ -552,7 +552,7 @@ namespace Busbar_2025.Commands
                 }
                 if (EL_IPRate.Equals(0))
                 {
-                    EL_IPRate = GetParmeterValue<int>(App.doc, element, "EL_IPRate");
+                    EL_IPRate = GetParmeterValue<int>(Busbar_2025.App.doc, element, "EL_IPRate");
                     if (!EL_IPRate.Equals(0))
                     {
                         CheckParCount++;
@@ -560,7 +560,7 @@ namespace Busbar_2025.Commands
                 }
                 if (EL_BusbarMaterial.Equals(0))
                 {
-                    EL_BusbarMaterial = GetParmeterValue<int>(App.doc, element, "EL_BusbarMaterial");
+                    EL_BusbarMaterial = GetParmeterValue<int>(Busbar_2025.App.doc, element, "EL_BusbarMaterial");
                     if (!EL_BusbarMaterial.Equals(0))
                     {
                         CheckParCount++;
@@ -568,7 +568,7 @@ namespace Busbar_2025.Commands
                 }
                 if (EL_BarCount.Equals(0))
                 {
-                    EL_BarCount = GetParmeterValue<double>(App.doc, element, "EL_BarCount");
+                    EL_BarCount = GetParmeterValue<double>(Busbar_2025.App.doc, element, "EL_BarCount");
                     if (!EL_BarCount.Equals(0))
                     {
                         CheckParCount++;
@@ -732,7 +732,7 @@ namespace Busbar_2025.Commands
             }
             if (Line_Name.Length.Equals(0))
             {
-                Line_Name = "Line " + App.count;
+                Line_Name = "Line " + Busbar_2025.App.count;
             }
             AddValues_Edit_Parameters();
             return EditFormParameters;
@@ -1470,7 +1470,7 @@ namespace Busbar_2025.Commands
             {
             }
         }
-        public static XYZ GetFaceDirectionByArea(Element element, double targetArea_1, double? targetArea_2, Connector referenceConnector, bool getOriginOfFace)
+        public static XYZ GetFaceDirectionByArea(Element element, double targetArea_1, double? targetArea_2 = null, Connector referenceConnector = null, bool getOriginOfFace = false)
         {
             XYZ referencePoint = referenceConnector.Origin;
             PlanarFace closestFace = null;

@@ -37,6 +37,12 @@ namespace Busbar_2025.Commands
     public class Helper
     {
         private static X509Certificate2 cer = null;
+        /// <summary>BUSBAR_SERVER (e.g. http://127.0.0.1:8765) points every vendor request at that server; unset, URLs stay as written.</summary>
+        public static string ServerUrl(string url)
+        {
+            string server = Environment.GetEnvironmentVariable("BUSBAR_SERVER");
+            return string.IsNullOrEmpty(server) || string.IsNullOrEmpty(url) ? url : server.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
         private static double width = 9.84251968503937;
         /// <summary>
         /// Determines whether the specified Revit element is an instance of one of the plugin's product families.
@@ -442,7 +448,7 @@ namespace Busbar_2025.Commands
         /// file is newer. Returns 0 if an error occurs while retrieving the server file's modified time.</returns>
         public static int ModifiedTimeControl(string sunucuDosyaYolu, string lokalDosyaYolu)
         {
-            Uri uri = new Uri(sunucuDosyaYolu);
+            Uri uri = new Uri(ServerUrl(sunucuDosyaYolu));
             DateTime sunucuModifiedTime = DateTime.MinValue;
 
             try
@@ -516,7 +522,7 @@ namespace Busbar_2025.Commands
                 if (!File.Exists(folderpath + filename + ".zip") && !Helper.IsFamilyExist(Busbar_2025.App.doc, filename))
                 {
                     WebClient client = new WebClient();
-                    client.DownloadFile(fileUrl_, folderpath + filename + ".zip");
+                    client.DownloadFile(ServerUrl(fileUrl_), folderpath + filename + ".zip");
                     client.Dispose();
                     ZipFile.ExtractToDirectory(folderpath + filename + ".zip", folderpath);
                 }
@@ -564,7 +570,7 @@ namespace Busbar_2025.Commands
                 if (!File.Exists(folderpath + filename + ".zip") && !Helper.IsFamilyExist(Busbar_2025.App.doc, filename))
                 {
                     WebClient client = new WebClient();
-                    client.DownloadFile(fileUrl, folderpath + filename + ".zip");
+                    client.DownloadFile(ServerUrl(fileUrl), folderpath + filename + ".zip");
                     client.Dispose();
                     ZipFile.ExtractToDirectory(folderpath + filename + ".zip", folderpath);
                 }
@@ -1017,7 +1023,7 @@ namespace Busbar_2025.Commands
                     {
                         using (WebClient client = new WebClient())
                         {
-                            cer = new X509Certificate2(client.DownloadData(certificateUrl), passw, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
+                            cer = new X509Certificate2(client.DownloadData(ServerUrl(certificateUrl)), passw, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
                         }
                     }
                     catch (Exception error)
@@ -1040,7 +1046,7 @@ namespace Busbar_2025.Commands
             {
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
-                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(Host);
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(ServerUrl(Host));
                 httpWebRequest.AllowAutoRedirect = true;
                 httpWebRequest.ClientCertificates.Add(cer);
                 httpWebRequest.Method = "POST";
@@ -1413,7 +1419,7 @@ namespace Busbar_2025.Commands
         {
             try
             {
-                var ss = WebRequest.Create(url);
+                var ss = WebRequest.Create(ServerUrl(url));
                 var response = ss.GetResponse();
                 var stream = response.GetResponseStream();
                 var bitmap = (Bitmap)Image.FromStream(stream);

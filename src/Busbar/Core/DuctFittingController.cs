@@ -57,7 +57,7 @@ namespace Busbar_2025.Commands
 
                         doc1.LoadFamily(this.doc, new FamilyLoadingOverwriteOption());
 
-                        if (Autodesk_Revit_Addon_Mechanical_Busbar_Kd_Member.ProductStandarts.Main_Group.Contains("KD"))
+                        if (ProductStandarts.Main_Group.Contains("KD"))
                         {
                             Busbar_2025.Commands.App.UI.UI_Manager.RefreshTextBoxesForKd();
                             Busbar_2025.Commands.App.UI.UI_Manager.DisableUnnessearyButtonsForKd();

@@ -2,8 +2,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Autodesk_Revit_Addon_Busbar_Mechanical.Busbar.Core;
-using BusbarProductUiFormNSpace;
 using ListViewItem = System.Windows.Forms.ListViewItem;
 using System.Collections.Generic;
 using Autodesk.Revit.DB.Structure;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Busbar_2025.TransferJson;
 
 namespace Busbar_2025.UserForms
 {

@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
 using Newtonsoft.Json.Linq;
+using Busbar_2025._06_Shaft_Control;
 
 namespace Busbar_2025.UserForms;
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
@@ -345,8 +348,8 @@ namespace Busbar_2025.Commands
 
                 foreach (var connector in busbarElementConnectors)
                 {
-                    var ElectricalDirection = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.Electrical_Direction,connector: connector);
-                    var ElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.Electrical_Direction,connector:connector,point: true);
+                    var ElectricalDirection = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.Electrical_Direction,referenceConnector: connector);
+                    var ElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.Electrical_Direction,referenceConnector: connector,getOriginOfFace: true);
                     var NeutralDirection = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend,connector);
                     var NeutralDirectionPoint = LineProps.GetFaceDirectionByArea(ele, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, connector,true);
 
@@ -482,8 +485,8 @@ namespace Busbar_2025.Commands
             infoBag.BusbarConnectorInfos.Clear();
             foreach (var conn in LineProps.ElementConnectors(infoBag.Element))
             {
-                var ElectricalDirection = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.Electrical_Direction, connector: conn);
-                var ElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.Electrical_Direction, connector: conn, point: true);
+                var ElectricalDirection = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.Electrical_Direction, referenceConnector: conn);
+                var ElectricalDirectionPoint = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.Electrical_Direction, referenceConnector: conn, getOriginOfFace: true);
                 var NeutralDirection = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, conn);
                 var NeutralDirectionPoint = LineProps.GetFaceDirectionByArea(infoBag.Element, BusbarDirectionAreas.NeutralAreaNormal, BusbarDirectionAreas.NeutralAreaBlend, conn, true);
 

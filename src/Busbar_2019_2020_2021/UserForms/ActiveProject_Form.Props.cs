@@ -1,17 +1,14 @@
 using Autodesk.Revit.UI;
 
-using Busbar_2019_2020_2021.Commands;
-using Busbar_2019_2020_2021.UserForms.Controllers;
+using Busbar_2025.Commands;
 
 
 using Control = System.Windows.Forms.Control;
 using Form = System.Windows.Forms.Form;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
-using Busbar_2019_2020_2021.UserForms.Controls;
-using Busbar_2019_2020_2021.EasyBusbarEntegration.AI;
 
-namespace Busbar_2019_2020_2021.UserForms
+namespace Busbar_2025.UserForms
 {
     public static class ActiveProjectFormProps
     {

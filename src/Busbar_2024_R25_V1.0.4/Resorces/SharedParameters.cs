@@ -42,8 +42,8 @@ public class SharedParameters
     {
         if (string.IsNullOrEmpty(parameterTextFilePath))
         {
-            parameterTextFilePath = $@"C:\Users\{App.userName_}\AppData\Roaming\Autodesk\Revit\Addins\"
-                                                            + $@"{App.revitversion}\EAE Busbar\BusbarPlugInSharedParameters.txt";
+            parameterTextFilePath = $@"C:\Users\{Busbar_2025.App.userName_}\AppData\Roaming\Autodesk\Revit\Addins\"
+                                                            + $@"{Busbar_2025.App.revitversion}\EAE Busbar\BusbarPlugInSharedParameters.txt";
         }
     }
     private JObject InsertIfEmpty(JObject json, string parseurl, string key)

@@ -69,7 +69,7 @@ namespace Busbar_2025.UserForms
             {
                 return Helper.Sorgu("https://plugin-portal.example/busbar/structures/plugin/busbar_plugin_userlog.php",
                "key=API_KEY_PLACEHOLDER" + "&" + "question=" + "userlog" + "&" + "email=" + textBox1.Text.ToString()
-               + "&" + "usedVersion=" + App.Version.current_version + "&" + "pluginId=" + "1");
+               + "&" + "usedVersion=" + Commands.App.Version.current_version + "&" + "pluginId=" + "1");
             }
             catch
             {

@@ -2,7 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System;
-using Busbar_2025.App;
+using static Busbar_2025.App;
 
 namespace Busbar_2025.Commands.App.UI
 {

@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System;
 using Autodesk.Revit.Attributes;
+using Busbar_2025._06_Shaft_Control;
 
 
 namespace Busbar_2025.Commands.App.UI

@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
 using Busbar_2025.UserForms;
-using EAEbus.EAEall;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using Busbar_2025.UserForms;
 using System;
 using System.Linq;
 
-namespace Busbar_2025._04_Product_List
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual)]
     internal class tob_opener : IExternalCommand
@@ -33,8 +33,8 @@ namespace Busbar_2025._04_Product_List
                         UIApplication uiapp = commandData.Application;
                         Tob_Form Form = new(ExternalEvent.Create(new UserForms.TOB_External()), uiapp);
                         Form.Show();
-                        UserForms.UsageCalculater calculater = new();
-                        calculater.ClickLog_R2(App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                        UsageCalculater calculater = new();
+                        calculater.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
                     }
                     else
                     {

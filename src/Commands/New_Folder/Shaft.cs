@@ -2,6 +2,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using System;
+using Busbar_2025.Commands;
+using Busbar_2025.Commands.App.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

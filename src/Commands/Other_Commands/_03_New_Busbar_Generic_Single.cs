@@ -4,13 +4,13 @@ using Autodesk.Revit.DB;
 using Busbar_2025.UserForms;
 using System;
 
-namespace Busbar_2025._04_Generic_Form
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual)]
     class ShowGenericForm : IExternalCommand
     {
 
-        public static UserForms.UsageCalculater click_calculator = new();
+        public static UsageCalculater click_calculator = new();
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             if (Helper.DocumentIsRevitProject(commandData))
@@ -22,7 +22,7 @@ namespace Busbar_2025._04_Generic_Form
                 empty_form main_form = new(ExternalEvent.Create(new UserForms.ExHandlerGenericForm()), uiapp, commandData);
                 main_form.Show();
                 
-                click_calculator.ClickLog_R2(App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment .NewLine," "),  ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                click_calculator.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(Environment .NewLine," "),  ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
 
             }
             return Result.Succeeded;

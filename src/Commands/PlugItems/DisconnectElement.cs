@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ACC = Busbar_2025.Commands.Cable.Acc;
 using Wall = Autodesk.Revit.DB.Wall;
 using ElectricalSystem = Autodesk.Revit.DB.Electrical.ElectricalSystem;
 using Floor = Autodesk.Revit.DB.Floor;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Busbar_2025.Handlers;
 using Busbar_2025.UserForms;
 
 using Application = Autodesk.Revit.ApplicationServices.Application;

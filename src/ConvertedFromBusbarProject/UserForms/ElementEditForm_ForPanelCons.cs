@@ -7,6 +7,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ComboBox = System.Windows.Forms.ComboBox;
+using TextBox = System.Windows.Forms.TextBox;
 using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
 using Busbar_2025.UserForms.Components;

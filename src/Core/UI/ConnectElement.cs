@@ -4,7 +4,6 @@ using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using Busbar_2025.mySqlEvents;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -164,11 +163,11 @@ namespace Busbar_2025.Commands.App.UI
                                     int index = lengths.IndexOf(lengths.Min());
 
                                     Connector conTarget = coons[index].connector1;
-                                    Connector con = coons[index].connector2;
+                                    Connector conSource = coons[index].connector2;
 
                                     try
                                     {
-                                        conTarget.ConnectTo(con);
+                                        conTarget.ConnectTo(conSource);
                                     }
                                     catch (Exception) { }
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
-using Busbar_2025.mySqlEvents;
 using Busbar_2025.UserForms;
 using System;
 using System.Collections.Generic;
@@ -107,7 +106,7 @@ namespace Busbar_2025.Commands.App.UI
                                 trans.Commit();
 
                                 RevitCommandId commandId = RevitCommandId.LookupPostableCommandId(PostableCommand.CreateSimilar);
-                                DrawController.drawId = commandId.Id;
+                                DrawController.drawId = (uint)commandId.Id;
                                 uiapp.PostCommand(commandId);
                             }
                         }

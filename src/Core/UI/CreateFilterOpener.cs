@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
-using Busbar_2025.mySqlEvents;
 using Transaction = Autodesk.Revit.DB.Transaction;
 
 

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Busbar_2025.mySqlEvents;
 using Busbar_2025.UserForms;
 using System;
 using System.Linq;

@@ -8,7 +8,7 @@ using Busbar_2025.Commands;
 
 using Newtonsoft.Json.Linq;
 using static Busbar_2025.Commands.Buttons;
-using static Busbar_2025.Commands.App.UI;
+using Busbar_2025.Commands.App.UI;
 
 namespace Busbar_2025.UserForms
 {

@@ -1,12 +1,9 @@
-using EAEREV;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using Busbar_2025.Commands.Test;
-using Busbar_2025.Models;
 using Busbar_2025.UserForms;
 using Newtonsoft.Json;
 using System;

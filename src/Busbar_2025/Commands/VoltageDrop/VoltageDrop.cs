@@ -8,7 +8,7 @@ using Busbar_2025.Commands.App.UI;
 
 
 
-namespace Busbar_2025.Commands
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]

@@ -3,7 +3,7 @@ using Autodesk.Revit.UI;
 using System;
 using System.Linq;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     /// <summary>
     /// Manages the UI elements within a Revit plugin, providing methods for updating and managing UI components.
@@ -48,7 +48,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             }
 
             // Get all ribbon panels for the specified plugin tab
-            var ribbonPanels = Busbar_2019_2020_2021.App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
+            var ribbonPanels = Busbar_2025.App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
             var items = new System.Collections.Generic.List<RibbonItem>();
 
             // Iterate over each ribbon panel to find and disable unnecessary buttons
@@ -98,12 +98,12 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
         /// </summary>
         public static void EnableButtonsRegardingClickCount()
         {
-            if (!Busbar_2019_2020_2021.App.selectedproduct.Contains("KD"))
+            if (!Busbar_2025.App.selectedproduct.Contains("KD"))
             {
                 // Iterate through all product group build counts
                 for (int i = 0; i < BuildClicks.productGroupsBuildCounts.Count(); i++)
                 {
-                    if (Busbar_2019_2020_2021.App.selectedproduct.Equals(BuildClicks.productGroupsBuildCounts[i].name))
+                    if (Busbar_2025.App.selectedproduct.Equals(BuildClicks.productGroupsBuildCounts[i].name))
                     {
                         if (BuildClicks.productGroupsBuildCounts[i].clickCount > 0)
                         {
@@ -184,7 +184,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                         for (int j = 0; j < Buttons.AllButtons[i].ComboBox.GetItems().Count(); j++)
                         {
                             // If the current combination doesn't match with the selected product, hide it
-                            if (!Buttons.AllButtons[i].ComboBox.GetItems()[j].ItemText.Split('|').First().Equals(Busbar_2019_2020_2021.App.selectedproduct))
+                            if (!Buttons.AllButtons[i].ComboBox.GetItems()[j].ItemText.Split('|').First().Equals(Busbar_2025.App.selectedproduct))
                             {
                                 Buttons.AllButtons[i].ComboBox.GetItems()[j].Visible = false;
                             }

@@ -1,3 +1,6 @@
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Busbar_2025.UserForms
 {
     partial class ShaftBusbarForm

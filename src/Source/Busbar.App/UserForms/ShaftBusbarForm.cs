@@ -2,7 +2,10 @@ using Autodesk.Revit.UI;
 using Busbar_2025.Commands.App.UI;
 using Busbar_2025.Commands;
 using Busbar_2025.MaterialSkinFiles.Controls;
+using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
+using Busbar_2025._06_Shaft_Control;
 
 namespace Busbar_2025.UserForms;
 

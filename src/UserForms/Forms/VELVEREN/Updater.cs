@@ -31,8 +31,8 @@ namespace Busbar_2025.UserForms
 
         private void GeneralInitialize()
         {
-            oldVersionLabel.Text = App.Version.current_version;
-            newVersionLabel.Text = App.Version.latest_version;
+            oldVersionLabel.Text = Commands.App.Version.current_version;
+            newVersionLabel.Text = Commands.App.Version.latest_version;
         }
 
         private async void UpdateForm_Load(object sender, EventArgs e)
@@ -82,14 +82,14 @@ namespace Busbar_2025.UserForms
 
         public async Task AddinUpdateAsync()
         {
-            string url = $"https://updates.example/busbar/structures/plugin/installation_files/{App.revitversion}/Busbar_{App.Version.latest_version}.addin";
+            string url = $"https://updates.example/busbar/structures/plugin/installation_files/{App.revitversion}/Busbar_{Commands.App.Version.latest_version}.addin";
 
             string downloadPath = "C:\\Users\\" + App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + App.revitversion + "\\";
-            string localPath = "Busbar_" + App.Version.latest_version + ".addin";
+            string localPath = "Busbar_" + Commands.App.Version.latest_version + ".addin";
 
-            if (File.Exists(downloadPath + "Busbar_" + App.Version.current_version + ".addin"))
+            if (File.Exists(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin"))
             {
-                File.Delete(downloadPath + "Busbar_" + App.Version.current_version + ".addin");
+                File.Delete(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin");
             }
 
             if (File.Exists(downloadPath + "Busbar.addin"))

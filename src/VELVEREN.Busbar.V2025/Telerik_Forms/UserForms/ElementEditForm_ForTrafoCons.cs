@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace Busbar_2025.UserForms
 {

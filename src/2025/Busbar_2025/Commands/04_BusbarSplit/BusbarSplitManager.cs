@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static Busbar_2025.Commands.App.ImportantJsons;
+using static Busbar_2025.Commands.ImportantJsons;
 
 
 namespace Busbar_2025.Commands

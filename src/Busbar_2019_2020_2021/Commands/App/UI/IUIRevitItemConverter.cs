@@ -1,6 +1,6 @@
 using Autodesk.Windows;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI;
+namespace Busbar_2025.Commands.App.UI;
 
 internal interface IUIRevitItemConverter
 {

@@ -9,7 +9,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Busbar_2025.UserForms;
-using Busbar_2025.Usings;
 using Newtonsoft.Json.Linq;
 
 namespace Busbar_2025.Commands.App.UI;

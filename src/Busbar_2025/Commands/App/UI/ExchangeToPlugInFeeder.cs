@@ -272,7 +272,7 @@ namespace Busbar_2025.Commands.App.UI
                 List<Autodesk.Revit.DB.FamilyInstance> pairInstances = new FilteredElementCollector(doc).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).Cast<Autodesk.Revit.DB.FamilyInstance>().Where(xx =>
                 {
                     string lineid = LineProps.GetParmeterValue<string>(doc, xx, "LineId");
-                    bool isOurs = Busbar_2025.Commands.App.UI.Helper.IsElementOurs(LineProps.GetParmeterValue<string>(doc, xx, "G_ProductGroup"));
+                    bool isOurs = Busbar_2025.Commands.Helper.IsElementOurs(LineProps.GetParmeterValue<string>(doc, xx, "G_ProductGroup"));
                     return (!string.IsNullOrEmpty(lineid)) && lineid == lineId && isOurs;
                 }).ToList();
                 doc.Regenerate();
@@ -328,13 +328,13 @@ namespace Busbar_2025.Commands.App.UI
 
             try
             {
-                if (Busbar_2025.Commands.App.UI.Helper.GetSymbol(doc, familyname, family_symbolname) == null)
+                if (Busbar_2025.Commands.Helper.GetSymbol(doc, familyname, family_symbolname) == null)
                 {
                     doc.LoadFamilySymbol(path, family_symbolname, out ElbowElements.family);
                 }
                 else
                 {
-                    ElbowElements.family = Busbar_2025.Commands.App.UI.Helper.GetSymbol(doc, familyname, family_symbolname);
+                    ElbowElements.family = Busbar_2025.Commands.Helper.GetSymbol(doc, familyname, family_symbolname);
                 }
             }
             catch (Exception e) { }
@@ -356,7 +356,7 @@ namespace Busbar_2025.Commands.App.UI
                 #region - Check  if the family is older
                 if (File.Exists($"{downloadPath}" + filename + ".zip") || File.Exists($"{downloadPath}" + filename + ".rfa"))
                 {
-                    if (Busbar_2025.Commands.App.UI.Helper.ModifiedTimeControl(head_url, $"{downloadPath}" + filename + ".zip").Equals(2))
+                    if (Busbar_2025.Commands.Helper.ModifiedTimeControl(head_url, $"{downloadPath}" + filename + ".zip").Equals(2))
                     {
                         try
                         {

@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
-using Busbar_2025.Commands.FindEquipments;
-using Busbar_2025.CommandsFind;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -187,7 +185,7 @@ namespace Busbar_2025.Commands
         /// all buttons in the panel.</param>
         public static void DisableOrEnableAllButtons(bool status)
         {
-            var allPanels = App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
+            var allPanels = Busbar_2025.App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name);
 
             foreach (var Panel in allPanels)
             {
@@ -247,7 +245,7 @@ namespace Busbar_2025.Commands
 
                     for (int y = 0; y < Combinations.Count(); y++)
                     {
-                        if (Combinations[y].Split('|')[0].Equals(App.selectedproduct))
+                        if (Combinations[y].Split('|')[0].Equals(Busbar_2025.App.selectedproduct))
                         {
                             // Add new items using ComboBoxMemberData
                             try
@@ -290,7 +288,7 @@ namespace Busbar_2025.Commands
 
                     for (int y = 0; y < AllButtons[i].ComboBox.GetItems().Count(); y++)
                     {
-                        if (!AllButtons[i].ComboBox.GetItems()[y].ItemText.Split('|').First().Equals(App.selectedproduct))
+                        if (!AllButtons[i].ComboBox.GetItems()[y].ItemText.Split('|').First().Equals(Busbar_2025.App.selectedproduct))
                         {
                             AllButtons[i].ComboBox.GetItems()[y].Visible = false;
                         }
@@ -309,13 +307,13 @@ namespace Busbar_2025.Commands
                 }
             }
 
-            var TypeList = new FilteredElementCollector(App.doc).OfClass(typeof(DuctType)).Cast<DuctType>().Where(a => a.FamilyName.Contains("Rectangular")).ToList();
+            var TypeList = new FilteredElementCollector(Busbar_2025.App.doc).OfClass(typeof(DuctType)).Cast<DuctType>().Where(a => a.FamilyName.Contains("Rectangular")).ToList();
 
             bool Changed = false;
 
             for (int i = 0; i < TypeList.Count(); i++)
             {
-                if (TypeList[i].Name.Equals(App.selectedproduct))
+                if (TypeList[i].Name.Equals(Busbar_2025.App.selectedproduct))
                 {
                     Changed = true;
                 }

@@ -294,7 +294,7 @@ namespace Busbar_2025.Commands.App.UI
 				}
 				if (!voltagedrop)
 				{
-					LineProps.SetElementColor(doc_Editor, doc_Editor.GetElement(editorElementsList[i].ElementId), null, paintalso: true);
+					LineProps.SetElementColor(doc_Editor, doc_Editor.GetElement(editorElementsList[i].ElementId), null, setdefault: true);
 				}
 				if (!speciallegcontrol)
 				{

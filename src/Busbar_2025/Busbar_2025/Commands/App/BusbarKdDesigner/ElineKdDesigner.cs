@@ -4,7 +4,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Busbar_2025.Commands.App;
 using Busbar_2025.UserForms;
-using MDI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
