@@ -28,9 +28,13 @@ namespace RevitHost
             string dll = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(manifest), ((string)entry.Element("Assembly")).Trim()));
             string className = ((string)entry.Element("FullClassName")).Trim();
 
-            // Dependencies already loaded by the host (RevitAPI, Newtonsoft.Json) are shared with the add-in.
+            // Dependencies already loaded by the host (RevitAPI, Newtonsoft.Json) are shared with the add-in; others load from its folder.
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-                AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == new AssemblyName(e.Name).Name);
+            {
+                string name = new AssemblyName(e.Name).Name, file = Path.Combine(Path.GetDirectoryName(dll), name + ".dll");
+                return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name)
+                       ?? (File.Exists(file) ? Assembly.LoadFrom(file) : null);
+            };
             Console.WriteLine("Loading " + dll);
             addin = Assembly.LoadFrom(dll);
 

@@ -46,6 +46,20 @@ namespace VelverenServer
             return Reply.Json(new JObject { ["success"] = 1 });
         }
 
+        // §2.13 user messages: the messages a user sent from the contact form; a "message" field sends a new one.
+        public Reply UserMessages(Request r)
+        {
+            string email = r.Form.Get("email");
+            var rows = store.Change("messages", all =>
+            {
+                var list = (JArray)(all[email] ?? (all[email] = new JArray()));
+                if (r.Form.Get("message").Length > 0)
+                    list.Add(new JObject { ["subject"] = r.Form.Get("subject"), ["message"] = r.Form.Get("message"), ["created_at"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
+                return list.DeepClone();
+            });
+            return Reply.Json(new JObject { ["Busbar_PlugIn_User_Messages"] = rows });
+        }
+
         // §3 get_user_infos: one row, always; every licence/authority flag "0".
         public Reply UserInfos(Request r)
         {

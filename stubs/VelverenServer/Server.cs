@@ -68,6 +68,7 @@ namespace VelverenServer
                 ["upload_parameters"] = h.PostLog,
                 ["upload_element_parameters"] = h.PostLog,
                 ["get_user_infos"] = h.UserInfos,
+                ["busbar_plugin_user_messages"] = h.UserMessages,
                 ["busbar_plugin_insert_element"] = h.Insertion,
                 ["busbar_plugin_singular_element_insert"] = h.Insertion,
                 ["get_user_projects"] = h.GetProjects,

@@ -75,6 +75,9 @@ namespace Autodesk.Revit.DB
             if (string.IsNullOrEmpty(path)) return null;
             string p = path;
             if (!File.Exists(p) && File.Exists(p.Replace('\\', '/'))) p = p.Replace('\\', '/');
+            // A Windows path is one file name here; files unzipped into the folder "...\\" lie under that name.
+            int cut = path.LastIndexOf('\\');
+            if (!File.Exists(p) && cut >= 0 && File.Exists(path.Substring(0, cut + 1) + "/" + path.Substring(cut + 1))) p = path.Substring(0, cut + 1) + "/" + path.Substring(cut + 1);
             if (!File.Exists(p)) return null;
             try
             {

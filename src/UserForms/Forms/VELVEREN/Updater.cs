@@ -106,7 +106,7 @@ namespace Busbar_2025.UserForms
                         UpdateProgressBar(e.ProgressPercentage / 2);
                     };
 
-                    await webClient.DownloadFileTaskAsync(new Uri(url), downloadPath + localPath);
+                    await webClient.DownloadFileTaskAsync(new Uri(Helper.ServerUrl(url)), downloadPath + localPath);
                     webClient.Dispose();
                 }
             }
@@ -136,7 +136,7 @@ namespace Busbar_2025.UserForms
                         UpdateProgressBar(50 + (e.ProgressPercentage / 2));
                     };
 
-                    await webClient.DownloadFileTaskAsync(new Uri(url), localPath + fileName);
+                    await webClient.DownloadFileTaskAsync(new Uri(Helper.ServerUrl(url)), localPath + fileName);
                 }
 
                 try
