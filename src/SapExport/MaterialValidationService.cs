@@ -72,7 +72,7 @@ namespace Busbar_2025.SapExport
                 var jsonContent = JsonConvert.SerializeObject(request);
                 var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
 
-                var response = await _httpClient.PostAsync($"{_validationApiUrl}/api/malzemeler/validate", content);
+                var response = await _httpClient.PostAsync(Commands.Helper.ServerUrl($"{_validationApiUrl}/api/malzemeler/validate"), content);
 
                 if (response.IsSuccessStatusCode)
                 {

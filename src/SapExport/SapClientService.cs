@@ -25,7 +25,7 @@ namespace Busbar_2025.SapExport
 
             _httpClient = new HttpClient
             {
-                BaseAddress = new Uri(_config.BaseUrl),
+                BaseAddress = new Uri(Commands.Helper.ServerUrl(_config.BaseUrl)),
                 Timeout = TimeSpan.FromSeconds(_config.TimeoutSeconds)
             };
             _httpClient.DefaultRequestHeaders.Accept.Clear();
@@ -149,7 +149,7 @@ namespace Busbar_2025.SapExport
                 using (var preValidationClient = new HttpClient())
                 {
                     preValidationClient.Timeout = TimeSpan.FromSeconds(60);
-                    var response = await preValidationClient.PostAsync($"{_preValidationApiUrl}/api/product/pre-validate", content);
+                    var response = await preValidationClient.PostAsync(Commands.Helper.ServerUrl($"{_preValidationApiUrl}/api/product/pre-validate"), content);
 
                     if (response.IsSuccessStatusCode)
                     {

@@ -52,12 +52,12 @@ namespace VelverenServer
             {
                 if ((bool?)it["IsLineSeparator"] == true) continue;
                 string matnr = (string)it["MaterialNumber"] ?? "";
-                if (!known.TryGetValue(matnr, out var mat))
+                if (!known.TryGetValue(matnr.TrimStart('0'), out var mat)) // SAP sends MATNR padded to 18 digits
                     messages.Add(new JObject { ["Type"] = "W", ["Id"] = "ZSD", ["Number"] = "014", ["Message"] = "Material " + matnr + " is not maintained.", ["Parameter"] = "", ["Field"] = "MATNR", ["System"] = "S4D" });
                 processed.Add(new JObject
                 {
                     ["MaterialNumber"] = matnr,
-                    ["Description"] = (string)it["Description"] ?? (string)mat?["En"] ?? "",
+                    ["Description"] = string.IsNullOrEmpty((string)it["Description"]) ? (string)mat?["En"] ?? "" : (string)it["Description"],
                     ["Quantity"] = it["Quantity"] ?? 0,
                     ["PartNumber"] = it["PartNumber"] ?? "",
                     ["EasyPosition"] = it["EasyPosition"] ?? "",
@@ -68,7 +68,7 @@ namespace VelverenServer
                 string n = ((string)req["QuotationNumber"] ?? "").Trim();
                 if (n.Length == 0) { int next = (s["last"]?.Value<int>() ?? 20000000) + 1; s["last"] = next; n = next.ToString(); }
                 var q = (JObject)(s["Quotations"] ?? (s["Quotations"] = new JObject()));
-                q[n] = new JObject { ["Items"] = processed.Count, ["CreatedAt"] = DateTime.UtcNow.ToString("o") };
+                q[n] = new JObject { ["Items"] = processed, ["CreatedAt"] = DateTime.UtcNow.ToString("o") };
                 return n;
             });
             return Reply.Json(new JObject { ["Success"] = true, ["QuotationNumber"] = number, ["ReturnValue"] = "", ["Messages"] = messages, ["ProcessedItems"] = processed });
@@ -76,7 +76,7 @@ namespace VelverenServer
 
         static JObject Status(Store store, string number) => store.Read("quotations", s =>
             s["Quotations"]?[number] is JObject q
-                ? new JObject { ["QuotationNumber"] = number, ["Status"] = "CREATED", ["StatusDescription"] = "Quotation created with " + q["Items"] + " items", ["Messages"] = new JArray(), ["HasError"] = false }
+                ? new JObject { ["QuotationNumber"] = number, ["Status"] = "CREATED", ["StatusDescription"] = "Quotation created with " + ((q["Items"] as JArray)?.Count ?? 0) + " items", ["Messages"] = new JArray(), ["HasError"] = false }
                 : null);
 
         static JObject Missing(string number) =>

@@ -1,6 +1,6 @@
 using System;
 
-namespace Busbar_2019_2020_2021.SapExport.Models
+namespace Busbar_2025.SapExport.Models
 {
     public class Malzemeler
     {

@@ -2,66 +2,8 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 
-namespace Busbar_2019_2020_2021.SapExport.Models
+namespace Busbar_2025.SapExport.Models
 {
-    /// <summary>
-    /// Revit'ten SAP'ye teklif oluşturma isteği (JSON API)
-    /// </summary>
-    public class CreateQuotationRequest
-    {
-        /// <summary>
-        /// Teklif numarası (Revit'ten gelir)
-        /// </summary>
-        public string QuotationNumber { get; set; }
-
-        /// <summary>
-        /// Dil kodu: T=Türkçe, E=İngilizce
-        /// </summary>
-        public string Language { get; set; } = "T";
-
-        /// <summary>
-        /// Birden fazla ürünü tek seferde gönder
-        /// </summary>
-        public List<QuotationItem> Items { get; set; }
-
-        /// <summary>
-        /// SAP kimlik bilgileri
-        /// </summary>
-        public SapCredentials SapCredentials { get; set; }
-    }
-
-    /// <summary>
-    /// Teklif durumu kontrolü için request model
-    /// </summary>
-    public class GetQuotationStatusRequest
-    {
-        /// <summary>
-        /// Dil kodu: T=Türkçe, E=İngilizce
-        /// </summary>
-        public string Language { get; set; } = "T";
-
-        /// <summary>
-        /// SAP kimlik bilgileri
-        /// </summary>
-        public SapCredentials SapCredentials { get; set; }
-    }
-
-    /// <summary>
-    /// SAP kimlik doğrulama bilgileri
-    /// </summary>
-    public class SapCredentials
-    {
-        /// <summary>
-        /// SAP kullanıcı adı
-        /// </summary>
-        public string Username { get; set; }
-
-        /// <summary>
-        /// SAP şifresi
-        /// </summary>
-        public string Password { get; set; }
-    }
-
     /// <summary>
     /// SAP'ye gönderilecek teklif kalemi
     /// </summary>
