@@ -73,7 +73,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                     "application/json");
 
                 // Direkt sync şekilde istek yap
-                var response = httpClient.PostAsync(apiUrl, content).GetAwaiter().GetResult();
+                var response = httpClient.PostAsync(Busbar_2025.Commands.Helper.ServerUrl(apiUrl), content).GetAwaiter().GetResult();
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -156,7 +156,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                     "application/json");
 
                 // Direkt sync şekilde istek yap
-                var response = httpClient.PostAsync(apiUrl, content).GetAwaiter().GetResult();
+                var response = httpClient.PostAsync(Busbar_2025.Commands.Helper.ServerUrl(apiUrl), content).GetAwaiter().GetResult();
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -23,6 +23,7 @@ using System.Diagnostics;
 using Newtonsoft.Json.Linq;
 using JsonSerializer = Newtonsoft.Json.JsonSerializer;
 using Busbar_2025.EasyBusbarEntegration.Services;
+using ConnectorManager = Busbar_2025.EasyBusbarEntegration.Services.ConnectorManager;
 using Busbar_2025.Commands;
 using Busbar_2025.EasyBusbarEntegration.Exceptions;
 using Autodesk.Revit.DB.Plumbing;

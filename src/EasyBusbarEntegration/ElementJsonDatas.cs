@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration
+namespace Busbar_2025.EasyBusbarEntegration
 {
     public class ElementJsonDatas
     {

@@ -601,7 +601,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Exceptions
 
             try
             {
-                var newest = GetErrors().TakeLast(5).ToList();
+                var newest = GetErrors().Skip(Math.Max(0, GetErrorCount() - 5)).ToList();
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine($"Toplam hata: {GetErrorCount()}");
                 sb.AppendLine();

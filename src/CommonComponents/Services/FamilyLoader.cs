@@ -77,7 +77,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
         {
             string url = "https://families.example/busbar/structures/families/all_families/" + filename + ".zip";
             
-            string folderPath = "C:\\Users\\" + App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + App.revitversion + "\\VELVEREN Busbar\\" + productGroupName + "\\Families\\";
+            string folderPath = GetFamilyFolderPath(productGroupName) + Path.DirectorySeparatorChar;
             try
             {
                 if (!IsInsideFolder(folderPath, folderPath + filename + ".zip") || !IsInsideFolder(folderPath, folderPath + filename + ".rfa"))
@@ -113,7 +113,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                     try
                     {
                         WebClient client = new WebClient();
-                        client.DownloadFile(url, folderPath + filename + ".zip");
+                        client.DownloadFile(Helper.ServerUrl(url), folderPath + filename + ".zip");
                         client.Dispose();
                         ZipFile.ExtractToDirectory(folderPath + filename + ".zip", folderPath);
                     }

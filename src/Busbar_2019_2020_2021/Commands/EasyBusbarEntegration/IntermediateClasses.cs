@@ -1,13 +1,11 @@
-using Busbar_2019_2020_2021.App;
-using Busbar_2019_2020_2021.Commands;
-using Busbar_2019_2020_2021.Commands.AdaptivePointSearches;
-using Busbar_2019_2020_2021.EasyBusbarEntegration.Exceptions;
+using Busbar_2025.Commands;
+using Busbar_2025.EasyBusbarEntegration.Exceptions;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Security.Policy;
 
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration;
+namespace Busbar_2025.EasyBusbarEntegration;
 
 #region Public Enums
 

@@ -1,4 +1,4 @@
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Exceptions
+namespace Busbar_2025.EasyBusbarEntegration.Exceptions
 {
    public enum ErrorCode
     {
@@ -29,6 +29,7 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Exceptions
         // Matrix ve Geometri
         MatrixConversionFailed = 300,
         TransformCalculationFailed = 301,
+        InvalidGeometry = 302,
 
         // Download ve Network
         FamilyDownloadFailed = 400,
