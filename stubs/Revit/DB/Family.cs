@@ -198,7 +198,9 @@ namespace Autodesk.Revit.DB
                 if (max.Y - min.Y < t) { min = new XYZ(min.X, min.Y - t / 2, min.Z); max = new XYZ(max.X, max.Y + t / 2, max.Z); }
                 if (max.Z - min.Z < t) { min = new XYZ(min.X, min.Y, min.Z - t / 2); max = new XYZ(max.X, max.Y, max.Z + t / 2); }
             }
-            var symbolGeometry = new GeometryElement(new GeometryObject[] { new Solid(min, max, Transform.Identity) });
+            var solids = new List<GeometryObject> { new Solid(min, max, Transform.Identity) };
+            if (def != null && def.Faces.Count > 0) solids.Add(new Solid(def.Faces, Transform.Identity));
+            var symbolGeometry = new GeometryElement(solids);
             return new GeometryElement(new GeometryObject[] { new GeometryInstance(symbolGeometry, new Transform(transform)) });
         }
     }

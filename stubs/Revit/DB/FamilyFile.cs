@@ -10,8 +10,10 @@
 //    "Connectors":[{"Origin":[x,y,z],"Direction":[x,y,z],"Shape":"Rectangular"|"Round","Width":0.5,"Height":0.3}]}
 // Optional extras read when present: a parameter's "Spec" ("Length", "Angle", "Number", "YesNo", "Text"; a Double
 // defaults to Length); a connector's "Width"/"Height"/"Radius" given as a parameter name instead of a number (the
-// connector then follows that parameter); "Box":{"Min":[x,y,z],"Max":[x,y,z]} for the instance's solid (otherwise
-// the solid spans the connectors). Instance parameters take their value from the symbol when the symbol names them.
+// connector then follows that parameter), likewise a component of a connector's "Origin"; "Box":{"Min":[x,y,z],"Max":[x,y,z]}
+// for the instance's solid (otherwise the solid spans the connectors); "Faces":[{"Origin":[x,y,z],"XVector":[..],"YVector":[..],
+// "SizeU":u,"SizeV":v}] for small marker faces inside the family (normal X x Y), given as one more solid of the geometry.
+// Instance parameters take their value from the symbol when the symbol names them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +47,7 @@ namespace Autodesk.Revit.DB
         internal ConnectorProfileType Shape = ConnectorProfileType.Rectangular;
         internal double Width, Height, Radius;
         internal string WidthParam, HeightParam, RadiusParam;
+        internal string[] OriginParams; // per component: a parameter name, or null for the number in Origin
     }
 
     internal class FamilyDef
@@ -56,6 +59,7 @@ namespace Autodesk.Revit.DB
         internal List<SymbolDef> Symbols = new List<SymbolDef>();
         internal List<ConnectorDef> Connectors = new List<ConnectorDef>();
         internal XYZ BoxMin, BoxMax;
+        internal List<PlanarFace> Faces = new List<PlanarFace>();
 
         internal FamilyDef Clone()
         {
@@ -133,6 +137,7 @@ namespace Autodesk.Revit.DB
                 var cd = new ConnectorDef
                 {
                     Origin = Vec(jc["Origin"]) ?? XYZ.Zero,
+                    OriginParams = jc["Origin"] is JArray oa && oa.Any(v => v.Type == JTokenType.String) ? oa.Select(v => v.Type == JTokenType.String ? (string)v : null).ToArray() : null,
                     Direction = Vec(jc["Direction"]) ?? XYZ.BasisX,
                     Shape = string.Equals((string)jc["Shape"], "Round", StringComparison.OrdinalIgnoreCase) ? ConnectorProfileType.Round : ConnectorProfileType.Rectangular,
                 };
@@ -143,6 +148,8 @@ namespace Autodesk.Revit.DB
                 d.Connectors.Add(cd);
             }
             if (o["Box"] is JObject box) { d.BoxMin = Vec(box["Min"]); d.BoxMax = Vec(box["Max"]); }
+            foreach (JObject jf in (o["Faces"] as JArray ?? new JArray()).OfType<JObject>())
+                d.Faces.Add(new PlanarFace(Vec(jf["Origin"]), Vec(jf["XVector"]), Vec(jf["YVector"]), (double)jf["SizeU"], (double)jf["SizeV"]));
             return d;
         }
 
@@ -156,7 +163,7 @@ namespace Autodesk.Revit.DB
         private static XYZ Vec(JToken t)
         {
             if (!(t is JArray a) || a.Count < 3) return null;
-            return new XYZ((double)a[0], (double)a[1], (double)a[2]);
+            return new XYZ(a[0].Type == JTokenType.String ? 0 : (double)a[0], a[1].Type == JTokenType.String ? 0 : (double)a[1], a[2].Type == JTokenType.String ? 0 : (double)a[2]);
         }
 
         private static StorageType Guess(JToken t)

@@ -184,6 +184,7 @@ namespace Autodesk.Revit.DB
         public override XYZ ComputeNormal(UV point) => FaceNormal;
         public override XYZ Evaluate(UV point) => Origin + XVector * point.U + YVector * point.V;
         internal PlanarFace Transformed(Transform t) => new PlanarFace(t.OfPoint(Origin), t.OfVector(XVector), t.OfVector(YVector), sizeU, sizeV);
+        internal IEnumerable<XYZ> Corners() { yield return Origin; yield return Evaluate(new UV(sizeU, 0)); yield return Evaluate(new UV(0, sizeV)); yield return Evaluate(new UV(sizeU, sizeV)); }
     }
 
     public class FaceArray : APIObject, IEnumerable
@@ -235,6 +236,16 @@ namespace Autodesk.Revit.DB
             Volume = Math.Abs(dx * dy * dz);
             SurfaceArea = 2 * (dx * dy + dy * dz + dx * dz);
         }
+        /// <summary>A solid given by its faces alone (a family's marker faces), in its own frame, placed by a transform.</summary>
+        internal Solid(List<PlanarFace> faces, Transform placement)
+        {
+            sheet = faces; Placement = placement ?? Transform.Identity;
+            BoundingBoxXYZ b = Element.BoxOf(faces.SelectMany(f => f.Corners()));
+            Min = b.Min; Max = b.Max;
+            foreach (var f in faces) Faces.Append(f.Transformed(Placement));
+            SurfaceArea = faces.Sum(f => f.Area);
+        }
+        private readonly List<PlanarFace> sheet;
         internal XYZ Min { get; }
         internal XYZ Max { get; }
         internal Transform Placement { get; }
@@ -251,7 +262,7 @@ namespace Autodesk.Revit.DB
                     foreach (double z in new[] { Min.Z, Max.Z })
                         yield return Placement.OfPoint(new XYZ(x, y, z));
         }
-        internal Solid Transformed(Transform t) => new Solid(Min, Max, t.Multiply(Placement));
+        internal Solid Transformed(Transform t) => sheet != null ? new Solid(sheet, t.Multiply(Placement)) : new Solid(Min, Max, t.Multiply(Placement));
     }
 
     public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>

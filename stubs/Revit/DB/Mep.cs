@@ -136,6 +136,8 @@ namespace Autodesk.Revit.DB
             if (d.WidthParam != null) c.setWidth = v => fi.FindValue(d.WidthParam)?.Set(v);
             if (d.HeightParam != null) c.setHeight = v => fi.FindValue(d.HeightParam)?.Set(v);
             if (d.RadiusParam != null) c.setRadius = v => fi.FindValue(d.RadiusParam)?.Set(v);
+            if (d.OriginParams != null)
+                c.originFunc = () => new XYZ(Size(fi, d.Origin.X, d.OriginParams[0])(), Size(fi, d.Origin.Y, d.OriginParams[1])(), Size(fi, d.Origin.Z, d.OriginParams[2])());
         }
 
         private static Func<double> Size(FamilyInstance fi, double fixedValue, string param)
