@@ -2,7 +2,7 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     /// <summary>
     /// Selects the E-LINE KD-III product group and opens the interface for it.
@@ -17,7 +17,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
         {
             // Set the main product group to "E-LINE KD-III" and mark it as selected in the application
             ProductStandarts.Main_Group = productGroupName;
-            Busbar_2019_2020_2021.App.selectedproduct = ProductStandarts.Main_Group;
+            Busbar_2025.App.selectedproduct = ProductStandarts.Main_Group;
 
             // Launch the application interface
             Helper.OpenInterface();

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Autodesk.Revit.DB.Electrical;
-using Busbar_2019_2020_2021.Commands;
+using Busbar_2025.Commands;
 
-namespace Busbar_2019_2020_2021.UserForms
+namespace Busbar_2025.UserForms
 {
     public class ExHandler7 : IExternalEventHandler
     {

@@ -1,4 +1,4 @@
-namespace Busbar_2019_2020_2021.Commands.App.UI;
+namespace Busbar_2025.Commands.App.UI;
 
 /// <summary>
 /// This enum specifies the TModule type corresponding to the selected text.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Line = Autodesk.Revit.DB.Line;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     public class DirectionLine
     {

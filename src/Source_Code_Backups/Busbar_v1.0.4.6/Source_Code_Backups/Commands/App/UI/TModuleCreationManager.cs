@@ -2,7 +2,7 @@ using Autodesk.Revit.DB.Structure;
 using System;
 using System.Collections.Generic;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     public class TModuleCreationManager
     {

@@ -1,8 +1,8 @@
 using Autodesk.Revit.DB;
 using System;
-using System.Windows;
+using System.Windows.Forms;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     public static class FamilySymbolManager
     {

@@ -3,9 +3,8 @@ using System.Windows.Forms;
 using System.Linq;
 using System.IO;
 using System;
-using MaterialSkin;
 
-namespace Busbar_2019_2020_2021.Commands.App.UI
+namespace Busbar_2025.Commands.App.UI
 {
     [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
     [Autodesk.Revit.Attributes.Regeneration(Autodesk.Revit.Attributes.RegenerationOption.Manual)]
@@ -20,15 +19,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 if (Helper.Query_of_User() == "1")
                 {
 
-                    if(System.Windows.Forms.Application.OpenForms.OfType<Busbar_2019_2020_2021.UserForms.UserProjectsForm>().Count() == 0)
+                    if(System.Windows.Forms.Application.OpenForms.OfType<Busbar_2025.UserForms.UserProjectsForm>().Count() == 0)
                     {
                         Autodesk.Revit.UI.UIApplication rvt_Application = commandData.Application;
-                        Autodesk.Revit.UI.ExternalEvent executable_Event = Autodesk.Revit.UI.ExternalEvent.Create(new Busbar_2019_2020_2021.UserForms.ExHandlerActiveProject());
+                        Autodesk.Revit.UI.ExternalEvent executable_Event = Autodesk.Revit.UI.ExternalEvent.Create(new Busbar_2025.UserForms.ExHandlerActiveProject());
 
-                        System.Windows.Forms.Form userProjects_Form = new Busbar_2019_2020_2021.UserForms.UserProjectsForm(Busbar_2019_2020_2021.UserForms.ActiveProjectFormProps.ProjectForm_OpenedFrom.Active_Project);
+                        System.Windows.Forms.Form userProjects_Form = new Busbar_2025.UserForms.UserProjectsForm(Busbar_2025.UserForms.ActiveProjectFormProps.ProjectForm_OpenedFrom.Active_Project);
                         userProjects_Form.Show();
 
-                        click_calculator.ClickLog_R2(Busbar_2019_2020_2021.App.user_Informations.Email, "Active Project", ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
+                        click_calculator.ClickLog_R2(Busbar_2025.App.user_Informations.Email, "Active Project", ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name);
 
                     }
                     else
@@ -40,7 +39,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 else
                 {
                     LineProps.TaskDialog(Autodesk.Revit.UI.TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Please create LoginForm or Login"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
-                    Busbar_2019_2020_2021.UserForms.LoginForm loginForm = new Busbar_2019_2020_2021.UserForms.LoginForm();
+                    Busbar_2025.UserForms.LoginForm loginForm = new Busbar_2025.UserForms.LoginForm();
                     loginForm.Show();
                 }
             }
