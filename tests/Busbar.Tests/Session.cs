@@ -74,13 +74,18 @@ namespace Busbar.Tests
             }
         }
 
-        /// <summary>Clicks OK on the message boxes the action shows (a user would).</summary>
-        public static void DismissingMessageBoxes(Action action)
+        /// <summary>Answers the message boxes the action shows (a user would): the button whose text is the answer, else OK.</summary>
+        public static void DismissingMessageBoxes(Action action, string answer = "OK")
         {
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList()) box.Close();
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                {
+                    var buttons = box.Controls.OfType<Button>().ToList();
+                    (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == answer) ?? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK"))?.PerformClick();
+                    if (!box.IsDisposed) box.Close();
+                }
             };
             timer.Start();
             try { action(); } finally { timer.Stop(); }
