@@ -115,6 +115,7 @@ namespace Busbar.Tests
             Busbar_2025.Commands.App.UI.CreateInterface._ribbon_control = Autodesk.Windows.ComponentManager.Ribbon;
             UIControlledApplication.CreateRibbonTab(PlugIn_Info.Tab_Name);
             RibbonPanel panel = UIControlledApplication.CreateRibbonPanel(PlugIn_Info.Tab_Name, PlugIn_Info.Panel_Name);
+            Helper.GetGeneralValues();
             var buttons = ImportantJsons.interfacebuttons["Busbar_PlugIn_Buttons"];
             var split = buttons.First(b => b["button_constructor"].ToString() == "SplitButtonData");
             var products = (SplitButton)panel.AddItem(new SplitButtonData(split["button_name"].ToString(), split["button_text"].ToString()));

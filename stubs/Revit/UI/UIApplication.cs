@@ -268,24 +268,55 @@ namespace Autodesk.Revit.UI
         private static void DrawDucts(Document doc, ElementId typeId, ElementId systemTypeId, ElementId levelId, Duct like)
         {
             XYZ start = UiConsole.AskPoint("Duct: start point", "finish");
+            Duct previous = null;
             while (start != null)
             {
                 XYZ end = UiConsole.AskPoint("Duct: end point", "finish");
                 if (end == null) break;
                 if (end.IsAlmostEqualTo(start)) { Console.Out.WriteLine("[Revit] The end point is the start point."); continue; }
+                Connector from = null;
+                if (previous != null)
+                    UIDocument.InTransaction(doc, "Elbow", () => from = PlaceElbow(doc, typeId, previous, ref start, end));
                 UIDocument.InTransaction(doc, "Duct", () =>
                 {
                     Duct created = Duct.Create(doc, systemTypeId, typeId, levelId, start, end);
-                    if (like != null)
-                        foreach (BuiltInParameter bip in new[] { BuiltInParameter.RBS_CURVE_WIDTH_PARAM, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, BuiltInParameter.RBS_CURVE_DIAMETER_PARAM })
-                        {
-                            Parameter from = like.get_Parameter(bip), to = created.get_Parameter(bip);
-                            if (from != null && from.HasValue && to != null && !to.IsReadOnly) to.Set(from.AsDouble());
-                        }
+                    foreach (BuiltInParameter bip in new[] { BuiltInParameter.RBS_CURVE_WIDTH_PARAM, BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, BuiltInParameter.RBS_CURVE_DIAMETER_PARAM })
+                    {
+                        Parameter source = (like ?? previous)?.get_Parameter(bip), to = created.get_Parameter(bip);
+                        if (source != null && source.HasValue && to != null && !to.IsReadOnly) to.Set(source.AsDouble());
+                    }
+                    from?.ConnectTo(created.ConnectorManager.Lookup(0));
                     Console.Out.WriteLine("[Revit] Duct " + created.Id + " drawn.");
+                    previous = created;
                 });
                 start = end;
             }
+        }
+
+        /// <summary>At a right-angle bend, Revit's duct tool puts in the elbow the duct type's routing preferences name:
+        /// the previous duct is cut back to the elbow and joined to it; the next duct starts at the elbow's other end.</summary>
+        private static Connector PlaceElbow(Document doc, ElementId typeId, Duct previous, ref XYZ corner, XYZ end)
+        {
+            var routing = (doc.GetElement(typeId) as MEPCurveType)?.RoutingPreferenceManager;
+            var elbow = routing != null && routing.GetNumberOfRules(RoutingPreferenceRuleGroupType.Elbows) > 0
+                ? doc.GetElement(routing.GetRule(RoutingPreferenceRuleGroupType.Elbows, 0).MEPPartId) as FamilySymbol : null;
+            Line before = (Line)((LocationCurve)previous.Location).Curve;
+            XYZ dirIn = before.Direction, dirOut = (end - corner).Normalize();
+            if (elbow == null || Math.Abs(dirIn.DotProduct(dirOut)) > 1e-9 || elbow.family?.def?.Connectors.Count != 2) return previous.ConnectorManager.Lookup(1);
+            ConnectorDef c0 = elbow.family.def.Connectors[0], c1 = elbow.family.def.Connectors[1];
+            var instance = doc.Create.NewFamilyInstance(corner, elbow, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+            foreach (string name in new[] { c0.WidthParam, c1.WidthParam })
+                if (name != null) instance.LookupParameter(name)?.Set(previous.get_Parameter(BuiltInParameter.RBS_CURVE_WIDTH_PARAM).AsDouble());
+            foreach (string name in new[] { c0.HeightParam, c1.HeightParam })
+                if (name != null) instance.LookupParameter(name)?.Set(previous.get_Parameter(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM).AsDouble());
+            XYZ origin = corner - dirIn.Multiply(c1.Origin.X) - dirOut.Multiply(c0.Origin.Y);
+            instance.transform = new Transform(Transform.Identity) { Origin = origin, BasisX = dirIn, BasisY = dirOut, BasisZ = dirIn.CrossProduct(dirOut) };
+            Connector[] ends = instance.MEPModel.ConnectorManager.Connectors.Cast<Connector>().OrderBy(c => c.Id).ToArray();
+            ((LocationCurve)previous.Location).Curve = Line.CreateBound(before.GetEndPoint(0), ends[0].Origin);
+            previous.ConnectorManager.Lookup(1).ConnectTo(ends[0]);
+            corner = ends[1].Origin;
+            Console.Out.WriteLine("[Revit] Elbow " + instance.Id + " placed.");
+            return ends[1];
         }
 
         public void Dispose() { }

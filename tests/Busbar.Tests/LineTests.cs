@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.UI;
+using Busbar_2025.Commands;
+using Busbar_2025.Commands.App.UI;
+using Busbar_2025.UserForms;
+using Xunit;
+using TextBox = System.Windows.Forms.TextBox;
+using ComboBox = Autodesk.Revit.UI.ComboBox;
+
+namespace Busbar.Tests
+{
+    /// <summary>Build a line configuration and draw busbar lines (jobs D1, D2, A2).</summary>
+    [Collection("session")]
+    public class LineTests
+    {
+        private readonly Session session;
+        public LineTests(Session session) { this.session = session; }
+
+        /// <summary>Build (as the "Build" button), confirm the form's configuration, Continue, and draw the given route.</summary>
+        internal static string DrawLine(Session session, string lineName, string route)
+        {
+            session.LogIn();
+            session.EnsureRibbon();
+            ActiveProject.Set("1", "4711", "Test Project", "Ankara", "Türkiye", "", "");
+            InterfaceItems.ClickedButtonsName = "Build";
+            string output = session.Run(new Build());
+            var form = Session.Open<BusbarCombinationForm>();
+            Session.Field<TextBox>(form, "textBox2").Text = lineName;
+            Session.Field<Button>(form, "velverenButton1").PerformClick();
+            ExternalEvent.RunPending();
+            InterfaceItems.ClickedButtonsName = "Continue";
+            output += session.Run(new Continue());
+            output += Session.Console(() => UIApplication.RunPostedCommands(), route);
+            return output;
+        }
+
+        [Fact]
+        public void Build_and_Continue_draw_busbar_ducts_with_the_configuration()
+        {
+            string output = DrawLine(session, "L1", "0 0 0\n20 0 0\n20 10 0\n\n");
+            var doc = session.UIApplication.ActiveUIDocument.Document;
+            var ducts = new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().Where(d => d.LookupParameter("Line Name")?.AsString() == "L1").ToList();
+            Assert.True(ducts.Count == 2, output);
+            Assert.Equal("E-LINE KX", ducts[0].DuctType.Name);
+            string lineId = Assert.Single(ducts.Select(d => d.LookupParameter("LineId").AsString()).Distinct());
+            var elbow = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.LookupParameter("LineId")?.AsString() == lineId));
+            Assert.Equal("631_VELVEREN_KX_Elbow", elbow.Symbol.FamilyName);
+            Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
+            Assert.Equal(ProductFormSelectedValues.ProductWidth / 304.8, ducts[0].Width, 6);
+        }
+    }
+}
