@@ -139,6 +139,7 @@ namespace Busbar.Tests
             var placed = new List<FamilyInstance>();
             Level level = new FilteredElementCollector(doc).OfClass(typeof(Level)).Cast<Level>().First();
             double x = 0;
+            Busbar_2025.Commands.App.UI.Split.SplitUsingNow = true; // the split's own edits are left alone by the updaters
             using (var t = new Transaction(doc, "Split Method"))
             {
                 t.Start();
@@ -157,6 +158,7 @@ namespace Busbar.Tests
                 }
                 t.Commit();
             }
+            Busbar_2025.Commands.App.UI.Split.SplitUsingNow = false;
             return placed;
         }
 
