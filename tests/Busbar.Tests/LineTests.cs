@@ -51,5 +51,22 @@ namespace Busbar.Tests
             Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
             Assert.Equal(ProductFormSelectedValues.ProductWidth / 304.8, ducts[0].Width, 6);
         }
+
+        [Fact]
+        public void Edit_gives_the_picked_line_the_new_configuration()
+        {
+            DrawLine(session, "L2", "0 40 0\n20 40 0\n20 60 0\n\n");
+            var doc = session.UIApplication.ActiveUIDocument.Document;
+            Duct duct = new FilteredElementCollector(doc).OfClass(typeof(Duct)).Cast<Duct>().Last(d => d.LookupParameter("Line Name")?.AsString() == "L2");
+            InterfaceItems.ClickedButtonsName = "Edit";
+            string output = "";
+            Session.Answering<BusbarCombinationForm>(form =>
+            {
+                Session.Field<TextBox>(form, "textBox2").Text = "L2 edited";
+                Session.Field<Button>(form, "velverenButton1").PerformClick();
+            }, () => output = session.Run(new Build(), duct.Id.Value + "\n"));
+            output += Session.Console(() => ExternalEvent.RunPending());
+            Assert.True("L2 edited" == duct.LookupParameter("Line Name").AsString(), output);
+        }
     }
 }

@@ -108,7 +108,8 @@ namespace Busbar.Tests
         {
             ProductsButton("E-LINE KX");
             Document doc = session.UIApplication.Application.NewProjectDocument(UnitSystem.Metric);
-            Helper.DownladFile(Feeder);
+            App.doc = doc; // as every command does before it downloads
+            Session.Console(() => Helper.DownladFile(Feeder));
             // where the program unzipped it: ZipFile.ExtractToDirectory joins its Windows-named folder and the entry with Path.Combine
             string rfa = Path.Combine("C:\\Users\\" + App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + App.revitversion
                          + "\\VELVEREN Busbar\\E-LINE KX\\Families\\", Feeder + ".rfa");

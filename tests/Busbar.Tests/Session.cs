@@ -19,6 +19,7 @@ namespace Busbar.Tests
         public VelverenServer.Server Server { get; }
         public string BaseUrl { get; }
         public string WorkDir { get; }
+        private static string workDir;
         public Document Document { get; }
         public UIApplication UIApplication { get; }
         public UIControlledApplication UIControlledApplication { get; }
@@ -27,7 +28,7 @@ namespace Busbar.Tests
 
         public Session()
         {
-            WorkDir = Path.Combine(Path.GetTempPath(), "busbar-tests-" + Guid.NewGuid().ToString("N"));
+            WorkDir = workDir = Path.Combine(Path.GetTempPath(), "busbar-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(WorkDir);
             Environment.SetEnvironmentVariable("VELVEREN_SERVER_STATE", Path.Combine(WorkDir, "server-state"));
             string dataDir = Path.Combine(Path.GetDirectoryName(typeof(VelverenServer.Server).Assembly.Location), "data");
@@ -45,6 +46,7 @@ namespace Busbar.Tests
         /// <summary>Runs an action with the console's input given and its output caught (Revit's hand work is asked there).</summary>
         public static string Console(Action action, string input = "")
         {
+            Environment.CurrentDirectory = workDir; // the runner puts it back to the test assembly's folder between tests
             TextReader oldIn = System.Console.In;
             TextWriter oldOut = System.Console.Out;
             var output = new StringWriter();
@@ -86,6 +88,21 @@ namespace Busbar.Tests
                     (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == answer) ?? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK"))?.PerformClick();
                     if (!box.IsDisposed) box.Close();
                 }
+            };
+            timer.Start();
+            try { action(); } finally { timer.Stop(); }
+        }
+
+        /// <summary>Runs an action that shows a modal form, and answers the form when it is shown (a user would).</summary>
+        public static void Answering<TForm>(Action<TForm> answer, Action action) where TForm : Form
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                timer.Stop();
+                answer(form);
             };
             timer.Start();
             try { action(); } finally { timer.Stop(); }
