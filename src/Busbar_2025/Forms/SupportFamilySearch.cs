@@ -14,7 +14,7 @@ namespace Busbar_2025.Forms
         private static readonly string MainDownloadUrl = "https://busbar-families.example/busbar/structures/families/supportFamilies";
         private static readonly string UserName = App.userName_;
         private static readonly string RevitVersion = App.revitversion.ToString();
-        private static readonly string LocalFolder = $@"C:\Users\{UserName}\AppData\Roaming\Autodesk\Revit\Addins\{RevitVersion}\EAE Busbar\Support Families\";
+        private static readonly string LocalFolder = $@"C:\Users\{UserName}\AppData\Roaming\Autodesk\Revit\Addins\{RevitVersion}\VELVEREN Busbar\Support Families";
         private static readonly HttpClient httpClient = new HttpClient();
 
         public static async Task LoadFamiliesAsync()
@@ -57,7 +57,7 @@ namespace Busbar_2025.Forms
                     try
                     {
                         // Check last modified date of the server file
-                        HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Head, downloadUrl);
+                        HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Head, Helper.ServerUrl(downloadUrl));
                         HttpResponseMessage resp = await httpClient.SendAsync(req);
                         if (resp.IsSuccessStatusCode)
                         {
@@ -110,7 +110,7 @@ namespace Busbar_2025.Forms
         {
             try
             {
-                using (HttpResponseMessage response = await httpClient.GetAsync(url))
+                using (HttpResponseMessage response = await httpClient.GetAsync(Helper.ServerUrl(url)))
                 {
                     response.EnsureSuccessStatusCode();
                     using (var fs = new System.IO.FileStream(zipPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))

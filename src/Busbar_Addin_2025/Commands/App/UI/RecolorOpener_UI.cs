@@ -31,7 +31,7 @@ namespace Busbar_2025.Commands.App.UI
                         ColorChanger form_1 = new ColorChanger(ExternalEvent.Create(new ColorEvent()), uidoc);
                         form_1.Show();
 
-                        Busbar_2025.UsageCalculater usage = new UsageCalculater();
+                        UsageCalculater usage = new UsageCalculater();
                         usage.ClickLog_R2(Busbar_2025.App.user_Informations.Email, InterfaceItems.ClickedButtonsName.Replace(System.Environment.NewLine, " "), ProductStandarts.Main_Group , ActiveProject.Id, PlugIn_Info.Panel_Name);
                     }
                     else

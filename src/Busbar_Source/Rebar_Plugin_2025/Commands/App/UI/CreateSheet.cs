@@ -233,7 +233,7 @@ namespace Busbar_2025.Commands.App.UI
         {
             FamilySymbol ourSymbol = null;
             Helper.DownladFile(familyname, "https://busbar-files.example/busbar/structures/families/sheets");
-            String designTempSheetPath = @"C:\Users\" + Busbar_2025.App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + Busbar_2025.App.revitversion + @"\EAE Busbar" + "\\"+ Helper.GetSelectedProductName() + @"\Families" + "\\" + familyname + ".rfa";
+            String designTempSheetPath = @"C:\Users\" + Busbar_2025.App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + Busbar_2025.App.revitversion + @"\VELVEREN Busbar" + "\\"+ Helper.GetSelectedProductName() + @"\Families" + "\\" + familyname + ".rfa";
             
             try
             {
