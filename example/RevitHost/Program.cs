@@ -57,6 +57,14 @@ namespace RevitHost
                 if (line == null || line.Trim() == "quit") break;
                 line = line.Trim();
                 if (line.Length == 0) continue;
+                if (line.StartsWith("view "))
+                {
+                    // the user opens a view (Project Browser): it becomes the active view
+                    View view = new FilteredElementCollector(uiapp.ActiveUIDocument.Document).OfClass(typeof(View)).Cast<View>().FirstOrDefault(v => v.Name == line.Substring(5));
+                    if (view == null) Console.WriteLine("No view named '" + line.Substring(5) + "'.");
+                    else uiapp.ActiveUIDocument.ActiveView = view;
+                    continue;
+                }
                 AW.RibbonItem item = AW.ComponentManager.AllItems().FirstOrDefault(i => i.Text == line)
                                      ?? AW.ComponentManager.AllItems().FirstOrDefault(i => i.Name == line);
                 Type command = item == null ? FindType(addin, line) : null;
@@ -174,12 +182,21 @@ namespace RevitHost
             UIApplication.RaiseIdling();
         }
 
+        // The document's elements, with what Revit shows of them: the active view, an element's colour in it, a view's filters.
         static void PrintElements(Document doc)
         {
-            Console.WriteLine("Elements:");
+            Console.WriteLine("Elements (active view " + doc.ActiveView?.Name + "):");
             foreach (Element e in new FilteredElementCollector(doc).WhereElementIsNotElementType())
-                Console.WriteLine("  " + e.Id + "\t" + e.GetType().Name + "\t" + (e.Category?.Name ?? "-") + "\t" + e.Name);
+            {
+                Color colour = doc.ActiveView?.GetElementOverrides(e.Id).ProjectionLineColor;
+                string shown = colour != null && colour.IsValid ? "\tcolour " + Rgb(colour) : "";
+                if (e is View v && v.GetFilters().Count > 0)
+                    shown += "\tfilters " + string.Join(", ", v.GetFilters().Select(f => doc.GetElement(f).Name + " " + Rgb(v.GetFilterOverrides(f).SurfaceForegroundPatternColor)));
+                Console.WriteLine("  " + e.Id + "\t" + e.GetType().Name + "\t" + (e.Category?.Name ?? "-") + "\t" + e.Name + shown);
+            }
         }
+
+        static string Rgb(Color c) => c.Red + "," + c.Green + "," + c.Blue;
 
         // stdin read on a background thread; while waiting for a line the host pumps WinForms (and, at the command prompt, runs idle work).
         sealed class PumpingReader : TextReader

@@ -62,13 +62,14 @@ namespace Autodesk.Revit.DB
 
         private IEnumerable<Element> Run()
         {
-            if (filters.Count == 0 && fixedSet == null)
+            // a collector of a view's visible elements is filtered already (by visibility in the view)
+            if (filters.Count == 0 && fixedSet == null && viewId == null)
                 throw new Exceptions.InvalidOperationException("The collector does not have a filter applied.  Extraction or iteration of elements is not permitted without a filter.");
             IEnumerable<Element> src = fixedSet ?? doc.AllElements;
             if (viewId != null)
             {
                 View v = doc.GetElement(viewId) as View;
-                src = src.Where(e => !(e is ElementType) && !(e is View) && !(e is Family) && (e.ownerViewId == ElementId.InvalidElementId || e.ownerViewId == viewId)
+                src = src.Where(e => !(e is ElementType) && !(e is View) && !(e is Family) && e.Category != null && (e.ownerViewId == ElementId.InvalidElementId || e.ownerViewId == viewId)
                                      && v != null && !v.IsElementHiddenInView(e));
             }
             foreach (Element e in src.ToList())

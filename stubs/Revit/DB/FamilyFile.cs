@@ -10,7 +10,7 @@
 //    "Connectors":[{"Origin":[x,y,z],"Direction":[x,y,z],"Shape":"Rectangular"|"Round","Width":0.5,"Height":0.3}]}
 // Optional extras read when present: a parameter's "Spec" ("Length", "Angle", "Number", "YesNo", "Text"; a Double
 // defaults to Length); a connector's "Width"/"Height"/"Radius" given as a parameter name instead of a number (the
-// connector then follows that parameter), likewise a component of a connector's "Origin"; "Box":{"Min":[x,y,z],"Max":[x,y,z]}
+// connector then follows that parameter), likewise a component of a connector's "Origin" (also "<name>*<factor>"); "Box":{"Min":[x,y,z],"Max":[x,y,z]}
 // for the instance's solid (otherwise the solid spans the connectors); "Faces":[{"Origin":[x,y,z],"XVector":[..],"YVector":[..],
 // "SizeU":u,"SizeV":v}] for small marker faces inside the family (normal X x Y), given as one more solid of the geometry.
 // Instance parameters take their value from the symbol when the symbol names them.

@@ -143,10 +143,14 @@ namespace Autodesk.Revit.DB
         private static Func<double> Size(FamilyInstance fi, double fixedValue, string param)
         {
             if (param == null) return () => fixedValue;
+            // "<parameter>*<factor>": the parameter's value times the factor (e.g. "A custom*-0.5")
+            int star = param.LastIndexOf('*');
+            double factor = star > 0 ? double.Parse(param.Substring(star + 1), System.Globalization.CultureInfo.InvariantCulture) : 1;
+            string name = star > 0 ? param.Substring(0, star) : param;
             return () =>
             {
-                Parameter p = fi.FindValue(param);
-                return p != null && p.StorageType == StorageType.Double ? p.AsDouble() : fixedValue;
+                Parameter p = fi.FindValue(name);
+                return p != null && p.StorageType == StorageType.Double ? p.AsDouble() * factor : fixedValue;
             };
         }
     }

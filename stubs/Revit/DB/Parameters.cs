@@ -265,6 +265,7 @@ namespace Autodesk.Revit.DB
             switch (bic)
             {
                 case BuiltInCategory.OST_DuctCurves: return "Ducts";
+                case BuiltInCategory.OST_TitleBlocks: return "Title Blocks";
                 case BuiltInCategory.OST_DuctFitting: return "Duct Fittings";
                 case BuiltInCategory.OST_DuctAccessory: return "Duct Accessories";
                 case BuiltInCategory.OST_DuctTerminal: return "Air Terminals";

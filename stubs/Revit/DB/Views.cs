@@ -221,7 +221,14 @@ namespace Autodesk.Revit.DB
             s.sheetNumber = "A" + n;
             s.AddComputed("Sheet Number", BuiltInParameter.SHEET_NUMBER, StorageType.String, () => s.sheetNumber, v => s.sheetNumber = (string)v);
             s.AddComputed("Sheet Name", BuiltInParameter.SHEET_NAME, StorageType.String, () => s.name, v => s.name = (string)v);
+            s.AddParam("Designed By", BuiltInParameter.SHEET_DESIGNED_BY, StorageType.String, "Designer");
+            s.AddParam("Checked By", BuiltInParameter.SHEET_CHECKED_BY, StorageType.String, "Checker");
+            s.AddParam("Approved By", BuiltInParameter.SHEET_APPROVED_BY, StorageType.String, "Approver");
+            s.AddParam("Drawn By", BuiltInParameter.SHEET_DRAWN_BY, StorageType.String, "Author");
             document.AddElement(s);
+            // the title block of the given type, drawn on the sheet
+            if (document.GetElement(titleBlockTypeId) is FamilySymbol titleBlock)
+                FamilyFile.Place(document, titleBlock, Transform.Identity, null, null).ownerViewId = s.Id;
             return s;
         }
         public ISet<ElementId> GetAllPlacedViews()

@@ -103,6 +103,12 @@ namespace Autodesk.Revit.UI
             {
                 try { e.handler.Execute(UIApplication.Current); }
                 catch (Exception ex) { Console.Out.WriteLine("[Revit] External event handler " + SafeName(e.handler) + " failed: " + ex); }
+                // as Revit when the handler returns: a transaction it left open is rolled back
+                foreach (Document d in UIApplication.Current?.Application.documents.Where(d => d.activeTx != null).ToList() ?? new List<Document>())
+                {
+                    d.activeTx.RollBack();
+                    Console.Out.WriteLine("[Revit] A transaction was opened but not closed by " + SafeName(e.handler) + "; its changes are discarded.");
+                }
             }
             return now.Count;
         }
