@@ -105,7 +105,7 @@ namespace VelverenServer
         {
             var l = listener;
             listener = null;
-            try { l?.Stop(); l?.Close(); } catch { }
+            try { l?.Abort(); } catch { }
         }
 
         void Loop()

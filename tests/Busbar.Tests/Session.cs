@@ -28,6 +28,8 @@ namespace Busbar.Tests
 
         public Session()
         {
+            // async void work the add-in starts (its logs) is awaited by the runner, so it must not wait for a message loop
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             WorkDir = workDir = Path.Combine(Path.GetTempPath(), "busbar-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(WorkDir);
             Environment.SetEnvironmentVariable("VELVEREN_SERVER_STATE", Path.Combine(WorkDir, "server-state"));
@@ -82,7 +84,7 @@ namespace Busbar.Tests
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox") && f.Visible).ToList())
                 {
                     var buttons = box.Controls.OfType<Button>().ToList();
                     (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == answer) ?? buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK"))?.PerformClick();
