@@ -139,7 +139,7 @@ namespace Busbar_2025.UserForms
                     
                     c.BackColor = colors.Back;
                 }
-                else if (c is TreeView || c is ListBox || c is TextBoxBase || c is ComboBox || c is CheckedListBox)
+                else if (c is TreeView || c is ListBox || c is TextBoxBase || c is System.Windows.Forms.ComboBox || c is CheckedListBox)
                 {
                     c.BackColor = colors.Back;
                     c.ForeColor = colors.Fore;

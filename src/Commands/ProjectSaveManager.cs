@@ -6,9 +6,9 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Application = global::System.Windows.Application;
-using MessageBox = global::System.Windows.MessageBox;
+using MessageBox = global::System.Windows.Forms.MessageBox;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class ProjectSaveManager
     {

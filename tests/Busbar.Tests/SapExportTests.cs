@@ -108,6 +108,7 @@ namespace Busbar.Tests
         {
             ProductsButton("E-LINE KX");
             Document doc = session.UIApplication.Application.NewProjectDocument(UnitSystem.Metric);
+            App.doc = doc; // the document the commands set before downloading (DownladFile skips families App.doc holds)
             Helper.DownladFile(Feeder);
             // where the program unzipped it: ZipFile.ExtractToDirectory joins its Windows-named folder and the entry with Path.Combine
             string rfa = Path.Combine("C:\\Users\\" + App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + App.revitversion

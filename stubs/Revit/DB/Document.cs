@@ -310,10 +310,11 @@ namespace Autodesk.Revit.DB
         public TransactionStatus Start(string name) { this.name = name; return Start(); }
         public TransactionStatus Start()
         {
-            if (status != TransactionStatus.Uninitialized) throw new Exceptions.InvalidOperationException("The transaction has already been started.");
+            if (status == TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has already been started.");
             if (string.IsNullOrEmpty(name)) throw new Exceptions.ArgumentException("The transaction's name cannot be empty.");
             if (doc.activeTx != null) throw new Exceptions.InvalidOperationException("Starting a new transaction is not permitted. It could be because another transaction already started and has not been completed yet, or the document is in a state in which it cannot start a new transaction (e.g. during failure handling or a read-only mode, which could be either permanent or temporary).");
             if (doc.closed) throw new Exceptions.InvalidOperationException("The document is closed.");
+            undo.Clear(); added.Clear(); modified.Clear(); deleted.Clear(); // an ended transaction may be started again
             doc.activeTx = this;
             status = TransactionStatus.Started;
             return status;

@@ -690,7 +690,7 @@ namespace Busbar_2025.Commands
                 {
                     WebClient wb = new WebClient();
 
-                    wb.DownloadFile(filepath, zipPath + $"{filename}.zip");
+                    wb.DownloadFile(Helper.ServerUrl(filepath), zipPath + $"{filename}.zip");
                     wb.Dispose();
 
                     ZipFile.ExtractToDirectory(zipPath + $"{filename}.zip", zipPath);

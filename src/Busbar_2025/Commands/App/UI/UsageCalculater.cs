@@ -53,7 +53,7 @@ namespace Busbar_2025.Commands.App.UI
                 {
                     var httpClient = new HttpClient();
                     var content = new StringContent(postData, Encoding.UTF8, "application/x-www-form-urlencoded");
-                    var response = await httpClient.PostAsync("https://plugins.example/plugin_logs/api/plugin_post_log.php", content);
+                    var response = await httpClient.PostAsync(Helper.ServerUrl("https://plugins.example/plugin_logs/api/plugin_post_log.php"), content);
                     string responseBody = await response.Content.ReadAsStringAsync();
                     httpClient.Dispose();
                 }
@@ -95,7 +95,7 @@ namespace Busbar_2025.Commands.App.UI
 
                 var httpClient = new HttpClient();
                 var content = new StringContent(postData, Encoding.UTF8, "application/x-www-form-urlencoded");
-                var response = await httpClient.PostAsync("https://plugins.example/plugin_logs/api/plugin_post_log.php", content);
+                var response = await httpClient.PostAsync(Helper.ServerUrl("https://plugins.example/plugin_logs/api/plugin_post_log.php"), content);
                 string responseBody = await response.Content.ReadAsStringAsync();
                 httpClient.Dispose();
             }
