@@ -1,4 +1,4 @@
-using MaterialSkin.Controls;
+using Busbar_2025.MaterialSkinFiles.Controls;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,7 +6,7 @@ using System.Diagnostics.Eventing.Reader;
 using System.Reflection;
 using System.Windows.Forms;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class QuantityManager
     {
@@ -333,7 +333,7 @@ namespace Busbar_2019_2020_2021.Commands
 
         private void SentRequest()
         {
-            string url = "key=YOUR_API_KEY&email=" + App.Client_Name + "&columnContents=" + ColumnContent + "&rowContents=" + RowContent + "&plugIn=" + PlugInName + "|" + GetAssemblyVersion() +"&forOffer=" + forOffer.ToString() + "&supportColumnContent="+SupportColumnContent+"&supportRowContents="+SupportRowContent;
+            string url = "key=YOUR_API_KEY&email=" + Busbar_2025.App.Client_Name + "&columnContents=" + ColumnContent + "&rowContents=" + RowContent + "&plugIn=" + PlugInName + "|" + GetAssemblyVersion() +"&forOffer=" + forOffer.ToString() + "&supportColumnContent="+SupportColumnContent+"&supportRowContents="+SupportRowContent;
             string result = Helper.Sorgu(Host, url);
 
             if (forOffer)

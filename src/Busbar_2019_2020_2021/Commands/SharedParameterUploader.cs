@@ -4,10 +4,10 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using System.Windows;
+using System.Windows.Forms;
 using Newtonsoft.Json;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class SharedParameterUploader
     {

@@ -6,9 +6,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using System.Windows;
+using System.Windows.Forms;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     /// <summary>
     /// "product_id" + "parameters[]" JSON'unu oluşturup PHP script'e gönderir.

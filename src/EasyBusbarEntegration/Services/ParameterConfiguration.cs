@@ -1,10 +1,9 @@
 #nullable disable
 using Autodesk.Revit.DB;
-using Busbar_2019_2020_2021.Commands;
-using Busbar_2019_2020_2021.Commands.Entities;
+using Busbar_2025.Commands;
 using System;
 
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
+namespace Busbar_2025.EasyBusbarEntegration.Services
 {
     /// <summary>
     /// Parameter configuration and setting for Revit elements

@@ -1,4 +1,4 @@
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration
+namespace Busbar_2025.EasyBusbarEntegration
 {
     public static class ParameterNames
     {

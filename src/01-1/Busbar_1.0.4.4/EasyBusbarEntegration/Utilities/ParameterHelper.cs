@@ -1,9 +1,9 @@
 using System;
-using System.Windows;
+using System.Windows.Forms;
 using Autodesk.Revit.DB;
-using Busbar_2019_2020_2021.EasyBusbarEntegration.Exceptions;
+using Busbar_2025.EasyBusbarEntegration.Exceptions;
 
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Utilities
+namespace Busbar_2025.EasyBusbarEntegration.Utilities
 {
     public static class ParameterHelper
     {
