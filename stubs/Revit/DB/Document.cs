@@ -161,6 +161,15 @@ namespace Autodesk.Revit.DB
         public Family LoadFamily(Document familyDocument) => LoadFamily(familyDocument, null);
         public Family LoadFamily(Document familyDocument, IFamilyLoadOptions familyLoadOptions)
         {
+            if (IsFamilyDocument && familyDocument != null && !familyDocument.IsFamilyDocument)
+            {   // Revit's form: called on the family document, loading it into the target document (in a transaction of its own)
+                Document target = familyDocument;
+                if (target.activeTx != null) throw new Exceptions.InvalidOperationException("The target document has an open transaction.");
+                var tx = new Transaction(target, "Load Family"); tx.Start();
+                Family loaded = target.LoadFamily(this.AsClosedCopy(), familyLoadOptions);
+                tx.Commit();
+                return loaded;
+            }
             if (familyDocument == null || !familyDocument.IsFamilyDocument) throw new Exceptions.ArgumentException("The document is not a family document.");
             if (familyDocument.activeTx != null) throw new Exceptions.InvalidOperationException("The family document has an open transaction.");
             RequireTransaction();
@@ -180,6 +189,7 @@ namespace Autodesk.Revit.DB
             return FamilyFile.LoadInto(this, def, familyLoadOptions, out _, name, out symbol);
         }
 
+        private Document AsClosedCopy() => new Document(app, true) { familyDef = familyDef };
         public Document EditFamily(Family loadedFamily)
         {
             if (activeTx != null) throw new Exceptions.InvalidOperationException("EditFamily is not permitted while a transaction is open.");

@@ -155,6 +155,7 @@ namespace Autodesk.Revit.DB
                 case BuiltInParameter.FAMILY_LEVEL_PARAM: return "Level";
                 case BuiltInParameter.SCHEDULE_LEVEL_PARAM: return "Reference Level";
                 case BuiltInParameter.RBS_START_LEVEL_PARAM: return "Reference Level";
+                case BuiltInParameter.STAIRS_ATTR_BASE_LEVEL_PARAM: return "Reference Level"; // read as a duct's level (CommonParameters.RefLevel)
                 case BuiltInParameter.RBS_CALCULATED_SIZE: return "Size";
                 case BuiltInParameter.GENERIC_WIDTH: return "Width";
                 case BuiltInParameter.GENERIC_HEIGHT: return "Height";

@@ -1,0 +1,50 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Busbar_2025.Commands;
+using Busbar_2025.Commands.App.UI;
+using Busbar_2025.UserForms;
+using Xunit;
+
+namespace Busbar.Tests
+{
+    /// <summary>Line operations on a drawn line: split, rotate, switch neutral, voltage drop, join, swap (jobs D3-D7, D11).</summary>
+    [Collection("session")]
+    public class LineOperationTests
+    {
+        private readonly Session session;
+        public LineOperationTests(Session session) { this.session = session; }
+
+        private Document Doc => session.UIApplication.ActiveUIDocument.Document;
+
+        private Duct[] Ducts(string line) => new FilteredElementCollector(Doc).OfClass(typeof(Duct)).Cast<Duct>().Where(d => d.LookupParameter("Line Name")?.AsString() == line).ToArray();
+
+        private FamilyInstance[] Instances(string lineId) => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.LookupParameter("LineId")?.AsString() == lineId).ToArray();
+
+        /// <summary>Runs a line command on the picked element, answering its console questions (the rest of the input).</summary>
+        private string Run(Autodesk.Revit.UI.IExternalCommand command, string clicked, string input)
+        {
+            InterfaceItems.ClickedButtonsName = clicked;
+            string output = "";
+            try { Session.DismissingMessageBoxes(() => output = session.Run(command, input)); }
+            finally { Split.SplitUsingNow = false; DuctUpdater.Register(); InstanceUpdater.Register(); }
+            return output;
+        }
+
+        [Fact]
+        public void Split_turns_the_drawn_ducts_into_standard_feeders_of_at_most_the_groups_max_length()
+        {
+            LineTests.DrawLine(session, "S1", "0 100 0\n20 100 0\n20 110 0\n\n");
+            Duct[] ducts = Ducts("S1");
+            string lineId = ducts[0].LookupParameter("LineId").AsString();
+            string output = Run(new Split(), "Split", ducts[0].Id.Value + "\n\n");
+            Assert.True(Ducts("S1").Length == 0, output);
+            // 19 ft and 9 ft runs (elbow between), max 3000 mm: a full feeder and a custom one, then one custom feeder
+            var feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
+            Assert.Equal(new[] { 0, 1, 1 }, feeders.Select(f => f.LookupParameter("Special edition A").AsInteger()));
+            Assert.Equal(19 - 3000 / 304.8, feeders[1].LookupParameter("A custom").AsDouble(), 6);
+            Assert.Equal(9, feeders[2].LookupParameter("A custom").AsDouble(), 6);
+            Assert.Equal(2, Instances(lineId).Count(f => f.Symbol.FamilyName.EndsWith("End Closer")));
+        }
+    }
+}
