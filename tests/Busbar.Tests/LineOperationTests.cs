@@ -46,5 +46,33 @@ namespace Busbar.Tests
             Assert.Equal(9, feeders[2].LookupParameter("A custom").AsDouble(), 6);
             Assert.Equal(2, Instances(lineId).Count(f => f.Symbol.FamilyName.EndsWith("End Closer")));
         }
+
+        [Fact]
+        public void RotateLine_swaps_width_and_height_along_the_line()
+        {
+            LineTests.DrawLine(session, "R1", "0 130 0\n20 130 0\n20 140 0\n\n");
+            Duct[] ducts = Ducts("R1");
+            FamilyInstance elbow = Instances(ducts[0].LookupParameter("LineId").AsString()).Single();
+            double w = ducts[1].Width, h = ducts[1].Height, ew = elbow.LookupParameter("D_Width").AsDouble(), eh = elbow.LookupParameter("D_Height").AsDouble();
+            string output = Run(new RotateLine(), "Rotate\r\nLine", ducts[0].Id.Value + "\n");
+            Assert.True(h == ducts[1].Width && w == ducts[1].Height, output);
+            Assert.Equal(new[] { eh, ew }, new[] { elbow.LookupParameter("D_Width").AsDouble(), elbow.LookupParameter("D_Height").AsDouble() });
+        }
+
+        [Fact]
+        public void VoltageDrop_writes_the_dropped_voltage_on_the_first_module_and_refuses_another_pick()
+        {
+            LineTests.DrawLine(session, "V1", "0 170 0\n20 170 0\n20 180 0\n\n");
+            Duct duct = Ducts("V1")[0];
+            string lineId = duct.LookupParameter("LineId").AsString();
+            Run(new Split(), "Split", duct.Id.Value + "\n\n");
+            FamilyInstance first = Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder"));
+            FamilyInstance closer = Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("End Closer"));
+            string output = Run(new VoltageDrop(), "Voltage\r\nDrop", closer.Id.Value + "\n");
+            Assert.Contains("You must select the first element!", output);
+            output = Run(new VoltageDrop(), "Voltage\r\nDrop", first.Id.Value + "\n");
+            Assert.True(first.LookupParameter("Comments").AsString().StartsWith("Voltage Dropped Value For 400 V :"), output);
+            Assert.InRange(double.Parse(first.LookupParameter("Comments").AsString().Split(':')[1], System.Globalization.CultureInfo.InvariantCulture), 399, 400);
+        }
     }
 }
