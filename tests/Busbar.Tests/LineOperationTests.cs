@@ -74,5 +74,22 @@ namespace Busbar.Tests
             Assert.True(first.LookupParameter("Comments").AsString().StartsWith("Voltage Dropped Value For 400 V :"), output);
             Assert.InRange(double.Parse(first.LookupParameter("Comments").AsString().Split(':')[1], System.Globalization.CultureInfo.InvariantCulture), 399, 400);
         }
+        [Fact]
+        public void SwitchNeutral_flips_the_neutral_and_current_direction_from_an_open_end_and_refuses_a_middle_module()
+        {
+            LineTests.DrawLine(session, "N1", "0 190 0\n20 190 0\n20 200 0\n\n");
+            Duct duct = Ducts("N1")[0];
+            string lineId = duct.LookupParameter("LineId").AsString();
+            Run(new Split(), "Split", duct.Id.Value + "\n\n");
+            FamilyInstance[] feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
+            using (var t = new Transaction(Doc, "Delete the last end closer")) { t.Start(); Doc.Delete(Instances(lineId).Last(f => f.Symbol.FamilyName.EndsWith("End Closer")).Id); t.Commit(); }
+            FamilyInstance end = feeders[2], middle = feeders[1];
+            string output = Run(new SwitchNeutral(), "Neutral", end.Id.Value + "\n");
+            Assert.True(1 == end.LookupParameter("Neutral inside").AsInteger(), output);
+            output = Run(new SwitchNeutral(), "Switch\r\nDirection", end.Id.Value + "\n" + middle.Id.Value + "\n");
+            Assert.Contains("The selected element is located in the middle of the line", output);
+            output = Run(new SwitchNeutral(), "Switch\r\nDirection", end.Id.Value + "\n" + end.Id.Value + "\n");
+            Assert.True(1 == end.LookupParameter("Electric current direction").AsInteger(), output);
+        }
     }
 }
