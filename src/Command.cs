@@ -607,8 +607,8 @@ namespace Busbar_2025.Commands
                             }
                         }
 
-                        if (width > 0) newDuct.get_Parameter(CommonParameters.WidthId).Set(width);
-                        if (height > 0) newDuct.get_Parameter(CommonParameters.HeightId).Set(height);
+                        if (width > 0) newDuct.LookupParameter(CommonParameters.Width).Set(width);
+                        if (height > 0) newDuct.LookupParameter(CommonParameters.Height).Set(height);
 
                         if (LineProps.IsGoingUp(startPoint, endPoint))
                         {

@@ -91,5 +91,21 @@ namespace Busbar.Tests
             output = Run(new SwitchNeutral(), "Switch\r\nDirection", end.Id.Value + "\n" + end.Id.Value + "\n");
             Assert.True(1 == end.LookupParameter("Electric current direction").AsInteger(), output);
         }
+
+        [Fact]
+        public void Join_turns_each_run_of_split_modules_back_into_one_duct()
+        {
+            LineTests.DrawLine(session, "J1", "0 210 0\n20 210 0\n20 220 0\n\n");
+            Duct duct = Ducts("J1")[0];
+            string lineId = duct.LookupParameter("LineId").AsString();
+            Run(new Split(), "Split", duct.Id.Value + "\n\n");
+            FamilyInstance[] feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
+            string output = Run(new Join(), "Join", feeders[1].Id.Value + "\n");
+            Assert.True(!feeders[1].IsValidObject && !feeders[2].IsValidObject, output);
+            Assert.DoesNotContain(Instances(lineId), f => f.Symbol.FamilyName.EndsWith("End Closer"));
+            Curve[] runs = Ducts("J1").Select(d => ((LocationCurve)d.Location).Curve).ToArray();
+            Assert.Equal(2, runs.Length);
+            Assert.True(runs[0].GetEndPoint(1).IsAlmostEqualTo(new XYZ(19, 210, 0)) && runs[1].GetEndPoint(1).IsAlmostEqualTo(new XYZ(20, 220, 0)), output);
+        }
     }
 }
