@@ -107,5 +107,21 @@ namespace Busbar.Tests
             Assert.Equal(2, runs.Length);
             Assert.True(runs[0].GetEndPoint(1).IsAlmostEqualTo(new XYZ(19, 210, 0)) && runs[1].GetEndPoint(1).IsAlmostEqualTo(new XYZ(20, 220, 0)), output);
         }
+
+        [Fact]
+        public void BusbarSwitchButton_swaps_two_modules_of_one_run_and_refuses_modules_of_two_runs()
+        {
+            LineTests.DrawLine(session, "W1", "0 230 0\n21.5 230 0\n21.5 240 0\n\n");
+            Duct duct = Ducts("W1")[0];
+            string lineId = duct.LookupParameter("LineId").AsString();
+            Run(new Split(), "Split", duct.Id.Value + "\n\n");
+            FamilyInstance[] feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
+            XYZ At(FamilyInstance f) => ((LocationPoint)f.Location).Point;
+            XYZ p1 = At(feeders[1]), p2 = At(feeders[2]);
+            string output = Run(new BusbarSwitchButton(), "Switch", feeders[1].Id.Value + "\n" + feeders[3].Id.Value + "\n");
+            Assert.Contains("Elements are not inside a same root!", output);
+            output = Run(new BusbarSwitchButton(), "Switch", feeders[1].Id.Value + "\n" + feeders[2].Id.Value + "\n");
+            Assert.True(At(feeders[1]).IsAlmostEqualTo(p2) && At(feeders[2]).IsAlmostEqualTo(p1), output);
+        }
     }
 }
