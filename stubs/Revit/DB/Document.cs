@@ -158,15 +158,22 @@ namespace Autodesk.Revit.DB
             if (def == null) return false;
             return FamilyFile.LoadInto(this, def, familyLoadOptions, out family, null, out _);
         }
-        public Family LoadFamily(Document familyDocument) => LoadFamily(familyDocument, null);
-        public Family LoadFamily(Document familyDocument, IFamilyLoadOptions familyLoadOptions)
+        // Revit's meaning: called on a family document, loads this family into the target document (in its own transaction).
+        public Family LoadFamily(Document targetDocument) => LoadFamily(targetDocument, null);
+        public Family LoadFamily(Document targetDocument, IFamilyLoadOptions familyLoadOptions)
         {
-            if (familyDocument == null || !familyDocument.IsFamilyDocument) throw new Exceptions.ArgumentException("The document is not a family document.");
-            if (familyDocument.activeTx != null) throw new Exceptions.InvalidOperationException("The family document has an open transaction.");
-            RequireTransaction();
-            FamilyDef def = familyDocument.familyDef.Clone();
-            FamilyFile.LoadInto(this, def, familyLoadOptions ?? new OverwriteAll(), out Family f, null, out _);
-            return f ?? AllElements.OfType<Family>().FirstOrDefault(x => x.Name == def.Name);
+            if (!IsFamilyDocument) throw new Exceptions.InvalidOperationException("This document is not a family document.");
+            if (targetDocument == null) throw new Exceptions.ArgumentNullException("targetDocument");
+            if (activeTx != null || targetDocument.activeTx != null) throw new Exceptions.InvalidOperationException("A document has an open transaction.");
+            FamilyDef def = familyDef.Clone();
+            Family f;
+            using (var t = new Transaction(targetDocument, "Load Family"))
+            {
+                t.Start();
+                FamilyFile.LoadInto(targetDocument, def, familyLoadOptions ?? new OverwriteAll(), out f, null, out _);
+                t.Commit();
+            }
+            return f ?? targetDocument.AllElements.OfType<Family>().FirstOrDefault(x => x.Name == def.Name);
         }
         public bool LoadFamilySymbol(string filename, string name) => LoadFamilySymbol(filename, name, null, out _);
         public bool LoadFamilySymbol(string filename, string name, out FamilySymbol symbol) => LoadFamilySymbol(filename, name, null, out symbol);

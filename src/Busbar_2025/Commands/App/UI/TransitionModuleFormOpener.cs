@@ -11,6 +11,8 @@ using System;
 using Document = Autodesk.Revit.DB.Document;
 
 
+namespace Busbar_2025.Commands.App.UI;
+
 [Transaction(TransactionMode.Manual)]
 [Regeneration(RegenerationOption.Manual)]
 internal class TransitionModuleFormOpener : IExternalCommand

@@ -1,0 +1,89 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using System.Windows.Forms;
+using Busbar_2025.Commands.App.UI;
+using Busbar_2025.MaterialSkinFiles.Controls;
+using Busbar_2025.UserForms;
+using Xunit;
+
+namespace Busbar.Tests
+{
+    /// <summary>Jobs E1-E6: equipment placed by the program at points the user gives (the stand-in asks them on the console).</summary>
+    [Collection("session")]
+    public class InsertTests : LineDocumentTests
+    {
+        public InsertTests(Session session) : base(session) { }
+
+        private FamilyInstance Placed(string family)
+            => new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.FamilyName == family);
+
+        private static string At(FamilyInstance i) { XYZ p = ((LocationPoint)i.Location).Point; return $"({p.X:0.##}, {p.Y:0.##}, {p.Z:0.##})"; }
+
+        [Fact]
+        public void InsertFamily_places_the_family_the_server_names_for_the_clicked_button()
+        {
+            InterfaceItems.ClickedButtonsName = "End Closer"; // the ribbon's click handler stores the clicked text
+            try
+            {
+                session.Run(new InsertFamily());
+                Session.Pump(() => ExternalEvent.PendingCount > 0);
+                Session.Console(() => ExternalEvent.RunPending(), "1 2 0\n\n");
+            }
+            finally { InterfaceItems.ClickedButtonsName = ""; }
+            FamilyInstance end = Placed("631_VELVEREN_KX_S_End Closer");
+            Assert.Equal("(1, 2, 0)", At(end));
+            Assert.Equal("E-LINE KX", end.LookupParameter("G_ProductGroup").AsString()); // the selected group's family
+        }
+
+        [Fact]
+        public void TransformerOpener_and_PanelOpener_place_the_transformer_and_the_panel()
+        {
+            session.Run(new TransformerOpener(), "3 0 0\n\n");
+            session.Run(new PanelOpener(), "6 0 0\n\n");
+            Assert.Equal("(3, 0, 0)", At(Placed("Transformer")));
+            Assert.Equal("(6, 0, 0)", At(Placed("ElectricalPanel")));
+            // the program moves the families into the duct-fitting category (DuctFittingController)
+            Assert.Equal(BuiltInCategory.OST_DuctFitting, Placed("Transformer").Symbol.Family.FamilyCategory.BuiltInCategory);
+        }
+    
+        [Fact]
+        public void ShowGenericForm_inserts_the_product_chosen_in_the_insert_form()
+        {
+            session.Run(new ShowGenericForm());
+            Session.Pump(() => ExternalEvent.PendingCount > 0);
+            ExternalEvent.RunPending(); // empty_form's handler opens the insert form with the group's products
+            ElementInsertForm form = Session.Open<ElementInsertForm>();
+            ListBox products = form.Controls.OfType<ListBox>().Single();
+            products.SelectedIndex = products.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("KX_Fire Barrier"));
+            form.Insert();
+            Session.Console(() => ExternalEvent.RunPending(), "4 5 0\n\n");
+            Assert.Equal("(4, 5, 0)", At(Placed("631_VELVEREN_KX_Fire Barrier")));
+        }
+
+        [Fact]
+        public void TransitionModuleFormOpener_places_the_module_with_the_chosen_input_and_output()
+        {
+            InterfaceItems.ClickedButtonsName = "Transition Module"; // the ribbon's click handler stores the clicked text
+            try
+            {
+                session.Run(new TransitionModuleFormOpener());
+                TransitionModuleForm form = Session.Open<TransitionModuleForm>();
+                foreach (string combo in new[] { "inputProductGroupCombBox", "materialCombo", "amperRateCombo", "busbarCodeCombo", "conductorCombo",
+                                                 "outProductGroupCmbBox", "materialCombo2", "amperRateCombo2", "busbarCodeCombo2", "conductorCombo2" })
+                {
+                    var box = Session.Field<System.Windows.Forms.ComboBox>(form, combo);
+                    if (box.SelectedIndex < 0 && box.Items.Count > 0) box.SelectedIndex = 0;
+                }
+                Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+                Session.Console(() => ExternalEvent.RunPending(), "7 0 0\n\n");
+            }
+            finally { InterfaceItems.ClickedButtonsName = ""; }
+            FamilyInstance module = Placed("631_VELVEREN_CCR_KX_Transition Module");
+            Assert.Equal("(7, 0, 0)", At(module));
+            // KX 400 A code 1 in, CCR 400 A code 1 out (the first rows of the transition tables)
+            Assert.Equal(new[] { "400", "1", "400", "1" }, new[] { "EL_NominalCurrent", "EL_NominalCurrentCode", "NominalCurrent_Output", "NominalCurrentCode_Output" }
+                .Select(n => module.LookupParameter(n).AsValueString()));
+        }
+    }
+}
