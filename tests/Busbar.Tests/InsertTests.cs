@@ -85,5 +85,22 @@ namespace Busbar.Tests
             Assert.Equal(new[] { "400", "1", "400", "1" }, new[] { "EL_NominalCurrent", "EL_NominalCurrentCode", "NominalCurrent_Output", "NominalCurrentCode_Output" }
                 .Select(n => module.LookupParameter(n).AsValueString()));
         }
+    
+        [Fact]
+        public void Tob_opener_places_the_tap_off_box_chosen_in_the_tree()
+        {
+            session.Run(new tob_opener());
+            Tob_Form form = Session.Open<Tob_Form>();
+            Session.Field<MaterialRadioButton>(form, "velverenRadioButton1").PerformClick(); // "create a box"
+            System.Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
+            all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+            TreeNode box = all(Session.Field<TreeView>(form, "treeView1").Nodes).First(n => n.Tag != null); // group > using area > box
+            typeof(Tob_Form).GetMethod("treeView1_NodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(form, new object[] { null, new TreeNodeMouseClickEventArgs(box, MouseButtons.Left, 1, 0, 0) });
+            Session.Field<MaterialButton>(form, "velverenButton2").PerformClick();
+            Session.Console(() => ExternalEvent.RunPending(), "9 1 0\n\n");
+            FamilyInstance placed = Placed("631_VELVEREN_KX_TOB_FS_63A"); // the first box of the selected group's tree
+            Assert.Equal("(9, 1, 0)", At(placed));
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace Busbar_2025.UserForms
         {
             var uiDocument = ap.ActiveUIDocument;
             var doc = ap.ActiveUIDocument.Document;
-            var busbarDICT = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\EAE Busbar\" + Helper.GetSelectedProductName() + @"\Families";
+            var busbarDICT = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\VELVEREN Busbar\" + Helper.GetSelectedProductName() + @"\Families";
             switch (ProcesCase)
             {
                 case 1: // Tob Creator
