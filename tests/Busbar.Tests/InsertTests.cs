@@ -102,5 +102,29 @@ namespace Busbar.Tests
             FamilyInstance placed = Placed("631_VELVEREN_KX_TOB_FS_63A"); // the first box of the selected group's tree
             Assert.Equal("(9, 1, 0)", At(placed));
         }
+    
+        [Fact]
+        public void Reducer_places_a_reducer_with_the_picked_line_and_the_chosen_output()
+        {
+            LineTests.DrawLine(session, "R1", "0 0 0\n20 0 0\n\n", 1250);
+            Document active = session.UIApplication.ActiveUIDocument.Document;
+            Autodesk.Revit.DB.Mechanical.Duct duct = new FilteredElementCollector(active).OfClass(typeof(Autodesk.Revit.DB.Mechanical.Duct))
+                .Cast<Autodesk.Revit.DB.Mechanical.Duct>().Single(d => d.LookupParameter("Line Name")?.AsString() == "R1");
+            InterfaceItems.ClickedButtonsName = "Reducer"; // the ribbon's click handler stores the clicked text
+            try
+            {
+                session.Run(new Reducer(), duct.Id + "\n");
+                ReducerInsertForm form = Session.Open<ReducerInsertForm>();
+                // the two ratings below the line's 1250 A are offered, the first (1000 A, code 4) is chosen
+                Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+                Session.Console(() => ExternalEvent.RunPending(), "5 0 0\n\n");
+                UIApplication.RaiseIdling(); // Revit idle after the placement: "Finish Line"
+            }
+            finally { InterfaceItems.ClickedButtonsName = ""; }
+            FamilyInstance reducer = new FilteredElementCollector(active).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.FamilyName == "631_VELVEREN_KX_Transition");
+            Assert.Equal("(5, 0, 0)", At(reducer));
+            Assert.Equal(new[] { "R1", duct.LookupParameter("LineId").AsString(), "1000", "4" }, new[] { "Line Name", "LineId", "NominalCurrent_Output", "NominalCurrentCode_Output" }
+                .Select(n => reducer.LookupParameter(n).AsValueString()));
+        }
     }
 }

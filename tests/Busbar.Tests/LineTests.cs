@@ -20,7 +20,7 @@ namespace Busbar.Tests
         public LineTests(Session session) { this.session = session; }
 
         /// <summary>Build (as the "Build" button), confirm the form's configuration, Continue, and draw the given route.</summary>
-        internal static string DrawLine(Session session, string lineName, string route)
+        internal static string DrawLine(Session session, string lineName, string route, int? amper = null)
         {
             session.LogIn();
             session.EnsureRibbon();
@@ -29,6 +29,8 @@ namespace Busbar.Tests
             string output = session.Run(new Build());
             var form = Session.Open<BusbarCombinationForm>();
             Session.Field<TextBox>(form, "textBox2").Text = lineName;
+            var amperRate = Session.Field<Busbar_2025.MaterialSkinFiles.Controls.MaterialComboBox>(form, "amperRateCombo");
+            if (amper != null) amperRate.SelectedIndex = amperRate.Items.IndexOf(amper.Value);
             Session.Field<Button>(form, "velverenButton1").PerformClick();
             ExternalEvent.RunPending();
             InterfaceItems.ClickedButtonsName = "Continue";

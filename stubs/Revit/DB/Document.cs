@@ -164,7 +164,7 @@ namespace Autodesk.Revit.DB
         {
             if (!IsFamilyDocument) throw new Exceptions.InvalidOperationException("This document is not a family document.");
             if (targetDocument == null) throw new Exceptions.ArgumentNullException("targetDocument");
-            if (activeTx != null || targetDocument.activeTx != null) throw new Exceptions.InvalidOperationException("A document has an open transaction.");
+            if (targetDocument.activeTx != null) throw new Exceptions.InvalidOperationException("The target document has an open transaction.");
             FamilyDef def = familyDef.Clone();
             Family f;
             using (var t = new Transaction(targetDocument, "Load Family"))

@@ -214,6 +214,8 @@ namespace Autodesk.Revit.DB
         internal MEPCurve() { }
 
         public override Location Location => new LocationCurve(this);
+        // as in Revit, a duct's or pipe's name is its type's name
+        public override string Name { get => (doc?.GetElement(typeId) as ElementType)?.Name ?? base.Name; set => base.Name = value; }
         public ConnectorManager ConnectorManager => new ConnectorManager(this, () => connectors);
         public MEPSystem MEPSystem => null;
         public Level ReferenceLevel
