@@ -37,6 +37,7 @@ namespace VelverenServer
                     : Reply.Json(new JObject { ["ANMA_AKIMI"] = m.Value<int>("ANMA_AKIMI"), ["AKIM_TANIMI"] = m.Value<int>("AKIM_TANIMI") });
             }
             if (p == "/api/products/width-height" || p == "/api/product/width-height") return WidthHeight(server, body);
+            if (p == "/api/products/search") return Search(server, body);
             return Reply.Json(new JObject { ["message"] = "Not found." }, 404);
         }
 
@@ -81,6 +82,31 @@ namespace VelverenServer
 
         static JObject Missing(string number) =>
             new JObject { ["QuotationNumber"] = number, ["Status"] = "NOT_FOUND", ["StatusDescription"] = "Quotation not found", ["Messages"] = new JArray(), ["HasError"] = true };
+
+        // the module's product (data/sap_products.json); its flange width (FLANS_ENI) is the busbar's width for the asked current and conductor
+        static Reply Search(Server server, JObject b)
+        {
+            var row = server.Table("sap_products")["Products"]?.OfType<JObject>().FirstOrDefault(x => (string)x["ModulKodu"] == ((string)b["ModulKodu"] ?? "").Trim());
+            if (row == null) return Reply.Json(new JObject { ["message"] = "Product not found." }, 404);
+            string amp = ((string)b["AkimTanimi"] ?? "").Replace("A", "").Trim(), material = ((string)b["IletkenCinsi"] ?? "").StartsWith("Al") ? "Aluminium" : "Copper";
+            var specs = server.Table("busbar_plugin_specifications")["Busbar_PlugIn_Specifications"]?.OfType<JObject>().Where(s => (string)s["amper"] == amp && (string)s["material"] == material).ToList()
+                        ?? new System.Collections.Generic.List<JObject>();
+            var spec = specs.FirstOrDefault(s => (string)s["product_group_name"] == (string)row["ANA_URUN_GRUBU"]) ?? specs.FirstOrDefault();
+            var rows = ((JArray)row["Characteristics"]).OfType<JObject>().ToList();
+            if (spec != null)
+            {
+                string width = ((string)spec["width"]).Split('-')[0].Trim();
+                rows.Insert(0, new JObject { ["ATNAM"] = "FLANS_ENI", ["ATWRT"] = width, ["MIN_D"] = width, ["MAX_D"] = width });
+            }
+            int productId = row.Value<int>("MATNR") % 100000, id = productId * 100;
+            var characteristics = new JArray(rows.Select(c => { int cid = ++id; return new JObject
+            {
+                ["CharacteristicID"] = cid, ["ProductID"] = productId, ["ATNAM"] = c["ATNAM"], ["ATINN"] = cid.ToString(), ["ATWRT"] = c["ATWRT"], ["ATWTB"] = c["ATWRT"],
+                ["ATFLV"] = c["ATWRT"], ["ATFOR"] = "NUM", ["KISIT_VAR"] = "X", ["ZLOJ"] = "", ["NO_INPUT"] = "", ["KARAK_GRUP"] = "",
+                ["Constraints"] = new JArray(new JObject { ["ConstraintID"] = cid, ["CharacteristicID"] = cid, ["KOL_SIRASI"] = "1", ["MIN_D"] = c["MIN_D"], ["MAX_D"] = c["MAX_D"] }),
+            }; }));
+            return Reply.Json(new JObject { ["ProductID"] = productId, ["MATNR"] = row["MATNR"], ["SPART"] = row["SPART"], ["ANA_URUN_GRUBU"] = row["ANA_URUN_GRUBU"], ["ALT_URUN_GRUBU"] = row["ALT_URUN_GRUBU"], ["Characteristics"] = characteristics });
+        }
 
         // width from the specifications (amper + material [+ group]), height from the heights by conductor count.
         static Reply WidthHeight(Server server, JObject b)

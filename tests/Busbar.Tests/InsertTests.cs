@@ -126,5 +126,29 @@ namespace Busbar.Tests
             Assert.Equal(new[] { "R1", duct.LookupParameter("LineId").AsString(), "1000", "4" }, new[] { "Line Name", "LineId", "NominalCurrent_Output", "NominalCurrentCode_Output" }
                 .Select(n => reducer.LookupParameter(n).AsValueString()));
         }
+    
+        [Fact]
+        public void A_panel_connection_unit_is_designed_from_its_SAP_product_and_placed()
+        {
+            LineTests.DrawLine(session, "P1", "0 20 0\n20 20 0\n\n", 1250); // the configuration the SAP product is asked for
+            session.Run(new ShowGenericForm());
+            Session.Pump(() => ExternalEvent.PendingCount > 0);
+            ExternalEvent.RunPending();
+            ElementInsertForm insert = Session.Open<ElementInsertForm>();
+            ListBox products = insert.Controls.OfType<ListBox>().Single();
+            products.SelectedIndex = products.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("KX_Panel Connection Unit"));
+            insert.Insert();
+            ElementEditForm_ForPanelCons form = Session.Open<ElementEditForm_ForPanelCons>();
+            var boxes = Session.Field<System.Collections.Generic.Dictionary<string, System.Windows.Forms.TextBox>>(form, "parameterTextBoxes");
+            Session.Pump(() => boxes.ContainsKey("LegBetween") && boxes["LegBetween"].Text == "400"); // the SAP product's defaults
+            Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+            Session.Console(() => ExternalEvent.RunPending(), "2 8 0\n\n");
+            FamilyInstance unit = Placed("631_VELVEREN_KX_Panel Connection Unit");
+            Assert.Equal("(2, 8, 0)", At(unit));
+            // the flange as wide as the 1250 A KX busbar (182 mm), the rest the product's defaults
+            Assert.Equal(new[] { "182", "300", "400", "350" }, new[] { "Flange Width", "Flange Height", "Leg Between", "Leg Length" }
+                .Select(n => unit.LookupParameter(n).AsValueString()));
+            Assert.Equal(1, unit.LookupParameter("Special Edition Flange Width").AsInteger());
+        }
     }
 }
