@@ -2,6 +2,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
+using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
 using Busbar_2025.MaterialSkinFiles.Controls;
 using Busbar_2025.UserForms;
@@ -17,6 +18,13 @@ namespace Busbar.Tests
 
         private FamilyInstance Placed(string family)
             => new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.FamilyName == family);
+
+        // The updater gives every added instance what the panel and transformer designs left in these statics: clear them.
+        private static void Designing(System.Action design)
+        {
+            try { PanelConnectionsParameters.ResetParameters(); TrafoConnectionsParameters.ResetParameters(); design(); }
+            finally { PanelConnectionsParameters.ResetParameters(); TrafoConnectionsParameters.ResetParameters(); }
+        }
 
         private static string At(FamilyInstance i) { XYZ p = ((LocationPoint)i.Location).Point; return $"({p.X:0.##}, {p.Y:0.##}, {p.Z:0.##})"; }
 
@@ -46,7 +54,7 @@ namespace Busbar.Tests
             // the program moves the families into the duct-fitting category (DuctFittingController)
             Assert.Equal(BuiltInCategory.OST_DuctFitting, Placed("Transformer").Symbol.Family.FamilyCategory.BuiltInCategory);
         }
-    
+
         [Fact]
         public void ShowGenericForm_inserts_the_product_chosen_in_the_insert_form()
         {
@@ -85,7 +93,7 @@ namespace Busbar.Tests
             Assert.Equal(new[] { "400", "1", "400", "1" }, new[] { "EL_NominalCurrent", "EL_NominalCurrentCode", "NominalCurrent_Output", "NominalCurrentCode_Output" }
                 .Select(n => module.LookupParameter(n).AsValueString()));
         }
-    
+
         [Fact]
         public void Tob_opener_places_the_tap_off_box_chosen_in_the_tree()
         {
@@ -102,7 +110,7 @@ namespace Busbar.Tests
             FamilyInstance placed = Placed("631_VELVEREN_KX_TOB_FS_63A"); // the first box of the selected group's tree
             Assert.Equal("(9, 1, 0)", At(placed));
         }
-    
+
         [Fact]
         public void Reducer_places_a_reducer_with_the_picked_line_and_the_chosen_output()
         {
@@ -126,7 +134,7 @@ namespace Busbar.Tests
             Assert.Equal(new[] { "R1", duct.LookupParameter("LineId").AsString(), "1000", "4" }, new[] { "Line Name", "LineId", "NominalCurrent_Output", "NominalCurrentCode_Output" }
                 .Select(n => reducer.LookupParameter(n).AsValueString()));
         }
-    
+
         [Fact]
         public void A_panel_connection_unit_is_designed_from_its_SAP_product_and_placed()
         {
@@ -134,21 +142,48 @@ namespace Busbar.Tests
             session.Run(new ShowGenericForm());
             Session.Pump(() => ExternalEvent.PendingCount > 0);
             ExternalEvent.RunPending();
-            ElementInsertForm insert = Session.Open<ElementInsertForm>();
-            ListBox products = insert.Controls.OfType<ListBox>().Single();
-            products.SelectedIndex = products.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("KX_Panel Connection Unit"));
-            insert.Insert();
-            ElementEditForm_ForPanelCons form = Session.Open<ElementEditForm_ForPanelCons>();
-            var boxes = Session.Field<System.Collections.Generic.Dictionary<string, System.Windows.Forms.TextBox>>(form, "parameterTextBoxes");
-            Session.Pump(() => boxes.ContainsKey("LegBetween") && boxes["LegBetween"].Text == "400"); // the SAP product's defaults
-            Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
-            Session.Console(() => ExternalEvent.RunPending(), "2 8 0\n\n");
+            Designing(() =>
+            {
+                ElementInsertForm insert = Session.Open<ElementInsertForm>();
+                ListBox products = insert.Controls.OfType<ListBox>().Single();
+                products.SelectedIndex = products.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("KX_Panel Connection Unit"));
+                insert.Insert();
+                ElementEditForm_ForPanelCons form = Session.Open<ElementEditForm_ForPanelCons>();
+                var boxes = Session.Field<System.Collections.Generic.Dictionary<string, System.Windows.Forms.TextBox>>(form, "parameterTextBoxes");
+                Session.Pump(() => boxes.ContainsKey("LegBetween") && boxes["LegBetween"].Text == "400"); // the SAP product's defaults
+                Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+                Session.Console(() => ExternalEvent.RunPending(), "2 8 0\n\n");
+            });
             FamilyInstance unit = Placed("631_VELVEREN_KX_Panel Connection Unit");
             Assert.Equal("(2, 8, 0)", At(unit));
             // the flange as wide as the 1250 A KX busbar (182 mm), the rest the product's defaults
             Assert.Equal(new[] { "182", "300", "400", "350" }, new[] { "Flange Width", "Flange Height", "Leg Between", "Leg Length" }
                 .Select(n => unit.LookupParameter(n).AsValueString()));
             Assert.Equal(1, unit.LookupParameter("Special Edition Flange Width").AsInteger());
+        }
+
+        [Fact]
+        public void A_transformer_connection_unit_is_designed_from_its_SAP_product_and_placed()
+        {
+            session.Run(new ShowGenericForm());
+            Session.Pump(() => ExternalEvent.PendingCount > 0);
+            ExternalEvent.RunPending();
+            Designing(() =>
+            {
+                ElementInsertForm insert = Session.Open<ElementInsertForm>();
+                ListBox products = insert.Controls.OfType<ListBox>().Single();
+                products.SelectedIndex = products.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("KX_Transformer Connection Unit"));
+                insert.Insert();
+                ElementEditForm_ForTrafoCons form = Session.Open<ElementEditForm_ForTrafoCons>();
+                var boxes = Session.Field<System.Collections.Generic.Dictionary<string, System.Windows.Forms.TextBox>>(form, "parameterTextBoxes");
+                Session.Pump(() => boxes.ContainsKey("LegLength") && boxes["LegLength"].Text == "380"); // the SAP product's defaults
+                Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+                Session.Console(() => ExternalEvent.RunPending(), "3 9 0\n\n");
+            });
+            FamilyInstance unit = Placed("631_VELVEREN_KX_Transformer Connection Unit");
+            Assert.Equal("(3, 9, 0)", At(unit));
+            Assert.Equal(new[] { "250", "300", "380", "1" }, new[] { "Start custom", "Finish custom", "Leg Length", "Start Special Edition" }
+                .Select(n => unit.LookupParameter(n).AsValueString()));
         }
     }
 }
