@@ -161,6 +161,10 @@ namespace Autodesk.Revit.DB
         public Family LoadFamily(Document familyDocument) => LoadFamily(familyDocument, null);
         public Family LoadFamily(Document familyDocument, IFamilyLoadOptions familyLoadOptions)
         {
+            if (IsFamilyDocument && familyDocument != null && !familyDocument.IsFamilyDocument)
+            {   // called on a family document: loads it into the given project, in a transaction of its own (as Revit does)
+                using (var t = new Transaction(familyDocument, "Load Family")) { t.Start(); Family loaded = familyDocument.LoadFamily(this, familyLoadOptions); t.Commit(); return loaded; }
+            }
             if (familyDocument == null || !familyDocument.IsFamilyDocument) throw new Exceptions.ArgumentException("The document is not a family document.");
             if (familyDocument.activeTx != null) throw new Exceptions.InvalidOperationException("The family document has an open transaction.");
             RequireTransaction();

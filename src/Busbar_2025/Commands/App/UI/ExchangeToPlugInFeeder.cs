@@ -376,7 +376,7 @@ namespace Busbar_2025.Commands.App.UI
                 if (!File.Exists($"{downloadPath}" + filename + ".zip") && !Helper.IsFamilyExist(Busbar_2025.App.doc, filename))
                 {
                     System.Net.WebClient client = new System.Net.WebClient();
-                    client.DownloadFile(head_url, $"{downloadPath}" + filename + ".zip");
+                    client.DownloadFile(Busbar_2025.Commands.Helper.ServerUrl(head_url), $"{downloadPath}" + filename + ".zip");
                     client.Dispose();
                     System.IO.Compression.ZipFile.ExtractToDirectory($"{downloadPath}" + filename + ".zip", $"{downloadPath}");
                 }
