@@ -429,6 +429,8 @@ namespace Autodesk.Revit.DB.Mechanical
     public class Duct : MEPCurve
     {
         internal Duct() { bic = BuiltInCategory.OST_DuctCurves; }
+        /// <summary>As in Revit, a duct's name is its type's name.</summary>
+        public override string Name { get => DuctType?.Name ?? base.Name; set => base.Name = value; }
         public DuctType DuctType
         {
             get => doc?.GetElement(typeId) as DuctType;

@@ -11,9 +11,9 @@ using Autodesk.Revit.ApplicationServices;
 
 using Newtonsoft.Json;
 
-using Busbar_2019_2020_2021.Commands.App.UI;
+using Busbar_2025.Commands;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands.App.UI
 {
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]// Attribute needed for the command

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class BusbarMirrorPropClass
     {

@@ -4,19 +4,19 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
-using Busbar_2019_2020_2021.Commands.App.UI;
-using Busbar_2019_2020_2021.UserForms;
+using Busbar_2025.Commands.App.UI;
+using Busbar_2025.UserForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
+using MessageBox = System.Windows.Forms.MessageBox;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using Element = Autodesk.Revit.DB.Element;
 using Line = Autodesk.Revit.DB.Line;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using Guid = System.Guid;
 
-namespace Busbar_2019_2020_2021.Commands
+namespace Busbar_2025.Commands
 {
     public class BusbarMirrorManager
     {
@@ -536,7 +536,7 @@ namespace Busbar_2019_2020_2021.Commands
                     }
                     catch (Exception ex)
                     {
-                        System.Windows.MessageBox.Show("Axis selection error: " + ex.Message);
+                        System.Windows.Forms.MessageBox.Show("Axis selection error: " + ex.Message);
                         needToStop = true;
                         try { _uidoc.ActiveView.HideActiveWorkPlane(); } catch { }
                     }
