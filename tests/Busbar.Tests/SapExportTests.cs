@@ -106,7 +106,7 @@ namespace Busbar.Tests
         // The ribbon's "Products" split button (which CreateI would build) names the product group the download folder is for.
         Document NewDocument(out FamilySymbol symbol)
         {
-            ProductsButton("E-LINE KX");
+            session.EnsureRibbon(); // its "Products" button names the download folder (E-LINE KX first)
             Document doc = session.UIApplication.Application.NewProjectDocument(UnitSystem.Metric);
             App.doc = doc; // as every command does before it downloads
             Session.Console(() => Helper.DownladFile(Feeder));
@@ -120,17 +120,6 @@ namespace Busbar.Tests
                 t.Commit();
             }
             return doc;
-        }
-
-        static void ProductsButton(string product)
-        {
-            List<RibbonPanel> panels;
-            try { panels = App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name); }
-            catch (Autodesk.Revit.Exceptions.ArgumentException) { App.uiapp2.CreateRibbonTab(PlugIn_Info.Tab_Name); panels = new List<RibbonPanel>(); }
-            RibbonPanel panel = panels.FirstOrDefault(p => p.Name == PlugIn_Info.Panel_Name) ?? App.uiapp2.CreateRibbonPanel(PlugIn_Info.Tab_Name, PlugIn_Info.Panel_Name);
-            if (panel.GetItems().Any(i => i.ItemText == "Products")) return;
-            var products = (SplitButton)panel.AddItem(new SplitButtonData("Products", "Products"));
-            products.AddPushButton(new PushButtonData(product, product, typeof(App).Assembly.Location, "Busbar_2025.Commands.App.UI." + product));
         }
 
         // The modules of one line placed as the split places them (STDFeederGenerator): one instance per piece along X,

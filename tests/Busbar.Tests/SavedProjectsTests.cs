@@ -46,7 +46,7 @@ namespace Busbar.Tests
         [Fact]
         public void Save_new_lines_stores_the_lines_of_the_model_in_the_active_project()
         {
-            List<FamilyInstance> line = DrawLine(NewActiveDocument(), "line-1", "L1");
+            List<FamilyInstance> line = DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
             string project = NewActiveProject("Save");
             ProjectSaverForm form = OpenForm();
             TreeView newLines = Session.Field<TreeView>(form, "activeProjectBusbarTree_newLines");
@@ -70,10 +70,10 @@ namespace Busbar.Tests
         [Fact]
         public void Load_line_rebuilds_it_in_a_new_document_placed_turned_sized_and_connected()
         {
-            List<FamilyInstance> line = DrawLine(NewActiveDocument(), "line-1", "L1");
+            List<FamilyInstance> line = DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
             NewActiveProject("Load");
             SaveLines();
-            Document doc = NewActiveDocument();
+            Document doc = BusbarLine.NewActiveDocument(session);
             ProjectSaverForm form = OpenForm();
             TreeView saved = Session.Field<TreeView>(form, "activeProjectBusbarTree_savedLines");
             saved.SelectedNode = saved.Nodes[0].Nodes[0];
@@ -100,7 +100,7 @@ namespace Busbar.Tests
         [Fact]
         public void Delete_line_removes_it_from_the_project()
         {
-            DrawLine(NewActiveDocument(), "line-1", "L1");
+            DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
             string project = NewActiveProject("DeleteLine");
             SaveLines();
             ProjectSaverForm form = OpenForm();
@@ -117,7 +117,7 @@ namespace Busbar.Tests
         [Fact]
         public void Delete_project_removes_it_with_its_lines_but_never_the_active_project()
         {
-            NewActiveDocument();
+            BusbarLine.NewActiveDocument(session);
             string other = NewActiveProject("Other");
             DrawLine(session.UIApplication.ActiveUIDocument.Document, "line-1", "L1");
             SaveLines();
@@ -145,14 +145,14 @@ namespace Busbar.Tests
         [Fact]
         public void Lines_sharing_a_name_are_saved_apart_and_Insert_project_rebuilds_them_all()
         {
-            DrawLine(NewActiveDocument(), "line-1", "L1");
+            DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
             DrawLine(session.UIApplication.ActiveUIDocument.Document, "line-2", "L1", -10);
             string project = NewActiveProject("Insert");
             SaveLines();
             List<string> names = ServerLines(project).Select(l => (string)l["line_name"]).ToList();
             Assert.Equal("L1", names[0]);
             Assert.StartsWith("L1 - ", names[1]);
-            Document doc = NewActiveDocument();
+            Document doc = BusbarLine.NewActiveDocument(session);
             ProjectSaverForm form = OpenForm();
             TreeView saved = Session.Field<TreeView>(form, "activeProjectBusbarTree_savedLines");
             saved.SelectedNode = saved.Nodes[0];
@@ -215,13 +215,6 @@ namespace Busbar.Tests
                 }
             }
             finally { InstanceUpdater.Register(); }
-        }
-
-        Document NewActiveDocument()
-        {
-            Document doc = session.UIApplication.Application.NewProjectDocument(UnitSystem.Metric);
-            session.UIApplication.ActiveUIDocument = new UIDocument(doc);
-            return doc;
         }
 
         // A project made in the user projects form (add_new_project.php), then chosen there as the active project.
