@@ -1,9 +1,9 @@
 using Autodesk.Revit.DB;
-using Busbar_2019_2020_2021.Commands;
+using Busbar_2025.Commands;
 using System.Collections.Generic;
-using System.Windows;
+using System.Windows.Forms;
 
-namespace Busbar_2019_2020_2021.EasyBusbarEntegration
+namespace Busbar_2025.EasyBusbarEntegration
 {
     public class HierarchyBuilder
     {
@@ -26,7 +26,7 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration
             _visitedElements.Add(parentElement.Id);
 
             // Fetch connectors of the current element
-            var connectors = parentElement.GetConnectors();
+            var connectors = Helper.GetConnectors(parentElement);
             if (connectors.Size == 3)
             {
                 // Get the Ref parameter value directly
