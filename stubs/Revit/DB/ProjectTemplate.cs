@@ -2,6 +2,7 @@
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
 
 namespace Autodesk.Revit.DB
 {
@@ -75,6 +76,13 @@ namespace Autodesk.Revit.DB
             var flex = new FlexDuctType { name = "Flex - Rectangular", familyName = "Flex Duct Rectangular", shape = ConnectorProfileType.Rectangular };
             flex.AddTypeNameParams();
             d.AddElement(flex, initial: true);
+
+            var otherPipe = new PipingSystemType { name = "Other", familyName = "Piping System", classification = MEPSystemClassification.OtherPipe, Abbreviation = "OTHER" };
+            otherPipe.AddTypeNameParams();
+            d.AddElement(otherPipe, initial: true);
+            var pipeType = new PipeType { name = "Standard", familyName = "Pipe Types" };
+            pipeType.AddTypeNameParams();
+            d.AddElement(pipeType, initial: true);
 
             var mat = new Material { name = "Default" };
             d.AddElement(mat, initial: true);
