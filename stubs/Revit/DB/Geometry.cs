@@ -55,7 +55,7 @@ namespace Autodesk.Revit.DB
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
             double len = endpoint1.DistanceTo(endpoint2);
-            if (len < 1.0 / 256.0 / 12.0 * 0.5)
+            if (len < 1.0 / 384.0) // Application.ShortCurveTolerance, as Revit
                 throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance (as identified by Application.ShortCurveTolerance).");
             return new Line(endpoint1, endpoint2 - endpoint1, len);
         }

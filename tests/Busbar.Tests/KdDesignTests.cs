@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Busbar_2025.Commands;
+using Busbar_2025.Commands.App.UI;
+using Busbar_2025.UserForms;
+using Xunit;
+using TextBox = System.Windows.Forms.TextBox;
+
+namespace Busbar.Tests
+{
+    /// <summary>The E-LINE KD line design that Continue starts for a KD group (job D2, ElineKdDesigner).</summary>
+    [Collection("session")]
+    public class KdDesignTests
+    {
+        private readonly Session session;
+        public KdDesignTests(Session session) { this.session = session; }
+
+        /// <summary>Console answers worked out when asked: the user picks texts the designer has just drawn.</summary>
+        private class Answers : TextReader
+        {
+            private readonly Queue<Func<string>> answers;
+            public Answers(params Func<string>[] answers) { this.answers = new Queue<Func<string>>(answers); }
+            public override string ReadLine() => answers.Count > 0 ? answers.Dequeue()() : null;
+        }
+
+        [Fact]
+        public void Continue_designs_a_KD_line_from_a_point_with_straights_and_an_end_closer()
+        {
+            session.LogIn();
+            session.EnsureRibbon();
+            var doc = session.UIApplication.ActiveUIDocument.Document;
+            // the "Products" split button's "E-LINE KD" item, clicked: Revit makes it current, the click handler stores its text
+            var products = (SplitButton)Busbar_2025.App.uiapp2.GetRibbonPanels(PlugIn_Info.Tab_Name)[0].GetItems().First(i => i.ItemText == "Products");
+            string before = Busbar_2025.App.selectedproduct, output = "";
+            try
+            {
+                products.CurrentButton = products.GetItems().First(b => b.ItemText == "E-LINE KD");
+                InterfaceItems.ClickedButtonsName = "E-LINE KD";
+                session.Run(new BusbarSelection());
+                Session.Pump(() => ExternalEvent.PendingCount > 0);
+                ExternalEvent.RunPending();
+                ActiveProject.Set("1", "4711", "Test Project", "Ankara", "Türkiye", "", "");
+                InterfaceItems.ClickedButtonsName = "Build";
+                session.Run(new Build());
+                var form = Session.Open<BusbarCombinationForm>();
+                Session.Field<TextBox>(form, "textBox2").Text = "KD1";
+                Session.Field<Button>(form, "velverenButton1").PerformClick();
+                ExternalEvent.RunPending();
+                InterfaceItems.ClickedButtonsName = "Continue";
+                // start from a point, direction toward -X, pick the "STD" text twice, then Esc twice
+                string Std() => new FilteredElementCollector(doc).OfClass(typeof(TextNote)).Cast<TextNote>().Last(t => t.Text == "STD").Id.Value.ToString();
+                var answers = new Answers(() => "1", () => "0 200 0", () => "-10 200 0", Std, Std, () => "", () => "");
+                string message = "";
+                Session.DismissingMessageBoxes(() => output = Session.Console(() =>
+                {
+                    Console.SetIn(answers); // Session.Console puts the runner's input back after
+                    new Continue().Execute(new ExternalCommandData(session.UIApplication), ref message, new ElementSet());
+                }));
+            }
+            finally { products.CurrentButton = products.GetItems()[0]; Busbar_2025.App.selectedproduct = ProductStandarts.Main_Group = before; }
+
+            var line = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                .Where(f => f.LookupParameter("Line Name")?.AsString() == "KD1").ToList();
+            Assert.True(new[] { "631_VELVEREN_KD_Panel Connection Unit", "1 631_VELVEREN_KD_STD_X_Feeder", "1 631_VELVEREN_KD_STD_X_Feeder", "631_VELVEREN_KD_S_End Closer" }
+                .SequenceEqual(line.Select(f => f.Symbol.FamilyName)), output);
+            Assert.Single(line.Select(f => f.LookupParameter("LineId").AsString()).Distinct());
+            Assert.All(line, f => Assert.All(f.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected)));
+            Assert.All(line.Skip(1).Take(2), f => Assert.Equal(3000 / 304.8, f.LookupParameter("A custom").AsDouble(), 6));
+            Assert.Equal(-20.015, line[3].GetTransform().Origin.X, 3); // 0.33 ft feed unit + 2 x 3000 mm toward the direction point
+            Assert.Equal(new[] { "1", "2", "2", "3" }, line.Select(f => f.LookupParameter("Position").AsString()));
+            Assert.Equal(1, line[2].LookupParameter("End Closer").AsInteger());
+        }
+    }
+}
