@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
-using Busbar_2025.UserForms;
 using Xunit;
-using TextBox = System.Windows.Forms.TextBox;
 
 namespace Busbar.Tests
 {
@@ -44,13 +41,7 @@ namespace Busbar.Tests
                 session.Run(new BusbarSelection());
                 Session.Pump(() => ExternalEvent.PendingCount > 0);
                 ExternalEvent.RunPending();
-                ActiveProject.Set("1", "4711", "Test Project", "Ankara", "Türkiye", "", "");
-                InterfaceItems.ClickedButtonsName = "Build";
-                session.Run(new Build());
-                var form = Session.Open<BusbarCombinationForm>();
-                Session.Field<TextBox>(form, "textBox2").Text = "KD1";
-                Session.Field<Button>(form, "velverenButton1").PerformClick();
-                ExternalEvent.RunPending();
+                LineTests.BuildLine(session, "KD1");
                 InterfaceItems.ClickedButtonsName = "Continue";
                 // start from a point, direction toward -X, pick the "STD" text twice, then Esc twice
                 string Std() => new FilteredElementCollector(doc).OfClass(typeof(TextNote)).Cast<TextNote>().Last(t => t.Text == "STD").Id.Value.ToString();

@@ -22,6 +22,16 @@ namespace Busbar.Tests
         /// <summary>Build (as the "Build" button), confirm the form's configuration, Continue, and draw the given route.</summary>
         internal static string DrawLine(Session session, string lineName, string route, int? amper = null)
         {
+            string output = BuildLine(session, lineName, amper);
+            InterfaceItems.ClickedButtonsName = "Continue";
+            output += session.Run(new Continue());
+            output += Session.Console(() => UIApplication.RunPostedCommands(), route);
+            return output;
+        }
+
+        /// <summary>Build (as the "Build" button) and confirm the form's configuration for a new line.</summary>
+        internal static string BuildLine(Session session, string lineName, int? amper = null)
+        {
             session.LogIn();
             session.EnsureRibbon();
             ActiveProject.Set("1", "4711", "Test Project", "Ankara", "Türkiye", "", "");
@@ -33,9 +43,6 @@ namespace Busbar.Tests
             if (amper != null) amperRate.SelectedIndex = amperRate.Items.IndexOf(amper.Value);
             Session.Field<Button>(form, "velverenButton1").PerformClick();
             ExternalEvent.RunPending();
-            InterfaceItems.ClickedButtonsName = "Continue";
-            output += session.Run(new Continue());
-            output += Session.Console(() => UIApplication.RunPostedCommands(), route);
             return output;
         }
 
