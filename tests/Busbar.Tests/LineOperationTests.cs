@@ -45,6 +45,9 @@ namespace Busbar.Tests
             Assert.Equal(19 - 3000 / 304.8, feeders[1].LookupParameter("A custom").AsDouble(), 6);
             Assert.Equal(9, feeders[2].LookupParameter("A custom").AsDouble(), 6);
             Assert.Equal(2, Instances(lineId).Count(f => f.Symbol.FamilyName.EndsWith("End Closer")));
+            // connected end to end, and a full feeder is the group's max_length long (its connectors at its ends)
+            Assert.All(Instances(lineId).SelectMany(f => f.MEPModel.ConnectorManager.Connectors.Cast<Connector>()), c => Assert.True(c.IsConnected));
+            Assert.Equal(3000 / 304.8, feeders[0].LookupParameter("Length").AsDouble(), 6);
         }
 
         [Fact]
@@ -67,7 +70,8 @@ namespace Busbar.Tests
             string lineId = duct.LookupParameter("LineId").AsString();
             Run(new Split(), "Split", duct.Id.Value + "\n\n");
             FamilyInstance first = Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder"));
-            FamilyInstance closer = Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("End Closer"));
+            using (var t = new Transaction(Doc, "Delete the first end closer")) { t.Start(); Doc.Delete(Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("End Closer")).Id); t.Commit(); }
+            FamilyInstance closer = Instances(lineId).Single(f => f.Symbol.FamilyName.EndsWith("End Closer"));
             string output = Run(new VoltageDrop(), "Voltage\r\nDrop", closer.Id.Value + "\n");
             Assert.Contains("You must select the first element!", output);
             output = Run(new VoltageDrop(), "Voltage\r\nDrop", first.Id.Value + "\n");
@@ -101,11 +105,12 @@ namespace Busbar.Tests
             Run(new Split(), "Split", duct.Id.Value + "\n\n");
             FamilyInstance[] feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
             string output = Run(new Join(), "Join", feeders[1].Id.Value + "\n");
-            Assert.True(!feeders[1].IsValidObject && !feeders[2].IsValidObject, output);
+            Assert.True(feeders.All(f => !f.IsValidObject), output);
             Assert.DoesNotContain(Instances(lineId), f => f.Symbol.FamilyName.EndsWith("End Closer"));
             Curve[] runs = Ducts("J1").Select(d => ((LocationCurve)d.Location).Curve).ToArray();
             Assert.Equal(2, runs.Length);
-            Assert.True(runs[0].GetEndPoint(1).IsAlmostEqualTo(new XYZ(19, 210, 0)) && runs[1].GetEndPoint(1).IsAlmostEqualTo(new XYZ(20, 220, 0)), output);
+            Assert.True(runs[0].GetEndPoint(0).IsAlmostEqualTo(new XYZ(19, 210, 0)) && runs[0].GetEndPoint(1).IsAlmostEqualTo(new XYZ(0, 210, 0)), output);
+            Assert.True(runs[1].GetEndPoint(1).IsAlmostEqualTo(new XYZ(20, 220, 0)), output);
         }
 
         [Fact]

@@ -12,7 +12,9 @@
 // defaults to Length); a connector's "Width"/"Height"/"Radius" given as a parameter name instead of a number (the
 // connector then follows that parameter), likewise a component of a connector's "Origin" (also "<name>*<factor>"); "Box":{"Min":[x,y,z],"Max":[x,y,z]}
 // for the instance's solid (otherwise the solid spans the connectors); "Faces":[{"Origin":[x,y,z],"XVector":[..],"YVector":[..],
-// "SizeU":u,"SizeV":v}] for small marker faces inside the family (normal X x Y), given as one more solid of the geometry.
+// "SizeU":u,"SizeV":v}] for small marker faces inside the family (normal X x Y), given as one more solid of the geometry;
+// a parameter's "Formula" ("if(<term>, <term>, <term>)" or one term; a term is a number or a parameter's name), which makes it
+// computed and read-only, as a formula does in a Revit family (e.g. a feeder's "Length": "if(Special edition A, A custom, 9.84...)").
 // Instance parameters take their value from the symbol when the symbol names them.
 using System;
 using System.Collections.Generic;
@@ -31,6 +33,7 @@ namespace Autodesk.Revit.DB
         internal object Value;
         internal bool Instance;
         internal ForgeTypeId Spec;
+        internal string Formula;
         internal ParamDef Clone() => (ParamDef)MemberwiseClone();
     }
 
@@ -116,7 +119,7 @@ namespace Autodesk.Revit.DB
                 var pd = new ParamDef
                 {
                     Name = (string)jp["Name"], StorageType = st, Instance = (bool?)jp["Instance"] ?? false,
-                    Spec = SpecFor((string)jp["Spec"], st),
+                    Spec = SpecFor((string)jp["Spec"], st), Formula = (string)jp["Formula"],
                 };
                 pd.Value = Convert(jp["Value"], st);
                 d.Params.Add(pd);
@@ -280,6 +283,23 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
+        /// <summary>A family formula's value on the element (see the format above).</summary>
+        internal static object Evaluate(Element e, string formula)
+        {
+            string f = formula.Trim();
+            if (!f.StartsWith("if(", StringComparison.OrdinalIgnoreCase) || !f.EndsWith(")")) return Term(e, f);
+            string[] t = f.Substring(3, f.Length - 4).Split(',');
+            return Term(e, t[0]) != 0 ? Term(e, t[1]) : Term(e, t[2]);
+        }
+
+        private static double Term(Element e, string term)
+        {
+            term = term.Trim();
+            if (double.TryParse(term, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double v)) return v;
+            Parameter p = (e as FamilyInstance)?.FindValue(term) ?? e.LookupParameter(term);
+            return p == null ? 0 : p.StorageType == StorageType.Integer ? p.AsInteger() : p.AsDouble();
+        }
+
         private static void StoreValue(Parameter p, object v)
         {
             switch (p.StorageType)
@@ -306,7 +326,7 @@ namespace Autodesk.Revit.DB
             {
                 if (e.parameters.Any(p => p.Definition.Name == pd.Name && !(p.Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID))) continue;
                 object v = sd != null && sd.Values.TryGetValue(pd.Name, out object sv) ? sv : pd.Value;
-                var p = new Parameter(e, new InternalDefinition(pd.Name, BuiltInParameter.INVALID, pd.Spec), pd.StorageType, v is null ? null : v);
+                var p = new Parameter(e, new InternalDefinition(pd.Name, BuiltInParameter.INVALID, pd.Spec), pd.StorageType, v is null ? null : v) { formula = pd.Formula };
                 e.parameters.Add(p);
             }
         }

@@ -45,6 +45,7 @@ namespace Autodesk.Revit.DB
         internal bool readOnly;
         internal Func<object> getter;   // computed value
         internal Action<object> setter; // computed, settable value
+        internal string formula;        // a family formula (FamilyFile.Evaluate): computed from the owner's parameters
         internal long paramId;          // id of a non-built-in parameter
         internal Guid guid = Guid.Empty;
         internal bool userModifiable = true;
@@ -76,9 +77,9 @@ namespace Autodesk.Revit.DB
 
         public Definition Definition => definition;
         public StorageType StorageType => storageType;
-        public override bool IsReadOnly => readOnly || (getter != null && setter == null);
+        public override bool IsReadOnly => readOnly || formula != null || (getter != null && setter == null);
         public bool UserModifiable => userModifiable;
-        public bool HasValue => getter != null || hasValue;
+        public bool HasValue => getter != null || formula != null || hasValue;
         public bool IsShared => guid != Guid.Empty;
         public Guid GUID => guid != Guid.Empty ? guid : throw new Exceptions.InvalidOperationException("The parameter is not a shared parameter.");
         public Element Element => owner;
@@ -94,7 +95,7 @@ namespace Autodesk.Revit.DB
         }
         public ForgeTypeId GetUnitTypeId() => UnitTypeId.Millimeters;
 
-        internal object Raw => getter != null ? getter() : value;
+        internal object Raw => getter != null ? getter() : formula != null ? FamilyFile.Evaluate(owner, formula) : value;
 
         public double AsDouble()
         {
