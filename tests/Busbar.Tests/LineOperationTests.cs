@@ -22,7 +22,9 @@ namespace Busbar.Tests
         private FamilyInstance[] Instances(string lineId) => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.LookupParameter("LineId")?.AsString() == lineId).ToArray();
 
         /// <summary>Runs a line command on the picked element, answering its console questions (the rest of the input).</summary>
-        private string Run(Autodesk.Revit.UI.IExternalCommand command, string clicked, string input)
+        private string Run(Autodesk.Revit.UI.IExternalCommand command, string clicked, string input) => Run(session, command, clicked, input);
+
+        internal static string Run(Session session, Autodesk.Revit.UI.IExternalCommand command, string clicked, string input)
         {
             InterfaceItems.ClickedButtonsName = clicked;
             string output = "";

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Busbar_2025.Commands;
 using Busbar_2025.Commands.App.UI;
-using Busbar_2025.UserForms;
 using Xunit;
 
 namespace Busbar.Tests
@@ -35,9 +34,7 @@ namespace Busbar.Tests
             LineTests.DrawLine(session, "M2", "0 300 0\n20 300 0\n20 310 0\n\n");
             var uidoc = session.UIApplication.ActiveUIDocument;
             Duct duct = new FilteredElementCollector(uidoc.Document).OfClass(typeof(Duct)).Cast<Duct>().First(d => d.LookupParameter("Line Name")?.AsString() == "M2");
-            InterfaceItems.ClickedButtonsName = "Split";
-            try { Session.DismissingMessageBoxes(() => session.Run(new Split(), duct.Id.Value + "\n\n")); }
-            finally { Split.SplitUsingNow = false; DuctUpdater.Register(); InstanceUpdater.Register(); }
+            LineOperationTests.Run(session, new Split(), "Split", duct.Id.Value + "\n\n");
             FamilyInstance[] Line(string name) => new FilteredElementCollector(uidoc.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.LookupParameter("Line Name")?.AsString() == name).ToArray();
             FamilyInstance[] line = Line("M2");
             string output = "";
