@@ -24,10 +24,15 @@ namespace Busbar.Tests
         [Fact]
         public void A_sheet_shows_the_picked_line_in_three_views_and_a_schedule_of_its_modules()
         {
-            List<FamilyInstance> line = BusbarLine.Place(doc, "L1", 0, 3000, 1850);
-            BusbarLine.Place(doc, "L2", 10, 3000);
+            // a line as the program makes it: drawn and split (feeders, the elbow, end closers); another line only drawn
+            LineTests.DrawLine(session, "L1", "0 0 0\n20 0 0\n20 10 0\n\n");
+            LineTests.DrawLine(session, "L2", "0 30 0\n20 30 0\n20 40 0\n\n");
+            Autodesk.Revit.DB.Mechanical.Duct duct = All<Autodesk.Revit.DB.Mechanical.Duct>().First(d => d.LookupParameter("Line Name").AsString() == "L1");
+            string lineId = duct.LookupParameter("LineId").AsString();
+            LineOperationTests.Run(session, new Split(), "Split", duct.Id + "\n\n");
+            List<FamilyInstance> line = All<FamilyInstance>().Where(i => i.LookupParameter("LineId")?.AsString() == lineId).ToList();
 
-            session.Run(new CreateSheet(), line[1].Id + "\n");
+            session.Run(new CreateSheet(), line.First(i => i.Symbol.FamilyName.EndsWith("STD_X_Feeder")).Id + "\n");
 
             ViewSheet sheet = All<ViewSheet>().Single();
             Assert.Equal("L1's Sheet", sheet.Name);
@@ -42,9 +47,10 @@ namespace Busbar.Tests
             ViewSchedule schedule = (ViewSchedule)doc.GetElement(All<ScheduleSheetInstance>().Single(s => s.OwnerViewId == sheet.Id).ScheduleId);
             Assert.Equal(new[] { "Line Name", "LineId", "G_ProductGroup", "G_ProductName", "G_ProductCode", "EL_BusbarMaterial", "D_Width", "D_Height", "A custom" },
                 schedule.Definition.GetFieldOrder().Select(f => schedule.Definition.GetField(f).GetName()));
-            Assert.Equal("id-L1", schedule.Definition.GetFilters().Single().Value);
+            Assert.Equal(lineId, schedule.Definition.GetFilters().Single().Value);
             TableSectionData body = schedule.GetTableData().GetSectionData(SectionType.Body);
-            Assert.Equal(new[] { "L1", "L1" }, Enumerable.Range(1, body.NumberOfRows - 1).Select(r => body.GetCellText(r, 0)));
+            Assert.Equal(Enumerable.Repeat("L1", line.Count), Enumerable.Range(1, body.NumberOfRows - 1).Select(r => body.GetCellText(r, 0)));
+            Assert.Equal(6, line.Count); // 3 feeders, the elbow, 2 end closers
         }
 
         [Fact]
