@@ -38,9 +38,9 @@ namespace Busbar_2025.EasyBusbarEntegration.Utilities
 
                         break;
                     case StorageType.ElementId:
-                        if (value is int idValue)
+                        if (value is ElementId idValue)
                         {
-                            param.Set(new ElementId(idValue));
+                            param.Set(idValue);
                         }
 
                         break;
