@@ -51,8 +51,11 @@ namespace Busbar_2025.Commands
             SplitMethod();
             ParameterControl();
 
-            EndCloserManager endCloserManager = new EndCloserManager(document, uidoc, busbarLineInstances.FirstOrDefault());
-            endCloserManager.Create();
+            if (canProcessContinue)
+            {
+                EndCloserManager endCloserManager = new EndCloserManager(document, uidoc, busbarLineInstances.FirstOrDefault());
+                endCloserManager.Create();
+            }
 
             DirectionCorrectionProcess();
         }
@@ -323,6 +326,8 @@ namespace Busbar_2025.Commands
                         Language.Query("Information"),
                         Language.Query("This line has already splitted!\nPlease select not splitted line!"),
                         Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                    DuctUpdater.Register();
+                    InstanceUpdater.Register();
                 }
             }
         }
@@ -349,6 +354,8 @@ namespace Busbar_2025.Commands
                         Language.Query("Information"),
                         message,
                         Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                    DuctUpdater.Register();
+                    InstanceUpdater.Register();
                 }
                 else
                 {
