@@ -172,6 +172,7 @@ namespace Busbar_2025.Commands
         public static BusbarMaterialType StringToEnum(string input)
         {
             BusbarMaterialType busbarMaterialType = BusbarMaterialType.UnKnown;
+            if (input == null) { return busbarMaterialType; }
 
             if (input.Equals("0"))
             {
