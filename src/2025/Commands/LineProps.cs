@@ -324,7 +324,7 @@ namespace Busbar_2025.Commands
                 double d = (double)pay / (double)payda;
                 if (pay % payda == 0)
                 {
-                    return 1;
+                    return pay / payda;
                 }
                 return (int)Math.Round(d);
             }
@@ -536,17 +536,19 @@ namespace Busbar_2025.Commands
                 }
                 if (string.IsNullOrEmpty(EL_NominalCurrent))
                 {
-                    EL_NominalCurrent = (GetParmeterValue<double>(Busbar_2025.App.doc, element, "EL_NominalCurrent") * 3000) / VolumeConvert + "";
-                    if (!string.IsNullOrEmpty(EL_NominalCurrent))
+                    double nominalCurrent = GetParmeterValue<double>(Busbar_2025.App.doc, element, "EL_NominalCurrent");
+                    if (!nominalCurrent.Equals(0))
                     {
+                        EL_NominalCurrent = (nominalCurrent * 3000) / VolumeConvert + "";
                         CheckParCount++;
                     }
                 }
                 if (string.IsNullOrEmpty(EL_NominalCurrentCode))
                 {
-                    EL_NominalCurrentCode = GetParmeterValue<int>(Busbar_2025.App.doc, element, "EL_NominalCurrentCode").ToString();
-                    if (!string.IsNullOrEmpty(EL_NominalCurrentCode))
+                    int nominalCurrentCode = GetParmeterValue<int>(Busbar_2025.App.doc, element, "EL_NominalCurrentCode");
+                    if (!nominalCurrentCode.Equals(0))
                     {
+                        EL_NominalCurrentCode = nominalCurrentCode.ToString();
                         CheckParCount++;
                     }
                 }
@@ -608,19 +610,22 @@ namespace Busbar_2025.Commands
                     {
                         foreach (var param in element.GetParameters("Line Name"))
                         {
-                            if (param.AsString().Length > 0)
+                            if (!string.IsNullOrEmpty(param.AsString()))
                             {
                                 Line_Name = param.AsString();
                                 CheckParCount++;
                                 break;
                             }
+                        }
+                        if (Line_Name.Length.Equals(0))
+                        {
                             List<Element> Bus_Elements = ConnectedElements(element);
                             foreach (var item in Bus_Elements)
                             {
                                 bool ClickBreak = false;
                                 foreach (var item_param in item.GetParameters("Line Name"))
                                 {
-                                    if (item_param.AsString().Length > 0)
+                                    if (!string.IsNullOrEmpty(item_param.AsString()))
                                     {
                                         Line_Name = item_param.AsString();
                                         CheckParCount++;
@@ -1187,6 +1192,7 @@ namespace Busbar_2025.Commands
             foreach (GeometryObject geomObj in geomElement)
             {
                 GeometryInstance geomInst = geomObj as GeometryInstance;
+                if (geomInst == null) continue;
                 foreach (GeometryObject obj in geomInst.GetInstanceGeometry())
                 {
                     if (obj is Solid)
@@ -1303,6 +1309,7 @@ namespace Busbar_2025.Commands
             foreach (GeometryObject geomObj in geomElement)
             {
                 GeometryInstance geomInst = geomObj as GeometryInstance;
+                if (geomInst == null) continue;
                 foreach (GeometryObject obj in geomInst.GetInstanceGeometry())
                 {
                     if (obj is Solid)
@@ -1333,6 +1340,7 @@ namespace Busbar_2025.Commands
             foreach (GeometryObject geomObj in geomElement)
             {
                 GeometryInstance geomInst = geomObj as GeometryInstance;
+                if (geomInst == null) continue;
                 foreach (GeometryObject obj in geomInst.GetInstanceGeometry())
                 {
                     if (obj is Solid)
@@ -1609,6 +1617,7 @@ namespace Busbar_2025.Commands
                         break;
                     }
                 }
+                if (Fill_Connector == null || empty_connector == null) return null;
                 return (Autodesk.Revit.DB.Line.CreateBound(Fill_Connector.Origin, empty_connector.Origin)).Direction;
             }
             return null;
