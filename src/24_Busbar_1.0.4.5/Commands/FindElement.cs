@@ -30,6 +30,7 @@ namespace Busbar_2025.Commands
         public Element Start()
         {
             idSsProcess.Add(firstElement.Id);
+            TMod(firstElement);
             do
             {
                 if (endFlag)
@@ -43,7 +44,7 @@ namespace Busbar_2025.Commands
                 }
                 else
                 {
-                    TMod(firstElement);
+                    break;
                 }
             } while (TModule.Count != 0);
             return firstElement;
@@ -55,6 +56,7 @@ namespace Busbar_2025.Commands
             firstElement = ele;
             idSsProcess.Clear();
             idSsProcess.Add(firstElement.Id);
+            TMod(firstElement, false);
             do
             {
                 Element nextElement = TModProcces();
@@ -64,7 +66,7 @@ namespace Busbar_2025.Commands
                 }
                 else
                 {
-                    TMod(firstElement, false);
+                    break;
                 }
             } while (TModule.Count != 0);
             return idSsProcess;
@@ -109,6 +111,7 @@ namespace Busbar_2025.Commands
                         while (iterator.MoveNext())
                         {
                             Connector refConnector = iterator.Current as Connector;
+                            processed = 0;
                             if (firstElement.Id == refConnector.Owner.Id)
                             {
                                 continue;
@@ -169,6 +172,7 @@ namespace Busbar_2025.Commands
                     while (iterator.MoveNext())
                     {
                         Connector refConnector = iterator.Current as Connector;
+                        processed = 0;
                         if (firstElement.Id == refConnector.Owner.Id)
                         {
                             continue;
@@ -212,6 +216,7 @@ namespace Busbar_2025.Commands
                     while (iterator.MoveNext())
                     {
                         Connector refConnector = iterator.Current as Connector;
+                        processed = 0;
                         ElementId ownerId = refConnector.Owner.Id;
                         if (ownerId == TModule.First().Id)
                         {
