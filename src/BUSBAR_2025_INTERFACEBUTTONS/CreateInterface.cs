@@ -264,6 +264,7 @@ namespace Busbar_2025.Commands.App.UI
                             {
                                 try
                                 {
+                                    FlushStackedButtons(stacked_Buttons, Buttons_General, ribbonPanel);
                                     PulldownButtonData PullDownButton = new PulldownButtonData($"{item[$"button_name"].ToString()}", $"{CheckItemLenght(item[$"button_text"].ToString())}");
                                     BitmapImage button_image = interfaceImages.GenerateImage(item[$"button_picture"].ToString());
                                     PullDownButton.LargeImage = button_image;
@@ -331,6 +332,7 @@ namespace Busbar_2025.Commands.App.UI
                             {
                                 try
                                 {
+                                    FlushStackedButtons(stacked_Buttons, Buttons_General, ribbonPanel);
                                     SplitButtonData button = new SplitButtonData($"{item[$"button_name"].ToString()}", $"{item[$"button_text"].ToString()}");
                                     SplitButton Split_button = (ribbonPanel.AddItem(button) as SplitButton);
                                     BitmapImage images = interfaceImages.GenerateImage(item[$"button_picture"].ToString());
@@ -361,6 +363,7 @@ namespace Busbar_2025.Commands.App.UI
                             }
                         }
                     }
+                    FlushStackedButtons(stacked_Buttons, Buttons_General, ribbonPanel);
                     Buttons.Close_or_Open_Buttons_RegardingToDatabase(status: false);
                     Autodesk.Windows.ComponentManager.UIElementActivated += ComponentManager_UIElementActivated;
                 }
@@ -429,6 +432,26 @@ namespace Busbar_2025.Commands.App.UI
             {
                 return false;
             }
+        }
+        private void FlushStackedButtons(List<RibbonItemData> stacked_Buttons, List<JToken> Buttons_General, RibbonPanel ribbonPanel)
+        {
+            if (stacked_Buttons.Count == 0) { return; }
+            bool isStacked = stacked_Buttons.Count == 2;
+            IList<RibbonItem> list = isStacked ? ribbonPanel.AddStackedItems(stacked_Buttons[0], stacked_Buttons[1]) : new List<RibbonItem> { ribbonPanel.AddItem(stacked_Buttons[0]) };
+            for (int k = 0; k < list.Count; k++)
+            {
+                Buttons.AllButtons.Add(new PlugInButtons()
+                {
+                    id = Buttons_General[k][$"id"].ToString(),
+                    name = Buttons_General[k][$"button_name"].ToString(),
+                    text = $"{CheckItemLenght(Buttons_General[k][$"button_text"].ToString())}",
+                    is_enabled = $"{Buttons_General[k][$"enable"].ToString()}",
+                    currentstatus = Buttons_General[k][$"enable"].ToString().Equals("1"),
+                    Constructer = isStacked ? "StackedButton" : "PushButtonData",
+                    PushButton = list[k] as PushButton
+                });
+            }
+            CheckSeperatorExistAfterItem(Buttons_General.Last(), "hasSeperatorAfter", ribbonPanel); stacked_Buttons.Clear(); Buttons_General.Clear();
         }
         private static void CheckSeperatorExistAfterItem(JToken item, string key, RibbonPanel ribbonPanel)
         {
