@@ -373,7 +373,7 @@ namespace Busbar_2019_2020_2021.Commands
 
                 if (pay % payda == 0)
                 {
-                    return 1;
+                    return pay / payda;
                 }
                 else
                 {
@@ -634,13 +634,14 @@ namespace Busbar_2019_2020_2021.Commands
                 if (string.IsNullOrEmpty(EL_NominalCurrent))
                 {
                     double value = LineProps.GetParmeterValue<double>(App.doc, element, "EL_NominalCurrent") * 3000 / unt;
-                    EL_NominalCurrent = value.ToString();
+                    EL_NominalCurrent = value != 0 ? value.ToString() : string.Empty;
                     if (!string.IsNullOrEmpty(EL_NominalCurrent)) CheckParCount++;
                 }
 
                 if (string.IsNullOrEmpty(EL_NominalCurrentCode))
                 {
-                    EL_NominalCurrentCode = LineProps.GetParmeterValue<int>(App.doc, element, "EL_NominalCurrentCode").ToString();
+                    int currentCode = LineProps.GetParmeterValue<int>(App.doc, element, "EL_NominalCurrentCode");
+                    EL_NominalCurrentCode = currentCode != 0 ? currentCode.ToString() : string.Empty;
                     if (!string.IsNullOrEmpty(EL_NominalCurrentCode)) CheckParCount++;
                 }
 
@@ -1349,8 +1350,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
@@ -1399,8 +1400,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
@@ -1450,8 +1451,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
@@ -1502,8 +1503,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
@@ -1551,8 +1552,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
@@ -1601,8 +1602,8 @@ namespace Busbar_2019_2020_2021.Commands
 
             foreach (GeometryObject geoObj in geoElem)
             {
-                GeometryInstance geoInst = (GeometryInstance)geoObj;
-                GeometryElement instGeoElem = geoInst.GetInstanceGeometry();
+                GeometryInstance geoInst = geoObj as GeometryInstance;
+                IEnumerable<GeometryObject> instGeoElem = geoInst != null ? geoInst.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { geoObj };
                 foreach (GeometryObject instGeoObj in instGeoElem)
                 {
                     if (instGeoObj is Solid)
