@@ -202,9 +202,10 @@ namespace Busbar_2019_2020_2021.UserForms
             // Tool Type Selector (Start/End)
             int typeYPos = 40;
             string productType = selectedProduct?["button_text"]?.ToString() ?? "";
+            string productName = selectedProduct?["product_name"]?.ToString() ?? "";
 
-            // Transformer Connections için tip seçici gösterme
-            if (productType != "Transformer Connections")
+            // Transformer Connections ve uzunluk gerektiren ürünler için tip seçici gösterme
+            if (productType != "Transformer Connections" && !lengthKeywords.Any(k => productName.Contains(k)))
             {
                 CreateTypeSelector(typeYPos);
             }
@@ -1198,20 +1199,30 @@ namespace Busbar_2019_2020_2021.UserForms
             }
             catch (Exception ex)
             {
-                this.Invoke(new Action(() =>
+                if (!this.IsDisposed)
                 {
-                    System.Windows.MessageBox.Show($"Error during data loading: {ex.Message}", "Error",
-                        System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                }));
+                    this.Invoke(new Action(() =>
+                    {
+                        System.Windows.MessageBox.Show($"Error during data loading: {ex.Message}", "Error",
+                            System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                    }));
+                }
             }
             finally
             {
                 // Loading form'u kapat ve memory temizle
-                this.Invoke(new Action(() =>
+                if (!this.IsDisposed)
                 {
-                    loadingForm.Close();
+                    this.Invoke(new Action(() =>
+                    {
+                        loadingForm.Close();
+                        loadingForm.Dispose();
+                    }));
+                }
+                else
+                {
                     loadingForm.Dispose();
-                }));
+                }
             }
         }
 
