@@ -67,6 +67,8 @@ namespace Busbar_2025.Commands
                             Buttons.DisableOrEnableAllButtons(true);
                         }
                     }
+
+                    doc1.Close(false);
                 }
             }
         }
