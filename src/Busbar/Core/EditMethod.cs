@@ -21,9 +21,10 @@ namespace Busbar_2025.Commands
 
         public void Edit()
         {
+            Transaction transGroup = null;
             try
             {
-                Transaction transGroup = new Transaction(doc, Language.Query("Edit"));
+                transGroup = new Transaction(doc, Language.Query("Edit"));
                 transGroup.Start();
 
                 TransitionAngleController tectiller = new TransitionAngleController(doc, uidoc, Selected, true);
@@ -133,8 +134,13 @@ namespace Busbar_2025.Commands
                     LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (transGroup != null && transGroup.GetStatus() == TransactionStatus.Started)
+                {
+                    transGroup.RollBack();
+                }
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
         }
 
