@@ -26,6 +26,8 @@ public class ShaftHandler : IExternalEventHandler
         var group_elements = new List<ElementId>();
         var transactions = new Transaction(doc_, "Creating Busbar Inside Shaft");
         transactions.Start();
+        try
+        {
         var ptre = right_.Selection.PickPoint("Pick a point in the model");
         if (ptre != null)
         {
@@ -344,6 +346,15 @@ public class ShaftHandler : IExternalEventHandler
         group_members.AddRange(group_elements);
         doc_.Create.NewGroup(group_members);
         transactions.Commit();
+        }
+        finally
+        {
+            if (transactions.GetStatus() == TransactionStatus.Started)
+            {
+                transactions.RollBack();
+            }
+            transactions.Dispose();
+        }
     }
 
 
@@ -413,7 +424,7 @@ public class ShaftHandler : IExternalEventHandler
                 else if (t_type == typeof(int))
                     parameter.Set((int)mixedList_item);
                 else if (t_type == typeof(string))
-                    parameter.SetValueString((string)mixedList_item);
+                    parameter.Set((string)mixedList_item);
             }
         }
         catch (Exception ex)
@@ -506,9 +517,16 @@ public class ShaftHandler : IExternalEventHandler
                             break;
                         }
 
-                        if (distanceList.Count > 0) distanceList.RemoveAt(distanceList.Count - 1);
-                        distanceList.Add(2000 / unitfactor);
-                        distanceList.Add(java + 1000 / unitfactor);
+                        var remaining = java;
+                        if (distanceList.Count > 0)
+                        {
+                            remaining += distanceList[distanceList.Count - 1];
+                            distanceList.RemoveAt(distanceList.Count - 1);
+                        }
+
+                        var firstPart = segmenth_lenght * 2 / 3;
+                        distanceList.Add(firstPart);
+                        distanceList.Add(remaining - firstPart);
                         break;
                     }
 
