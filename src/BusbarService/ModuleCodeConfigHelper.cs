@@ -310,7 +310,8 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                 if (int.TryParse(rootValues["SAPCode"]?.ToString(), out int sapCode))
                 {
                     // SAP Code ile API'den getir
-                    return AddRdValues(sapCode, rootValues);
+                    if (AddRdValues(sapCode, rootValues))
+                        return true;
                 }
             }
 
