@@ -77,6 +77,7 @@ namespace Busbar_2025.Commands.App.UI
 			input_element = element;
 			voltagedrop = forvoltagedrop;
 			General_Voltage = voltage;
+			Dropped_Voltage = voltage;
 		}
 
 		public void OrganiseDirections()
@@ -145,19 +146,19 @@ namespace Busbar_2025.Commands.App.UI
 			catch
 			{
 			}
-			if (HasSystemFamily)
+			if (!rollback && HasSystemFamily)
 			{
 				LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("Please Select a line which splitted by the VELVEREN Bubar PlugIn!") + Environment.NewLine, Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
 				transaction.RollBack();
 				rollback = true;
 			}
-			if (HasTransiston)
+			if (!rollback && HasTransiston)
 			{
 				LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), "Please cehck your line, there is a transition angle element on it!", Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
 				transaction.RollBack();
 				rollback = true;
 			}
-			else
+			else if (!rollback)
 			{
 				ElectricalDirectionCorrection();
 				SpecialFlow();
@@ -523,6 +524,7 @@ namespace Busbar_2025.Commands.App.UI
 							break;
 						}
 						List<Element> list2 = LineProps.ConnectedElements(doc_Editor.GetElement(list[i]));
+						element = null;
 						for (int j = 0; j < list2.Count(); j++)
 						{
 							if (list2[j].Id != null && !list.Contains(list2[j].Id))
@@ -530,6 +532,10 @@ namespace Busbar_2025.Commands.App.UI
 								element = list2[j];
 								break;
 							}
+						}
+						if (element == null)
+						{
+							break;
 						}
 						list.Add(element.Id);
 						AddEditorElementList(element, editorElementsList);
@@ -543,7 +549,8 @@ namespace Busbar_2025.Commands.App.UI
 				}
 				for (int k = 0; k < Tmodules.Count(); k++)
 				{
-					List<Element> list3 = LineProps.ConnectedElements(doc_Editor.GetElement(Tmodules[k].ElementId));
+					EditorElement tmodule = Tmodules[k];
+					List<Element> list3 = LineProps.ConnectedElements(doc_Editor.GetElement(tmodule.ElementId));
 					for (int l = 0; l < list3.Count(); l++)
 					{
 						if (list.Contains(list3[l].Id))
@@ -552,7 +559,7 @@ namespace Busbar_2025.Commands.App.UI
 						}
 						if (LineProps.ElementIsTModule(doc_Editor.GetElement(list3[l].Id)))
 						{
-							UpdateTModuleCount(ref k);
+							DecrementTModule(Tmodules, tmodule, ref k);
 							AddEditorElementList(list3[l], Tmodules);
 							AddEditorElementList(list3[l], editorElementsList);
 							LineProps.AddElementToList(list, list3[l].Id);
@@ -560,7 +567,7 @@ namespace Busbar_2025.Commands.App.UI
 						}
 						else if (LineProps.ElementsEmptyConnectors(doc_Editor.GetElement(list3[l].Id)).Count > 0)
 						{
-							UpdateTModuleCount(ref k);
+							DecrementTModule(Tmodules, tmodule, ref k);
 							LineProps.AddElementToList(list, list3[l].Id);
 							AddEditorElementList(list3[l], editorElementsList);
 							VoltageDrop(editorElementsList.Last());
@@ -568,9 +575,9 @@ namespace Busbar_2025.Commands.App.UI
 						else
 						{
 							AddEditorElementList(list3[l], editorElementsList);
-							DirectionCorrecter(Tmodules[k].ElementId, list3[l].Id);
+							DirectionCorrecter(tmodule.ElementId, list3[l].Id);
 							LineProps.AddElementToList(list, list3[l].Id);
-							Dropped_Voltage = Tmodules[k].Voltage;
+							Dropped_Voltage = tmodule.Voltage;
 							VoltageDrop(editorElementsList.Last());
 							List<Element> list4 = LineProps.ConnectedElements(list3[l]);
 							for (int m = 0; m < list4.Count(); m++)
@@ -584,7 +591,7 @@ namespace Busbar_2025.Commands.App.UI
 									AddEditorElementList(list4[m], Tmodules);
 									AddEditorElementList(list4[m], editorElementsList);
 									LineProps.AddElementToList(list, list4[m].Id);
-									UpdateTModuleCount(ref k);
+									DecrementTModule(Tmodules, tmodule, ref k);
 									DirectionCorrecter(editorElementsList[editorElementsList.Count() - 2].ElementId, editorElementsList[editorElementsList.Count() - 1].ElementId);
 									VoltageDrop(editorElementsList.Last());
 									break;
@@ -593,7 +600,7 @@ namespace Busbar_2025.Commands.App.UI
 								{
 									AddEditorElementList(list4[m], editorElementsList);
 									LineProps.AddElementToList(list, list4[m].Id);
-									UpdateTModuleCount(ref k);
+									DecrementTModule(Tmodules, tmodule, ref k);
 									DirectionCorrecter(editorElementsList[editorElementsList.Count() - 2].ElementId, editorElementsList[editorElementsList.Count() - 1].ElementId);
 									VoltageDrop(editorElementsList.Last());
 									break;
@@ -653,6 +660,15 @@ namespace Busbar_2025.Commands.App.UI
 			if (usageCount.Equals(0))
 			{
 				Tmodules.RemoveAt(index);
+				index--;
+			}
+		}
+
+		private void DecrementTModule(List<EditorElement> modules, EditorElement module, ref int index)
+		{
+			module.UsageCount = module.UsageCount - 1;
+			if (module.UsageCount.Equals(0) && modules.Remove(module))
+			{
 				index--;
 			}
 		}
@@ -1032,6 +1048,7 @@ namespace Busbar_2025.Commands.App.UI
 							AddEditorElementList(doc_Editor.GetElement(list3[i]), list2);
 							break;
 						}
+						element = null;
 						foreach (Element item in LineProps.ConnectedElements(doc_Editor.GetElement(list3[i])))
 						{
 							if (!list3.Contains(item.Id))
@@ -1039,6 +1056,10 @@ namespace Busbar_2025.Commands.App.UI
 								element = item;
 								break;
 							}
+						}
+						if (element == null)
+						{
+							break;
 						}
 						list3.Add(element.Id);
 						AddEditorElementList(element, list);
@@ -1050,7 +1071,8 @@ namespace Busbar_2025.Commands.App.UI
 				}
 				for (int j = 0; j < list2.Count(); j++)
 				{
-					foreach (Element item2 in LineProps.ConnectedElements(doc_Editor.GetElement(list2[j].ElementId)))
+					EditorElement tmodule = list2[j];
+					foreach (Element item2 in LineProps.ConnectedElements(doc_Editor.GetElement(tmodule.ElementId)))
 					{
 						if (list3.Contains(item2.Id))
 						{
@@ -1058,14 +1080,14 @@ namespace Busbar_2025.Commands.App.UI
 						}
 						if (LineProps.ElementIsTModule(doc_Editor.GetElement(item2.Id)))
 						{
-							UpdateTModuleCount(ref j);
+							DecrementTModule(list2, tmodule, ref j);
 							AddEditorElementList(item2, list2);
 							AddEditorElementList(item2, list);
 							list3.Add(item2.Id);
 						}
 						else if (LineProps.ElementsEmptyConnectors(doc_Editor.GetElement(item2.Id)).Count > 0)
 						{
-							UpdateTModuleCount(ref j);
+							DecrementTModule(list2, tmodule, ref j);
 							list3.Add(item2.Id);
 							AddEditorElementList(item2, list);
 						}
@@ -1083,14 +1105,14 @@ namespace Busbar_2025.Commands.App.UI
 										AddEditorElementList(item3, list2);
 										AddEditorElementList(item3, list);
 										list3.Add(item3.Id);
-										UpdateTModuleCount(ref j);
+										DecrementTModule(list2, tmodule, ref j);
 										break;
 									}
 									if (LineProps.ElementsEmptyConnectors(doc_Editor.GetElement(item3.Id)).Count > 0)
 									{
 										AddEditorElementList(item3, list);
 										list3.Add(item3.Id);
-										UpdateTModuleCount(ref j);
+										DecrementTModule(list2, tmodule, ref j);
 										break;
 									}
 									foreach (Element item4 in LineProps.ConnectedElements(item3))
