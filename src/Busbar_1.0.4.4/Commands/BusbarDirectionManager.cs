@@ -548,8 +548,8 @@ namespace Busbar_2025.Commands
             doc.Regenerate();
             foreach (var busbarElement in LineElementInformations)
             {
-                var pastElement = AllReadyAddedBusbarInfos.FirstOrDefault(p => p.Ref.Equals(busbarElement.Ref) &&//if all custom parameters are same then two family should be same
-                                                                              p.G_Mark.Equals(busbarElement.G_Mark) &&
+                var pastElement = AllReadyAddedBusbarInfos.FirstOrDefault(p => string.Equals(p.Ref, busbarElement.Ref) &&//if all custom parameters are same then two family should be same
+                                                                              string.Equals(p.G_Mark, busbarElement.G_Mark) &&
                                                                               p.A.Equals(busbarElement.A) &&
                                                                               p.B.Equals(busbarElement.B) &&
                                                                               p.C.Equals(busbarElement.C) &&
