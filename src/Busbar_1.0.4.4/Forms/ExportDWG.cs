@@ -197,12 +197,16 @@ namespace Busbar_2019_2020_2021.UserForms
 
             TextNote textNote = TextNote.Create(doc, view.Id, location + new XYZ(-7, -10, -3), desiredWidth, textContent, options);
 
-            // Obtain the TextNoteType associated with the text note
-            TextNoteType textNoteType = doc.GetElement(textNote.GetTypeId()) as TextNoteType;
+            // Obtain a dedicated TextNoteType for the text note
+            TextNoteType textNoteType = GetExportTextNoteType(doc, textNote.GetTypeId());
 
             if (textNoteType == null)
             {
                 TaskDialog.Show("Error", "TextNoteType could not be found.");
+            }
+            else
+            {
+                textNote.ChangeTypeId(textNoteType.Id);
             }
 
             // Try setting the color
@@ -240,6 +244,18 @@ namespace Busbar_2019_2020_2021.UserForms
             leader.End = trfUZ.Origin;
 
             return textNote;
+        }
+
+        private TextNoteType GetExportTextNoteType(Document doc, ElementId baseTypeId)
+        {
+            string typeName = "VELVEREN_DWG_Export_Text";
+            TextNoteType existing = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(t => t.Name == typeName);
+            if (existing != null)
+            {
+                return existing;
+            }
+            TextNoteType baseType = doc.GetElement(baseTypeId) as TextNoteType;
+            return baseType == null ? null : baseType.Duplicate(typeName) as TextNoteType;
         }
 
         private bool FilteringViewFromUnnessesaryObjects(View3D newView, List<ElementId> busbarLineElements)
@@ -433,7 +449,8 @@ namespace Busbar_2019_2020_2021.UserForms
 
         public View3D CreateANewView(Document doc, string viewName)
         {
-            View3D isometricView = View3D.CreateIsometric(doc, doc.ActiveView.GetTypeId());
+            ViewFamilyType viewFamilyType = new FilteredElementCollector(doc).OfClass(typeof(ViewFamilyType)).Cast<ViewFamilyType>().FirstOrDefault(x => x.ViewFamily == ViewFamily.ThreeDimensional);
+            View3D isometricView = View3D.CreateIsometric(doc, viewFamilyType.Id);
 
             // Set the name for the view
             isometricView.Name = viewName;
