@@ -437,9 +437,12 @@ namespace Busbar_2019_2020_2021.Commands
                     }
                 }
                 doc.Regenerate();
-                XYZ refMidPoint = LineProps.MidPoint(refElementForPosition.Element);
-                XYZ offset = refElementForPosition.MidPoint - refMidPoint;
-                ElementTransformUtils.MoveElement(doc, refElementForPosition.Element.Id, offset);
+                if (refElementForPosition.Element != null && refElementForPosition.MidPoint != null)
+                {
+                    XYZ refMidPoint = LineProps.MidPoint(refElementForPosition.Element);
+                    XYZ offset = refElementForPosition.MidPoint - refMidPoint;
+                    ElementTransformUtils.MoveElement(doc, refElementForPosition.Element.Id, offset);
+                }
                 doc.Regenerate();
 
                 LineProps.MoveForwardAndBack(doc, AllElements);
