@@ -140,12 +140,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
         {
             List<Connector> connectors = LineProps.ElementConnectors(element);
 
+#if DEBUG
             for (int i = 0; i < connectors.Count(); i++)
             {
                 XYZ Origin = LineProps.MidPoint(element);
-                LineProps.CreatePipe(doc, Origin, new XYZ(connectors[i].Origin.X, connectors[i].Origin.Y, Origin.Z));
+                Pipe directionPipe = LineProps.CreatePipe(doc, Origin, new XYZ(connectors[i].Origin.X, connectors[i].Origin.Y, Origin.Z));
                 Debug(doc, "debug", connectors[i].Origin);
+                doc.Delete(directionPipe.Id);
             }
+#endif
         }
         private void Rotation(Element element)
         {
