@@ -780,7 +780,7 @@ namespace Busbar_2019_2020_2021.Commands
                     foreach (var parameter in controlledParameters)
                     {
                         localParameter = newDuct.LookupParameter(parameter.Name);
-                        if (localParameter == null) continue;
+                        if (localParameter == null || parameter.Value == null) continue;
                         if (parameter.StorageType == StorageType.String)
                             localParameter.Set(parameter.Value.ToString());
                         else if (parameter.StorageType == StorageType.Integer)
