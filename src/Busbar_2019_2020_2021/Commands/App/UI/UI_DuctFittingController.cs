@@ -87,6 +87,7 @@ namespace Busbar_2019_2020_2021.Commands
                             Buttons.DisableOrEnableAllButtons(true);
                         }
                     }
+                    familyDoc.Close(false);
                 }
             }
         }
