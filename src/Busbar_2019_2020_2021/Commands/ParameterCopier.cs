@@ -128,6 +128,11 @@ namespace Busbar_2019_2020_2021.Commands
 
             List<double> valuesFromDB = GetDBProductsWidthAndHeightAsDouble(this.element2);
 
+            if (valuesFromDBs.Count == 0 || valuesFromDB.Count == 0)
+            {
+                return;
+            }
+
             bool crossVariable = IsWidthLargerThanHeight(valuesFromDBs, valuesFromElement);
 
             List<double> width_HeightIndex = OrganiseWidthHeihtParameterIndexes(valuesFromDB, crossVariable, this.element2);
@@ -312,7 +317,7 @@ namespace Busbar_2019_2020_2021.Commands
         }
         private bool IsWidthLargerThanHeight(List<double> valuesFromDB, List<double> valuesFromElement)
         {
-            if(valuesFromDB.First().Equals(valuesFromElement.First()) )
+            if(System.Math.Round(valuesFromDB.First()).Equals(System.Math.Round(valuesFromElement.First())) )
             {
                 return false;
             }
