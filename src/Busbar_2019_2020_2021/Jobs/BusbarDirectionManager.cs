@@ -812,8 +812,8 @@ namespace Busbar_2019_2020_2021.Commands
       foreach (var busbarElement in LineElementInformations)
       {
 
-        BusbarDirectionInfoBag alreadyExistsBusbar = listOfBusbarInfoBags.FirstOrDefault(p => p.Ref.Equals(busbarElement.Ref) && 
-                                                                                              p.G_Mark.Equals(busbarElement.G_Mark) && 
+        BusbarDirectionInfoBag alreadyExistsBusbar = listOfBusbarInfoBags.FirstOrDefault(p => string.Equals(p.Ref, busbarElement.Ref) && 
+                                                                                              string.Equals(p.G_Mark, busbarElement.G_Mark) && 
                                                                                               p.A.Equals(busbarElement.A) && 
                                                                                               p.B.Equals(busbarElement.B) && 
                                                                                               p.C.Equals(busbarElement.C) && 
