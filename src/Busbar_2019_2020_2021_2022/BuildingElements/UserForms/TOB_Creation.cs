@@ -199,7 +199,18 @@ namespace Busbar_2019_2020_2021.UserForms
             }
             else
             {
-                Element element = revitDoc.GetElement(uiDoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element));
+                Element element;
+                try
+                {
+                    element = revitDoc.GetElement(uiDoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element));
+                }
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                {
+                    Form tobForm = Application.OpenForms.OfType<Tob_Form>().First();
+                    tobForm.Show();
+                    tobForm.BringToFront();
+                    return;
+                }
                 if (Commands.Helper.ElementControl(element))
                 {
                     if (element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctFitting)
@@ -409,7 +420,7 @@ namespace Busbar_2019_2020_2021.UserForms
             for (int i = 0; i < tickets.Count(); i++)
             {
 
-                if (tickets[i].Contains("Box_" + selectedbox_index.ToString()))
+                if (tickets[i].Contains("Box_" + selected_panel.Tag.ToString()))
                 {
                     tickets.Remove(tickets[i]);
                     break;
