@@ -95,7 +95,7 @@ namespace Busbar_2025.Commands
                                         break;
                                     }
                                 }
-                                bool differentDirection = !maxWidth.Equals(newMaxWidthHeight.First());
+                                bool differentDirection = Math.Abs(maxWidth - newMaxWidthHeight.First()) > doc.Application.VertexTolerance;
                                 designValues.Clear(); newMaxWidthHeight.Clear();
                                 productName = desiredMainProductName; material = ProductFormSelectedValues.ProductMaterial; nominalCurrent = ProductFormSelectedValues.ProductAmper / unitType.UnitFactor; nominalCurrentCode = ProductFormSelectedValues.ProductBusbarCode;
                                 designValues.Add(productName); designValues.Add(Material(material)); designValues.Add((nominalCurrent * unitType.UnitFactor).ToString()); designValues.Add(nominalCurrentCode.ToString());
@@ -446,7 +446,7 @@ namespace Busbar_2025.Commands
                 {
                     if (Helper.IsFamilyExist(doc, family))
                     {
-                        break;
+                        continue;
                     }
                     try
                     {
@@ -462,6 +462,7 @@ namespace Busbar_2025.Commands
                     }
                     catch { }
                 }
+                App.UI.ElbowElements.family = Helper.GetSymbol(doc, familyname, family_symbolname);
             }
             UsageCalculater usageCalculater = new UsageCalculater();
             usageCalculater.InsertElementLog_R2(Busbar_2025.App.user_Informations.Email, ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name, familyname);
@@ -501,6 +502,7 @@ namespace Busbar_2025.Commands
                     {
                         client.DownloadFile(URL, filePath + filename + ".zip");
                         client.Dispose();
+                        System.IO.File.Delete(filePath + filename + ".rfa");
                         System.IO.Compression.ZipFile.ExtractToDirectory(filePath + filename + ".zip", filePath);
                     }
                     catch
