@@ -220,6 +220,7 @@ namespace Busbar_2025.Commands.App.UI
                                     }
 
                                     startingElement = starterFamilyInstance;
+                                    designedElineKdLine.Add(starterFamilyInstance);
 
                                     connectors = LineProps.ElementConnectors(startingElement);
                                     for (int i = 0; i < connectors.Count(); i++)
@@ -486,7 +487,7 @@ namespace Busbar_2025.Commands.App.UI
                         }
                     }
 
-                    if (designedElineKdLine.Count().Equals(1))
+                    if (designedElineKdLine.Count().Equals(1) && selection.Equals("1"))
                     {
                         foreach (var item in designedElineKdLine)
                         {
@@ -717,7 +718,7 @@ namespace Busbar_2025.Commands.App.UI
                 }
             }
 
-            if (!rotation1.ToString().Equals(connectorCurrentDirection))
+            if (!rotation1.ToString().Equals(connectorCurrentDirection.ToString()))
             {
                 ElementTransformUtils.RotateElement(document, newFamilyInstance.Id, rotationAxis, Math.PI);
                 document.Regenerate();
