@@ -85,6 +85,10 @@ namespace Busbar_2025.UserForms
                 }
                 catch (Exception ex)
                 {
+                    if (trans.GetStatus() == TransactionStatus.Started)
+                    {
+                        trans.RollBack();
+                    }
                     new MaterialSnackBar(ex.ToString(), 4000).Show(QuantityForm.activeForm);
                     QuantityForm.ChageColorOFDataGridViewText();
                 }
@@ -185,6 +189,8 @@ namespace Busbar_2025.UserForms
                 // Error handling if TextNoteType is not found
                 TaskDialog.Show("Error", "TextNoteType could not be found.");
             }
+            textNoteType = GetExportTextNoteType(doc, textNoteType);
+            textNote.ChangeTypeId(textNoteType.Id);
 
             // Set the Text Color parameter
             Parameter textColorParam = textNoteType.get_Parameter(BuiltInParameter.LEADER_COLOR);
@@ -196,7 +202,7 @@ namespace Busbar_2025.UserForms
                 int b = 164;   // Example blue value
 
                 // Convert to an integer
-                int rgbColor = (r << 16) | (g << 8) | b;
+                int rgbColor = r | (g << 8) | (b << 16);
 
                 // Set the parameter
                 textColorParam.Set(rgbColor);
@@ -229,6 +235,13 @@ namespace Busbar_2025.UserForms
             // ---- Add Custom Text Node End ----
 
             return textNote;
+        }
+
+        private TextNoteType GetExportTextNoteType(Document doc, TextNoteType baseType)
+        {
+            string typeName = "VELVEREN_DWG_Export_Text";
+            TextNoteType existing = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(t => t.Name == typeName);
+            return existing ?? baseType.Duplicate(typeName) as TextNoteType;
         }
 
         //Filtering View From Unnesessary Objects
@@ -402,7 +415,8 @@ namespace Busbar_2025.UserForms
         //Create New View 3D
         public View3D CreateANewView(Document doc, string viewName)
         {
-            View3D newView = View3D.CreateIsometric(doc, doc.ActiveView.GetTypeId());
+            ViewFamilyType viewFamilyType = new FilteredElementCollector(doc).OfClass(typeof(ViewFamilyType)).Cast<ViewFamilyType>().FirstOrDefault(x => x.ViewFamily == ViewFamily.ThreeDimensional);
+            View3D newView = View3D.CreateIsometric(doc, viewFamilyType.Id);
 
             newView.Name = viewName;
 
