@@ -76,7 +76,7 @@ public class Build : IExternalCommand
                         {
                             
                             UnitType.SetDuctSizeMilimeters(doc);
-                            Transaction transaction = new Transaction(doc, "EditTypeAdded");
+                            using Transaction transaction = new Transaction(doc, "EditTypeAdded");
                             transaction.Start();
 
                             foreach (var product in ImportantJsons.busbar_product_groups["Busbar_PlugIn_Product_Groups"])
@@ -216,7 +216,7 @@ public class Build : IExternalCommand
                         ActiveProject.Id,
                         PlugIn_Info.Panel_Name);
 
-                            Transaction transaction = new Transaction(doc, "Edit Method");
+                            using Transaction transaction = new Transaction(doc, "Edit Method");
                             transaction.Start();
 
                             Element el = null;
