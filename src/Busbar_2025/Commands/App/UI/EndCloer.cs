@@ -115,6 +115,8 @@ namespace Busbar_2025.Commands.App.UI
                 }
                 catch (Exception ex)
                 {
+                    empty_elements.RemoveAt(i);
+                    i--;
                     LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconWarning, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
                 }
             }
