@@ -166,12 +166,15 @@ namespace Busbar_2025.Commands.App.UI
         private void DirectionOfConnectors(Element element)
         {
             List<Connector> connectors= LineProps.ElementConnectors(element);
+#if DEBUG
             for (int i =0;i < connectors.Count();i++)
             {
                 XYZ midpoint = LineProps.MidPoint(element);
-                LineProps.CreatePipe(doc, midpoint, new XYZ(connectors[i].Origin.X, connectors[i].Origin.Y, midpoint.Z));
+                Pipe directionPipe = LineProps.CreatePipe(doc, midpoint, new XYZ(connectors[i].Origin.X, connectors[i].Origin.Y, midpoint.Z));
                 Debug(doc, "debug", connectors[i].Origin);
+                doc.Delete(directionPipe.Id);
             }
+#endif
         }
         private void Rotation(Element element)
         {
