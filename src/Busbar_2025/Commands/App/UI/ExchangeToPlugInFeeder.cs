@@ -93,10 +93,25 @@ namespace Busbar_2025.Commands.App.UI
                     }
 
 
-                    InsertElectricalEquipmants();
-                    GetReferenceElementParameters();
-                    CreateFeeders();
-                    ConnectInstances();
+                    try
+                    {
+                        InsertElectricalEquipmants();
+                        GetReferenceElementParameters();
+                        CreateFeeders();
+                        ConnectInstances();
+                    }
+                    catch
+                    {
+                        if (transaction.GetStatus() == TransactionStatus.Started)
+                        {
+                            transaction.RollBack();
+                        }
+                        transaction.Dispose();
+                        Split.SplitUsingNow = false;
+                        DuctUpdater.Register();
+                        Busbar_2025.UserForms.InstanceUpdater.Register();
+                        throw;
+                    }
                     DuctUpdater.Register();
                     Busbar_2025.UserForms.InstanceUpdater.Register();
                     transaction.Commit();
@@ -133,6 +148,10 @@ namespace Busbar_2025.Commands.App.UI
             for (int i = 0; i < exchangeElementsProperties.Count(); i++)
             {
                 exchangeElementsProperties[i].familySymbol = InsertElement(doc, exchangeElementsProperties[i].newFeederName, exchangeElementsProperties[i].newFeederSymbolName, exchangeElementsProperties[i].productGroupName);
+                if (exchangeElementsProperties[i].familySymbol == null)
+                {
+                    throw new InvalidOperationException("Family symbol could not be loaded: " + exchangeElementsProperties[i].newFeederName);
+                }
                 if (!exchangeElementsProperties[i].familySymbol.IsActive)
                 {
                     exchangeElementsProperties[i].familySymbol.Activate();
@@ -337,7 +356,7 @@ namespace Busbar_2025.Commands.App.UI
                     ElbowElements.family = Busbar_2025.Commands.Helper.GetSymbol(doc, familyname, family_symbolname);
                 }
             }
-            catch (Exception e) { }
+            catch (Exception) { throw; }
 
             UsageCalculater usageCalculater = new UsageCalculater();
             usageCalculater.InsertElementLog_R2(Busbar_2025.App.user_Informations.Email, ProductStandarts.Main_Group, ActiveProject.Id, PlugIn_Info.Panel_Name, familyname);
@@ -378,6 +397,7 @@ namespace Busbar_2025.Commands.App.UI
                     System.Net.WebClient client = new System.Net.WebClient();
                     client.DownloadFile(Busbar_2025.Commands.Helper.ServerUrl(head_url), $"{downloadPath}" + filename + ".zip");
                     client.Dispose();
+                    File.Delete($"{downloadPath}" + filename + ".rfa");
                     System.IO.Compression.ZipFile.ExtractToDirectory($"{downloadPath}" + filename + ".zip", $"{downloadPath}");
                 }
                 #endregion
