@@ -414,7 +414,8 @@ namespace Busbar_2025.Commands
                             EndCloserType type = DefineEndCloserType(connectorInfo);
                             #endregion
                             endClserSymbol = Helper.InsertElement(doc, endCloserName, "Standard");
-                            if (endClserSymbol != null) endClserSymbol.Activate();
+                            if (endClserSymbol == null) continue;
+                            endClserSymbol.Activate();
                             doc.Regenerate();
                             // Create a new component on the end of the open connector
                             newEndCloser = doc.Create.NewFamilyInstance(connectorInfo.Connector.Origin, endClserSymbol, doc.GetElement(infoElement.Element.LevelId), StructuralType.NonStructural);
