@@ -101,6 +101,8 @@ namespace Busbar_2025.Commands
       List<double> widthAndHeightAsDouble1 = this.ProductsWidthAndHeightAsDouble(this.element1);
       List<double> widthAndHeightAsDouble2 = this.GetWidthAndHeightAsDouble(this.element1);
       List<double> dbProductsWidthAndHeight = this.GetDBProductsWidthAndHeightAsDouble(this.element2);
+      if (dbProductsWidthAndHeight.Count == 0)
+        return;
       List<double> from = widthAndHeightAsDouble1;
       List<double> valuesFromElement = widthAndHeightAsDouble2;
       bool crossSet = this.IsWidthLargerThanHeight(from, valuesFromElement);
@@ -157,7 +159,7 @@ namespace Busbar_2025.Commands
     {
       Parameter parameter1 = element1.LookupParameter("Ref");
       Parameter parameter2 = element2.LookupParameter("Ref");
-      return parameter1 != null && parameter2 != null && parameter1.AsString().Equals(parameter2.AsString());
+      return parameter1 != null && parameter2 != null && string.Equals(parameter1.AsString(), parameter2.AsString());
     }
 
     private string Material(int materialNumber) => materialNumber.Equals(1) ? "Aluminium" : "Copper";
@@ -248,7 +250,7 @@ namespace Busbar_2025.Commands
       element.LookupParameter("D_Height").AsDouble() * this.unitType.UnitFactor
     };
 
-    private bool IsWidthLargerThanHeight(List<double> valuesFromDB, List<double> valuesFromElement) => !valuesFromDB.First<double>().Equals(valuesFromElement.First<double>());
+    private bool IsWidthLargerThanHeight(List<double> valuesFromDB, List<double> valuesFromElement) => valuesFromDB.Count > 0 && Math.Abs(valuesFromDB.First<double>() - valuesFromElement.First<double>()) > Math.Abs(valuesFromDB.Last<double>() - valuesFromElement.First<double>());
 
     private List<double> OrganiseWidthHeihtParameterIndexes(List<double> values, bool crossSet, Element element)
     {
