@@ -335,7 +335,7 @@ namespace Busbar_2025.Commands
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.ToString());
-                    return;
+                    continue;
                 }
                 foreach (var item in projectSaverElementDatas)
                 {
@@ -693,6 +693,7 @@ namespace Busbar_2025.Commands
                     wb.DownloadFile(Helper.ServerUrl(filepath), zipPath + $"{filename}.zip");
                     wb.Dispose();
 
+                    File.Delete(zipPath + $"{filename}.rfa");
                     ZipFile.ExtractToDirectory(zipPath + $"{filename}.zip", zipPath);
                 }
             }
