@@ -119,7 +119,7 @@ namespace Busbar_2025.EasyBusbarEntegration
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-(STD|X)-Fire", @"631_VELVEREN_KX_II_Fire Barrier");
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-FDM", @"631_VELVEREN_KX_II_FDM_Phase Transposition Module");
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-BO", @"631_VELVEREN_KX_II_BO_Central_Feeder Box");
-            AddMapping($@"KX-({escapedAlII}|{escapedCuII})-BO10", @"631_VELVEREN_KX_II_B10_B11_Feeder Box");
+            AddMapping($@"KX-({escapedAlII}|{escapedCuII})-(B10|B11)", @"631_VELVEREN_KX_II_B10_B11_Feeder Box");
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-DDT", @"631_VELVEREN_KX_II_DDT_Vertical Expansion");
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-YDT", @"631_VELVEREN_KX_II_YDT_Horizontal Expansion");
             AddMapping($@"KX-({escapedAlII}|{escapedCuII})-(P10|P11)", @"631_VELVEREN_KX_II_P10_P11_Panel Connection");
@@ -1213,9 +1213,9 @@ namespace Busbar_2025.EasyBusbarEntegration
                         break;
 
                     case StorageType.ElementId:
-                        if (value is int elementIdValue)
+                        if (value is ElementId elementIdValue)
                         {
-                            parameter.Set(new ElementId(elementIdValue));
+                            parameter.Set(elementIdValue);
                         }
                         break;
 
