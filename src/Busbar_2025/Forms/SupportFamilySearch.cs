@@ -123,6 +123,7 @@ namespace Busbar_2025.Forms
             }
             catch (Exception ex)
             {
+                DeleteIfExists(zipPath);
                 MessageBox.Show("İndirme ya da çıkartma sırasında hata oluştu:\n\n" + ex.Message, "İndirme Hatası", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
