@@ -200,7 +200,7 @@ public class BusbarCombinationForm : MaterialForm
         {
             if (!string.IsNullOrEmpty(materialCombo.Text))
             {
-                if (!productValue[1].Equals(ProductStandarts.Main_Group) || !materialCombo.Text.Equals(productValue[2]))
+                if (!productValue[1].Equals(changeMainGroupCheckBox.Checked ? mainGroupComboBox.Text : ProductStandarts.Main_Group) || !materialCombo.Text.Equals(productValue[2]))
                 {
                     continue;
                 }
@@ -491,10 +491,10 @@ public class BusbarCombinationForm : MaterialForm
         {
             List<string> list = PreviousDesigns.SelectedItem.ToString().Split('|').ToList();
             textBox2.Text = list[0].ToString();
-            busbarCodeCombo.Text = list[1].ToString();
             materialCombo.Text = list[2].ToString();
             degreeCombo.Text = list[3].ToString();
             amperRateCombo.Text = list[4].ToString();
+            busbarCodeCombo.Text = list[1].ToString();
             conductorCombo.Text = list[5].ToString();
         }
     }
