@@ -589,7 +589,7 @@ namespace Busbar_2025.UserForms
                 
                 var userProjectsJson = Newtonsoft.Json.Linq.JObject.Parse(
                     Helper.Sorgu("https://projects.example/plugin_projects/api/get_user_projects.php",
-                    "key=YOUR_API_KEY&email=" + GetUserInformations.Email()));
+                    "key=YOUR_API_KEY&email=" + Uri.EscapeDataString(GetUserInformations.Email() ?? string.Empty)));
 
                 foreach (var project in userProjectsJson["Projects"])
                 {
@@ -642,7 +642,7 @@ namespace Busbar_2025.UserForms
             var projects = projectSaveManager.GetProjects(GetUserInformations.Email());
             var userProjectsJson = Newtonsoft.Json.Linq.JObject.Parse(
                 Helper.Sorgu("https://projects.example/plugin_projects/api/get_user_projects.php",
-                "key=YOUR_API_KEY&email=" + GetUserInformations.Email()));
+                "key=YOUR_API_KEY&email=" + Uri.EscapeDataString(GetUserInformations.Email() ?? string.Empty)));
 
             foreach (var project in projects)
             {

@@ -333,7 +333,7 @@ namespace Busbar_2025.Commands
 
         private void SentRequest()
         {
-            string url = "key=YOUR_API_KEY&email=" + Busbar_2025.App.Client_Name + "&columnContents=" + ColumnContent + "&rowContents=" + RowContent + "&plugIn=" + PlugInName + "|" + GetAssemblyVersion() +"&forOffer=" + forOffer.ToString() + "&supportColumnContent="+SupportColumnContent+"&supportRowContents="+SupportRowContent;
+            string url = "key=YOUR_API_KEY&email=" + Uri.EscapeDataString(Busbar_2025.App.Client_Name ?? string.Empty) + "&columnContents=" + ColumnContent + "&rowContents=" + RowContent + "&plugIn=" + PlugInName + "|" + GetAssemblyVersion() +"&forOffer=" + forOffer.ToString() + "&supportColumnContent="+SupportColumnContent+"&supportRowContents="+SupportRowContent;
             string result = Helper.Sorgu(Host, url);
 
             if (forOffer)

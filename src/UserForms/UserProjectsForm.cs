@@ -551,7 +551,7 @@ namespace Busbar_2025.UserForms
 
                 if (!string.IsNullOrEmpty(email))
                 {
-                    string response = Helper.Sorgu("https://plugin-api.example/plugin_projects/api/get_user_projects.php", $"key=YOUR_API_KEY&email={email}");
+                    string response = Helper.Sorgu("https://plugin-api.example/plugin_projects/api/get_user_projects.php", $"key=YOUR_API_KEY&email={Uri.EscapeDataString(email ?? string.Empty)}");
                     JObject jsonResponse = JObject.Parse(response);
 
                     JToken projects = jsonResponse["Projects"];
@@ -780,7 +780,7 @@ namespace Busbar_2025.UserForms
                 {
                     FileManager fileManager = new(Files.User_path);
                     string? email = fileManager.ReadFromFile();
-                    JObject? responseObject = JObject.Parse(Helper.Sorgu("https://plugin-api.example/plugin_projects/api/delete_project.php", $"key=YOUR_API_KEY&email={email}&project_id={projectId}"));
+                    JObject? responseObject = JObject.Parse(Helper.Sorgu("https://plugin-api.example/plugin_projects/api/delete_project.php", $"key=YOUR_API_KEY&email={Uri.EscapeDataString(email ?? string.Empty)}&project_id={projectId}"));
                     bool success = responseObject.Type == JTokenType.Object
                         ? (responseObject["success"]?.Type == JTokenType.Boolean
                             ? responseObject.Value<bool>("success")
@@ -958,7 +958,7 @@ namespace Busbar_2025.UserForms
                 if (isAddMode)
                 {
                     apiUrl = $"https://plugin-api.example/plugin_projects/api/add_new_project.php";
-                    queryParams = $"key=YOUR_API_KEY&email={email}" +
+                    queryParams = $"key=YOUR_API_KEY&email={Uri.EscapeDataString(email ?? string.Empty)}" +
                                    $"&project_name={Uri.EscapeDataString(projectNameTxtBox.Text)}" +
                                    $"&project_number={Uri.EscapeDataString(projectNumberTxtBox.Text)}" +
                                    $"&project_coordinator={Uri.EscapeDataString(ProjectCoordinatorTxtBox.Text)}" +
@@ -970,7 +970,7 @@ namespace Busbar_2025.UserForms
                 else
                 {
                     apiUrl = $"https://plugin-api.example/plugin_projects/api/update_project.php";
-                    queryParams = $"key=YOUR_API_KEY&email={email}" +
+                    queryParams = $"key=YOUR_API_KEY&email={Uri.EscapeDataString(email ?? string.Empty)}" +
                                    $"&project_id={Uri.EscapeDataString(editingProjectId)}" +
                                    $"&project_name={Uri.EscapeDataString(projectNameTxtBox.Text)}" +
                                    $"&project_number={Uri.EscapeDataString(projectNumberTxtBox.Text)}" +

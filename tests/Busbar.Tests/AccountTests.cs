@@ -23,7 +23,7 @@ namespace Busbar.Tests
             Assert.Equal("1", File.ReadAllText(Files.Login_path).Trim());
             Assert.Equal("engineer@example.com", File.ReadAllText(Files.User_path).Trim());
             Assert.Equal("1", Helper.Query_of_User());
-            Assert.Contains("email=engineer@example.com", File.ReadAllText(Path.Combine(session.WorkDir, "server-state", "logs", "userlog.log")));
+            Assert.Contains("email=engineer%40example.com", File.ReadAllText(Path.Combine(session.WorkDir, "server-state", "logs", "userlog.log")));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -51,14 +52,14 @@ namespace Busbar_2025.Commands
 
 
             important_lookupparameters = InsertIfEmpty(important_lookupparameters, "https://plugin-api.example/busbar/structures/plugin/busbar_plugIn_important_lookupparameters.php", "key=YOUR_API_KEY");
-            previous_messages = InsertIfEmpty(previous_messages, "https://plugin-api.example/busbar/structures/plugin/busbar_plugin_user_messages.php", "key=YOUR_API_KEY&email="+Busbar_2025.App.Client_Name);
+            previous_messages = InsertIfEmpty(previous_messages, "https://plugin-api.example/busbar/structures/plugin/busbar_plugin_user_messages.php", "key=YOUR_API_KEY&email="+Uri.EscapeDataString(Busbar_2025.App.Client_Name ?? string.Empty));
             busbar_plugin_tansitionModule_BusbarGroups = InsertIfEmpty(busbar_plugin_tansitionModule_BusbarGroups, "https://plugin-api.example/busbar/structures/plugin/busbar_plugin_transitionmodule_busbargroups.php", "key=YOUR_API_KEY");
             busbar_plugin_material_types = InsertIfEmpty(busbar_plugin_material_types, "https://plugin-api.example/busbar/structures/plugin/busbar_plugin_materialtypes.php", "key=YOUR_API_KEY");
             busbar_plugin_transitionmodule_convertcodes_table = InsertIfEmpty(busbar_plugin_transitionmodule_convertcodes_table, "https://plugin-api.example/busbar/structures/plugin/busbar_plugin_transitionmodule_convertcodes_table.php", "key=YOUR_API_KEY");
             Project_Countries = InsertIfEmpty(Project_Countries, "https://plugin-api.example/plugin_projects/api/get_project_countries.php", "key=YOUR_API_KEY" );
             Project_Cities = InsertIfEmpty(Project_Cities, "https://plugin-api.example/plugin_projects/api/get_project_cities.php", "key=YOUR_API_KEY" );
             Project_Sectors = InsertIfEmpty(Project_Sectors, "https://plugin-api.example/plugin_projects/api/get_project_sectors.php", "key=YOUR_API_KEY" );
-            User_Infos = InsertIfEmpty(User_Infos, "https://plugin-api.example/plugin_general/api/get_user_infos.php", "key=YOUR_API_KEY&email="+Busbar_2025.App.Client_Name );
+            User_Infos = InsertIfEmpty(User_Infos, "https://plugin-api.example/plugin_general/api/get_user_infos.php", "key=YOUR_API_KEY&email="+Uri.EscapeDataString(Busbar_2025.App.Client_Name ?? string.Empty) );
         }
 
         private static JObject InsertIfEmpty(JObject json, string parseurl, string key)
@@ -70,7 +71,7 @@ namespace Busbar_2025.Commands
 
         public static void GettingBIMUserId()
         {
-            User_Infos = InsertIfEmpty(User_Infos, "https://plugin-api.example/plugin_general/api/get_user_infos.php", "key=YOUR_API_KEY&email=" + Busbar_2025.App.Client_Name);
+            User_Infos = InsertIfEmpty(User_Infos, "https://plugin-api.example/plugin_general/api/get_user_infos.php", "key=YOUR_API_KEY&email=" + Uri.EscapeDataString(Busbar_2025.App.Client_Name ?? string.Empty));
         }
         public static void InterfaceButtons()
         {

@@ -68,7 +68,7 @@ namespace Busbar_2025.UserForms
             try
             {
                 return Helper.Sorgu("https://plugin-portal.example/busbar/structures/plugin/busbar_plugin_userlog.php",
-               "key=API_KEY_PLACEHOLDER" + "&" + "question=" + "userlog" + "&" + "email=" + textBox1.Text.ToString()
+               "key=API_KEY_PLACEHOLDER" + "&" + "question=" + "userlog" + "&" + "email=" + Uri.EscapeDataString(textBox1.Text.ToString())
                + "&" + "usedVersion=" + Commands.App.Version.current_version + "&" + "pluginId=" + "1");
             }
             catch
@@ -91,7 +91,7 @@ namespace Busbar_2025.UserForms
         {
             string pluginId = "1";
             string url = "https://plugin-portal.example/registration/account_options/account.php";
-            string data = "key=API_KEY_PLACEHOLDER" + "&" + "question=Login" + "&" + "email=" + textBox1.Text.ToString() + "&" + "password=" + textBox2.Text.ToString() + "&" + "pluginId=" + pluginId;
+            string data = "key=API_KEY_PLACEHOLDER" + "&" + "question=Login" + "&" + "email=" + Uri.EscapeDataString(textBox1.Text.ToString()) + "&" + "password=" + Uri.EscapeDataString(textBox2.Text.ToString()) + "&" + "pluginId=" + pluginId;
 
             if (textBox1.Text.Length > 0)
             {

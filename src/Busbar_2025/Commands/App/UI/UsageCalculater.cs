@@ -47,7 +47,7 @@ namespace Busbar_2025.Commands.App.UI
             {
                 string postData =
                     $"key=YOUR_LOG_API_KEY&log=log_info" +
-                    $"&email={email}&buttonName={btn_name}&productGroupName={product_group}&projectId={project_id}&pluginName={plugin_name}&case=1";
+                    $"&email={Uri.EscapeDataString(email ?? string.Empty)}&buttonName={btn_name}&productGroupName={product_group}&projectId={project_id}&pluginName={plugin_name}&case=1";
 
                 if (!String.IsNullOrEmpty(project_id))
                 {
@@ -69,7 +69,7 @@ namespace Busbar_2025.Commands.App.UI
             {
                 string postData =
                     $"key=YOUR_LOG_API_KEY&log=log_info" +
-                    $"&email={email}&productGroupName={product_group}&projectId={project_id}&pluginName={plugin_name}&drawTime={process_Time}&case=2";
+                    $"&email={Uri.EscapeDataString(email ?? string.Empty)}&productGroupName={product_group}&projectId={project_id}&pluginName={plugin_name}&drawTime={process_Time}&case=2";
 
                 if (!String.IsNullOrEmpty(project_id))
                 {
@@ -91,7 +91,7 @@ namespace Busbar_2025.Commands.App.UI
             {
                 string postData =
                     $"key=YOUR_LOG_API_KEY&log=log_info" +
-                    $"&email={email}&productGroupName={product_group}&projectId={project_id}&productName={productname}&pluginName={plugin_name}&case=3";
+                    $"&email={Uri.EscapeDataString(email ?? string.Empty)}&productGroupName={product_group}&projectId={project_id}&productName={productname}&pluginName={plugin_name}&case=3";
 
                 var httpClient = new HttpClient();
                 var content = new StringContent(postData, Encoding.UTF8, "application/x-www-form-urlencoded");
