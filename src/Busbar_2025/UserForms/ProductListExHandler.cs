@@ -393,7 +393,7 @@ namespace Busbar_2025.UserForms
 
                 if (parameterType.Equals("string") && item.StorageType == StorageType.String)
                 {
-                    if (current.LookupParameter(parameterName).AsString().Length > 0)
+                    if (!string.IsNullOrEmpty(current.LookupParameter(parameterName).AsString()))
                     {
                         obj = current.LookupParameter(parameterName).AsString();
                     }
@@ -421,7 +421,7 @@ namespace Busbar_2025.UserForms
                             {
                                 try
                                 {
-                                    obj = Convert.ToInt32(Convert.ToDouble(text.Replace("°", "").Trim(), CultureInfo.InvariantCulture).ToString()).ToString() + "°";
+                                    obj = Convert.ToInt32(Convert.ToDouble(text.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture)).ToString() + "°";
                                 }
                                 catch
                                 {
@@ -435,7 +435,7 @@ namespace Busbar_2025.UserForms
                             {
                                 try
                                 {
-                                    double num3 = Convert.ToDouble(text2.Replace("°", "").Trim(), CultureInfo.InvariantCulture);
+                                    double num3 = Convert.ToDouble(text2.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture);
                                     double num4 = 180.0 - num3;
                                     obj = num4.ToString() + "°";
                                 }
