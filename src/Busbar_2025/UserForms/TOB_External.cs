@@ -145,7 +145,18 @@ namespace Busbar_2025.UserForms
                     tran_.Commit();
                     break;
                 default: // Feeder Selection
-                    Element selectedElement = doc.GetElement(uiDocument.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element));
+                    Element selectedElement;
+                    try
+                    {
+                        selectedElement = doc.GetElement(uiDocument.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element));
+                    }
+                    catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                    {
+                        var tob_form = System.Windows.Forms.Application.OpenForms.OfType<Tob_Form>().First();
+                        tob_form.Show();
+                        tob_form.BringToFront();
+                        break;
+                    }
                     if (Helper.ElementControl(selectedElement))
                     {
                         if (selectedElement.Category.Id.IntegerValue == -2008010)
@@ -359,7 +370,7 @@ namespace Busbar_2025.UserForms
             }
             for (int i = 0; i < tickets.Count(); i++)
             {
-                if (tickets[i].Contains("Box_" + selectedbox_index))
+                if (tickets[i].Contains("Box_" + Control.Tag.ToString()))
                 {
                     tickets.Remove(tickets[i]);
                     break;
