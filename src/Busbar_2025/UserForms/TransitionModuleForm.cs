@@ -243,7 +243,7 @@ namespace Busbar_2025.UserForms
                     conductorCombo2.Items.AddRange(item["configurations"].ToString().Split(','));
 
                     conductorCombo.SelectedIndex = 0;
-                    conductorCombo2.SelectedIndex = 0;
+                    if (conductorCombo2.Items.Count > 0) conductorCombo2.SelectedIndex = 0;
 
                     break;
                 }
@@ -290,6 +290,7 @@ namespace Busbar_2025.UserForms
 
         private void outProductGroupCmbBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            conductorCombo_SelectedIndexChanged(conductorCombo, EventArgs.Empty);
             materialCombo2.Items.Clear();
             materialCombo2.Items.Add(materialCombo.Text);
             materialCombo2.SelectedIndex = 0;
@@ -532,7 +533,8 @@ namespace Busbar_2025.UserForms
             foreach (var item in ImportantJsons.busbar_plugin_tansitionModule_BusbarGroups["Busbar_PlugIn_TransitionModule_BusbarGroups"])
             {
                 if (item["status"].ToString().Equals("1") && FindInputProductGroupName(item["product_group_id"].ToString()).Equals(inputProductGroupName) &&
-                        material_type_id.Equals(item["material_id"].ToString()))
+                        material_type_id.Equals(item["material_id"].ToString()) &&
+                        (outProductGroupCmbBox.SelectedIndex < 0 || outProductGroupCmbBox.Text.Equals(item["converted_product_group_name"].ToString())))
                 {
                     output_product_group = item["converted_product_group_name"].ToString();
 
