@@ -231,7 +231,10 @@ namespace Busbar_2025.Commands
                             break;
                         }
                     }
+                    var previousDirectionStatues = areconnectorDirectionsCorrect;
                     areconnectorDirectionsCorrect = ConnectorDirectionStatues(element2);
+                    if (previousDirectionStatues.SequenceEqual(areconnectorDirectionsCorrect))
+                        break;
                 }
             }
             else
@@ -251,6 +254,7 @@ namespace Busbar_2025.Commands
                     {
                         break;
                     }
+                    var previousDirectionStatues = areconnectorDirectionsCorrect;
                     bool isThereAnyCorrectConnector = false;
                     int controlConnectorId = 0;
                     for (int i = 0; i < areconnectorDirectionsCorrect.Count(); i++)
@@ -310,8 +314,12 @@ namespace Busbar_2025.Commands
                                 break;
                             }
                         }
+                        if (!isThereAnyCorrectConnector)
+                            break;
                     }
                     areconnectorDirectionsCorrect = ConnectorDirectionStatues(element2);
+                    if (previousDirectionStatues.SequenceEqual(areconnectorDirectionsCorrect))
+                        break;
                 }
             }
             XYZ refDirection = LineProps.NoutralDirection(element1);
@@ -324,7 +332,7 @@ namespace Busbar_2025.Commands
                 if (LineProps.IsGoingUp(refElementConnectorOrigins[0], refElementConnectorOrigins[1]))
                 {
                     doc.Regenerate();
-                    if (AngleBetweenDirections(refDirection, LineProps.NoutralDirection(element2)) != 0)
+                    if (AngleBetweenDirections(refDirection, LineProps.NoutralDirection(element2)) > 0)
                         ElementTransformUtils.RotateElement(doc, element2.Id, targetArm, -2 * angle);
                 }
             }
@@ -343,6 +351,7 @@ namespace Busbar_2025.Commands
                 newConDirections.Add(LineProps.ModifyPoint((newLine.Direction)));
                 newConOrigins.Add(newElementConnectors[i].Origin);
             }
+            newElementConnectorOrigins = newConOrigins;
             for (int i = 0; i < refElementConnectorDirections.Count(); i++)
             {
                 if (refElementConnectorDirections[i].ToString().Equals(newConDirections[i].ToString()))
