@@ -392,7 +392,7 @@ namespace Busbar_2019_2020_2021.UserForms
                                     {
                                         try
                                         {
-                                            decision = Convert.ToInt32(Convert.ToDouble(angle.Replace("°", "").Trim(), System.Globalization.CultureInfo.InvariantCulture).ToString()).ToString() + "°";
+                                            decision = Convert.ToInt32(Convert.ToDouble(angle.Replace("°", "").Replace(",", ".").Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToString() + "°";
                                         }
                                         catch
                                         {
@@ -407,7 +407,7 @@ namespace Busbar_2019_2020_2021.UserForms
                                     {
                                         try
                                         {
-                                            double orginalAngle = Convert.ToDouble(angle.Replace("°", "").Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                                            double orginalAngle = Convert.ToDouble(angle.Replace("°", "").Replace(",", ".").Trim(), System.Globalization.CultureInfo.InvariantCulture);
                                             decision = ((180 - orginalAngle).ToString()) + "°";
 
                                         }
@@ -541,9 +541,9 @@ namespace Busbar_2019_2020_2021.UserForms
             List<Element> all_instances = new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Where(x => isItEAEsFamilyAndTOB(x)).ToList();
             return all_instances;
         }
-        public Form IsFormOpen(string formName)
+        public System.Windows.Forms.Form IsFormOpen(string formName)
         {
-            foreach (Form f in Application.OpenForms)
+            foreach (System.Windows.Forms.Form f in Application.OpenForms)
                 if (f.Name.Equals(formName))
                     return f;
             return null;
