@@ -138,6 +138,10 @@ namespace Busbar_2025.Commands.App.UI
                         {
                         }
 
+                        while (CountIsTaken(lineName))
+                        {
+                            createCount++;
+                        }
                         View3D newView = CreateANewView(doc, "VELVEREN_Busbar_View_Of_" + lineName + "_" + createCount.ToString());
                         newView.DetailLevel = Autodesk.Revit.DB.ViewDetailLevel.Fine;
                         newView.DisplayStyle = Autodesk.Revit.DB.DisplayStyle.Rendering;
@@ -356,7 +360,8 @@ namespace Busbar_2025.Commands.App.UI
 
         private View3D CreateANewView(Document doc, string viewName)
         {
-            View3D newView = View3D.CreateIsometric(doc, doc.ActiveView.GetTypeId());
+            ViewFamilyType viewFamilyType = new FilteredElementCollector(doc).OfClass(typeof(ViewFamilyType)).Cast<ViewFamilyType>().FirstOrDefault(x => x.ViewFamily == ViewFamily.ThreeDimensional);
+            View3D newView = View3D.CreateIsometric(doc, viewFamilyType.Id);
             newView.Name = viewName;
             return newView;
         }
@@ -629,6 +634,8 @@ namespace Busbar_2025.Commands.App.UI
             {
                 TaskDialog.Show("Error", "TextNoteType could not be found.");
             }
+            textNoteType = GetBusbarTextNoteType(doc, textNoteType);
+            textNote.ChangeTypeId(textNoteType.Id);
             // Set the text color using the built-in parameter
             textColor = textNoteType.get_Parameter(BuiltInParameter.LINE_COLOR);
             if (textColor != null && !textColor.IsReadOnly)
@@ -662,6 +669,24 @@ namespace Busbar_2025.Commands.App.UI
             leader.Elbow = transform.Origin + new XYZ(1, -1, -2);
             leader.End = transform.Origin;
             return textNote;
+        }
+
+        private TextNoteType GetBusbarTextNoteType(Document doc, TextNoteType baseType)
+        {
+            string typeName = "VELVEREN_Busbar_TextNote";
+            TextNoteType existing = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(t => t.Name == typeName);
+            return existing ?? baseType.Duplicate(typeName) as TextNoteType;
+        }
+
+        private bool CountIsTaken(string lineName)
+        {
+            string current = createCount.ToString();
+            string next = (createCount + 1).ToString();
+            return new FilteredElementCollector(doc).OfClass(typeof(View)).Cast<View>().Any(v =>
+                v.Name == "VELVEREN_Busbar_View_Of_" + lineName + "_" + current ||
+                v.Name == "VELVEREN_Busbar_Top_View_Of_" + lineName + "_" + next ||
+                v.Name == "VELVEREN_Busbar_Front_View_Of_" + lineName + "_" + next ||
+                (v is ViewSheet s && s.SheetNumber == "VELVEREN_" + next));
         }
 
         private static int createCount = 1;
