@@ -47,8 +47,11 @@ namespace Busbar_2019_2020_2021.Commands
             SplitMethod();
             ParameterControl();
 
-            EndCloserManager ecm = new EndCloserManager(document, uidoc , busbarLineInstances.FirstOrDefault());
-            ecm.Create();
+            if (canProcessContinue)
+            {
+                EndCloserManager ecm = new EndCloserManager(document, uidoc , busbarLineInstances.FirstOrDefault());
+                ecm.Create();
+            }
 
             DirectionCorrectionProcess();
         }
@@ -273,6 +276,8 @@ namespace Busbar_2019_2020_2021.Commands
                     canProcessContinue = false;
                     Commands.App.UI.Split.SplitUsingNow = false;
                     LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), Language.Query("This line has already splitted!\nPlease select not splitted line!"), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                    DuctUpdater.Register();
+                    InstanceUpdater.Register();
                 }
             }
         }
@@ -292,6 +297,8 @@ namespace Busbar_2019_2020_2021.Commands
                     string message = "The following parameter is empty: " + issueName + ". Please check it first!";
                     MessageBox.Show(message, "Information");
                     LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), message, Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+                    DuctUpdater.Register();
+                    InstanceUpdater.Register();
                 }
                 else
                 {
