@@ -35,6 +35,8 @@ namespace Busbar_2019_2020_2021.UserForms
             List<ElementId> plugin_listice = new List<ElementId>();
             Transaction transaction = new Transaction(document, "Creating Busbar Inside Shaft");
             transaction.Start();
+            try
+            {
             XYZ point = uIDocument.Selection.PickPoint("Pick a point in the model");
 
             if (point != null)
@@ -458,6 +460,15 @@ namespace Busbar_2019_2020_2021.UserForms
             group.AddRange(plugin_list);
             Group _group = document.Create.NewGroup(group);
             transaction.Commit();
+            }
+            finally
+            {
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                {
+                    transaction.RollBack();
+                }
+                transaction.Dispose();
+            }
 
         }
 
@@ -543,7 +554,7 @@ namespace Busbar_2019_2020_2021.UserForms
 
                     else if (type == typeof(string))
                     {
-                        parameter.SetValueString((string)mixedList_item);
+                        parameter.Set((string)mixedList_item);
                     }
                 }
 
@@ -678,10 +689,11 @@ namespace Busbar_2019_2020_2021.UserForms
                                 if (values.Count > 0)
                                 {
                                     values.RemoveAt(values.Count - 1);
+                                    point_distance += busbarfeeder_lenght;
                                 }
 
                                 values.Add(2000 / unitfactor);
-                                values.Add(point_distance + 1000 / unitfactor);
+                                values.Add(point_distance - 2000 / unitfactor);
                             }
 
                             break;
