@@ -40,10 +40,9 @@ namespace Busbar_2025.Commands.App.UI
                             }
                             else
                             {
-                                ProductFormSelectedValues.ProductType = DublicatePrivate(Buttons.MaingGroupName, doc);
-
                                 Transaction trans = new Transaction(doc, "Continue");
                                 trans.Start();
+                                ProductFormSelectedValues.ProductType = DublicatePrivate(Buttons.MaingGroupName, doc);
 
                                 #region ANALYTICS
                                 var clickCalculater = new UsageCalculater();

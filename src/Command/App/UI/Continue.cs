@@ -41,15 +41,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                         }
                         else
                         {
-                            ProductFormSelectedValues.ProductType = DublicatePrivate(Buttons.MaingGroupName, doc);
                             Transaction tr = new Transaction(doc, "Continue");
                             tr.Start();
+                            ProductFormSelectedValues.ProductType = DublicatePrivate(Buttons.MaingGroupName, doc);
 
                             Busbar_2019_2020_2021.UserForms.UsageCalculater usageCalculater = new Busbar_2019_2020_2021.UserForms.UsageCalculater();
                             usageCalculater.ClickLog_R2(Busbar_2019_2020_2021.App.user_Informations.Email, Busbar_2019_2020_2021.Utils.InterfaceItems.ClickedButtonsName.Replace(Environment.NewLine, " "), Busbar_2019_2020_2021.Utils.ProductStandarts.Main_Group, Busbar_2019_2020_2021.Utils.ActiveProject.Id, Busbar_2019_2020_2021.Utils.PlugIn_Info.Panel_Name);
 
                             UnitType unitType = new UnitType(doc);
-                            List<ElementId> ducpipetypeids = new FilteredElementCollector(doc).OfCategory(BuiltInCategory.OST_DuctTypes).ToElementIds().ToList();
+                            List<ElementId> ducpipetypeids = new FilteredElementCollector(doc).OfClass(typeof(MechanicalSystemType)).ToElementIds().ToList();
 
                             ElementId elementId = ducpipetypeids.FirstOrDefault();
                             Level l = new FilteredElementCollector(doc).OfClass(typeof(Level)).First() as Level;
