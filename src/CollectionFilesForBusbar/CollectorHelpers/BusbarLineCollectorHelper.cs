@@ -38,7 +38,7 @@ namespace Busbar_2025.Commands.App.UI
 
         public List<Element> GetBusbarLineElements()
         {
-            Transaction trans = new Transaction(doc, "Get Busbar Line Elements");
+            using Transaction trans = new Transaction(doc, "Get Busbar Line Elements");
             trans.Start();
             if (starter == null)
             {

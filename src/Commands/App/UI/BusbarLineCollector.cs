@@ -57,7 +57,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
         public List<Element> GetBusbarLineElements()
         {
             // Using a transaction to ensure atomic operation on the model.
-            Transaction transaction = new(doc, "Get Busbar Line Elements");
+            using Transaction transaction = new(doc, "Get Busbar Line Elements");
             transaction.Start();
 
             if (starter is null)
