@@ -261,6 +261,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                     pulldownButtonData.SetContextualHelp(ch4);
                                     pulldownButtonData.ToolTip = btn["ToolTip"].ToString();
                                     pulldownButtonData.LongDescription = btn["LongDescription"].ToString();
+                                    AddPendingStackedItems(ribbonItems, btnItems, currentPanel);
                                     var pulldownButton = currentPanel.AddItem(pulldownButtonData) as PulldownButton;
                                     CheckSeperatorExistAfterItem(btn, "hasSeperatorAfter", currentPanel);
                                     foreach (JToken menu in ImportantJsons.interfacebuttons["Busbar_PlugIn_Buttons"])
@@ -322,6 +323,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                 try
                                 {
                                     SplitButtonData splitButtonData = new SplitButtonData(btn["button_name"].ToString(), btn["button_text"].ToString());
+                                    AddPendingStackedItems(ribbonItems, btnItems, currentPanel);
                                     SplitButton splitButton = currentPanel.AddItem(splitButtonData) as SplitButton;
                                     splitButton.Image = Helper.InterfaceWebRequest(btn["button_picture"].ToString()).ConvertFromImage();
                                     CheckSeperatorExistAfterItem(btn, "hasSeperatorAfter", currentPanel);
@@ -350,6 +352,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                             }
                         }
                     }
+                    AddPendingStackedItems(ribbonItems, btnItems, currentPanel);
                     Buttons.Close_or_Open_Buttons_RegardingToDatabase(false);
                     ComponentManager.UIElementActivated += new EventHandler<UIElementActivatedEventArgs>(ComponentManager_UIElementActivated);
                     ColoriseTab(PlugIn_Info.Tab_Name, PlugIn_Info.Panel_Name, _ribbon_control);
@@ -442,6 +445,27 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                     }
                 }
             }
+        }
+        private static void AddPendingStackedItems(List<RibbonItemData> ribbonItems, List<JToken> btnItems, RibbonPanel currentPanel)
+        {
+            if (ribbonItems.Count.Equals(0)) { return; }
+            bool stacked = ribbonItems.Count.Equals(2);
+            IList<Autodesk.Revit.UI.RibbonItem> items = stacked ? currentPanel.AddStackedItems(ribbonItems[0], ribbonItems[1]) : new List<Autodesk.Revit.UI.RibbonItem> { currentPanel.AddItem(ribbonItems[0]) };
+            for (var i = 0; i < items.Count; i++)
+            {
+                PlugInButtons PB = new PlugInButtons();
+                PB.id = btnItems[i]["id"].ToString();
+                PB.name = btnItems[i]["button_name"].ToString();
+                PB.text = btnItems[i]["button_text"].ToString().Replace("\\r\\n", Environment.NewLine);
+                PB.is_enabled = btnItems[i]["enable"].ToString();
+                PB.currentstatus = btnItems[i]["enable"].ToString().Equals("1");
+                PB.Constructer = stacked ? "StackedButton" : "PushButtonData";
+                PB.PushButton = items[i] as PushButton;
+                Buttons.AllButtons.Add(PB);
+            }
+            CheckSeperatorExistAfterItem(btnItems.Last(), "hasSeperatorAfter", currentPanel);
+            ribbonItems.Clear();
+            btnItems.Clear();
         }
         private static bool ButtonIsRibbonItem(JToken item, string key)
         {
