@@ -49,6 +49,8 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
 
             DuctUpdater.Unregister();
             InstanceUpdater.Unregister();
+            try
+            {
 
             GetFamilySymbols();
             ActivateSymbols();
@@ -208,6 +210,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                             { }
                                         }
                                         startingElement = instance;
+                                        designedElineKdLine.Add(startingElement);
 
                                         List<Connector> currentElementConnectors = LineProps.ElementConnectors(startingElement);
                                         for (int i = 0; i < currentElementConnectors.Count(); i++)
@@ -459,7 +462,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                         }
 
                         // if starting element could not connected to another element, delete everything
-                        if (designedElineKdLine.Count().Equals(1))
+                        if (designedElineKdLine.Count().Equals(1) && taskDialogResult.Equals("1"))
                         {
                             foreach (Element element in designedElineKdLine)
                             {
@@ -551,6 +554,17 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 tr.Commit();
                 DuctUpdater.Register();
                 InstanceUpdater.Register();
+            }
+            }
+            catch
+            {
+                if (tr.GetStatus() == TransactionStatus.Started)
+                {
+                    tr.RollBack();
+                }
+                DuctUpdater.Register();
+                InstanceUpdater.Register();
+                throw;
             }
         }
 

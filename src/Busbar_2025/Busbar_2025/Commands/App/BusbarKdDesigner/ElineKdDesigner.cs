@@ -40,6 +40,8 @@ namespace Busbar_2025.Commands.App.UI
 
             DuctUpdater.Unregister();
             InstanceUpdater.Unregister();
+            try
+            {
 
             GetFamilySymbols();
             ActivateSymbols();
@@ -569,6 +571,17 @@ namespace Busbar_2025.Commands.App.UI
                 transaction.Commit();
                 DuctUpdater.Register();
                 InstanceUpdater.Register();
+            }
+            }
+            catch
+            {
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                {
+                    transaction.RollBack();
+                }
+                DuctUpdater.Register();
+                InstanceUpdater.Register();
+                throw;
             }
         }
 
