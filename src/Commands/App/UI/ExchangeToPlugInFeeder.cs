@@ -67,6 +67,8 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
         private void GeneratePlugInFeeder()
         {
             Transaction exchanger = new Transaction(doc, "Change to PlugIn Feeder");
+            try
+            {
             exchanger.Start();
 
             try { choosedElements = uidoc.Selection.PickObjects(ObjectType.Element, "Please choose Busbar Elements").Select(reference => doc.GetElement(reference)).ToList(); }
@@ -142,12 +144,32 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
 
             }
 
+            }
+            catch
+            {
+                if (exchanger.GetStatus() == TransactionStatus.Started)
+                {
+                    exchanger.RollBack();
+                    DuctUpdater.Register();
+                    InstanceUpdater.Register();
+                }
+                Split.SplitUsingNow = false;
+                throw;
+            }
+            finally
+            {
+                exchanger.Dispose();
+            }
         }
         private void CreateFeeders()
         {
             for (int i = 0; i < exchangeElementsProperties.Count(); i++)
             {
                 exchangeElementsProperties[i].familySymbol = InsertElement(doc, exchangeElementsProperties[i].newFeederName, exchangeElementsProperties[i].newFeederSymbolName, exchangeElementsProperties[i].productGroupName);
+                if (exchangeElementsProperties[i].familySymbol == null)
+                {
+                    throw new InvalidOperationException("Family symbol could not be loaded: " + exchangeElementsProperties[i].newFeederName);
+                }
 
                 if (!exchangeElementsProperties[i].familySymbol.IsActive)
                 {
@@ -394,7 +416,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             }
             catch (Exception ex)
             {
-
+                throw;
 
             }
 
