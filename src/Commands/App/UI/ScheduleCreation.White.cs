@@ -75,6 +75,8 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                     }
                     catch { }
 
+                    while (IsCountInUse(doc, lineName, createCount))
+                        createCount++;
                     View3D newView = CreateANewView(doc, "VELVEREN_Busbar_View_Of_" + lineName + "_" + createCount);
                     newView.DetailLevel = ViewDetailLevel.Fine;
                     newView.DisplayStyle = DisplayStyle.HLR;
@@ -261,6 +263,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             FilteredElementCollector collector = new FilteredElementCollector(doc);
             List<ViewSheet> sheetList = collector.OfClass(typeof(ViewSheet)).Cast<ViewSheet>().ToList();
             return sheetList;
+        }
+
+        private bool IsCountInUse(Document doc, string lineName, int count)
+        {
+            HashSet<string> viewNames = new HashSet<string>(new FilteredElementCollector(doc).OfClass(typeof(View)).Cast<View>().Select(v => v.Name));
+            return viewNames.Contains("VELVEREN_Busbar_View_Of_" + lineName + "_" + count)
+                || viewNames.Contains("VELVEREN_Busbar_Top_View_Of_" + lineName + "_" + (count + 1))
+                || viewNames.Contains("VELVEREN_Busbar_Front_View_Of_" + lineName + "_" + (count + 1))
+                || GetAllSheets(doc).Any(s => s.SheetNumber == "VELVEREN_" + (count + 1));
         }
 
         private View3D CreateANewView(Document doc, string viewName)
@@ -524,10 +535,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             textOptions.VerticalAlignment = VerticalTextAlignment.Top;
             TextNote textNote = TextNote.Create(doc, view.Id, transform.Origin + new XYZ(-7, -10, -3), textBoxWidth, value, textOptions);
             // TextNoteType'i alma ve düzenleme işlemi
-            TextNoteType textNoteType = doc.GetElement(textNote.GetTypeId()) as TextNoteType;
+            TextNoteType textNoteType = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(x => x.Name == "VELVEREN_Busbar_Text")
+                ?? (doc.GetElement(textNote.GetTypeId()) as TextNoteType)?.Duplicate("VELVEREN_Busbar_Text") as TextNoteType;
             if (textNoteType == null)
             {
                 TaskDialog.Show("Error", "TextNoteType could not be found.");
+            }
+            else
+            {
+                textNote.ChangeTypeId(textNoteType.Id);
             }
             Parameter textColorParameter = textNoteType.get_Parameter(BuiltInParameter.LINE_COLOR);
             // Text Color parametresini değiştirme
