@@ -44,18 +44,18 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 doc.Regenerate();
             }
 
+            DeleteIfExist(doc.GetElement(elements.First()));
             // Get the id if it isnt exist in list
             if (!UsedIds.Contains(doc.GetElement(elements.First()).LookupParameter("LineId").AsString()))
             {
-                // If it is exist then delete elements created previously and add new one.
-                DeleteIfExist(doc.GetElement(elements.First()));
                 UsedIds.Add(doc.GetElement(elements.First()).LookupParameter("LineId").AsString());
             }
         }
 
         void DeleteIfExist(Element element)
         {
-            string id = string.Empty;
+            string id = element.LookupParameter("LineId").AsString();
+            if (string.IsNullOrEmpty(id)) return;
             for (int i = 0; i < UsedIds.Count(); i++)
             {
                 if (element.LookupParameter("LineId").AsString().Equals(UsedIds[i]))
@@ -66,7 +66,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             };
             List<Element> currentElements = new FilteredElementCollector(doc)
                 .OfClass(typeof(FamilyInstance))
-                .Where(a => a.LookupParameter(Language.Query("Comments")).AsString().Equals(id))
+                .Where(a => string.Equals(a.LookupParameter(Language.Query("Comments"))?.AsString(), id))
                 .ToList();
             foreach (Element item in currentElements) { doc.Delete(item.Id); }
             doc.Regenerate();
