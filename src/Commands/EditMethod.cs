@@ -31,9 +31,10 @@ namespace Busbar_2019_2020_2021.Commands
         }
         public void Edit()
         {
+            Transaction transaction = null;
             try
             {
-                Transaction transaction = new Transaction(doc, Language.Query("Edit"));
+                transaction = new Transaction(doc, Language.Query("Edit"));
                 transaction.Start();
 
                 // Trnsitionları sil
@@ -152,8 +153,18 @@ namespace Busbar_2019_2020_2021.Commands
                             );
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (transaction != null && transaction.GetStatus() == TransactionStatus.Started)
+                {
+                    transaction.RollBack();
+                }
+                LineProps.TaskDialog(
+                                TaskDialogIcon.TaskDialogIconInformation,
+                        Language.Query("Information"),
+                        ex.ToString(),
+                        Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")
+                        );
             }
 
         }
