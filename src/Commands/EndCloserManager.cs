@@ -428,6 +428,10 @@ namespace Busbar_2019_2020_2021.Commands
                             {
                                 endClserSymbol.Activate();
                             }
+                            else
+                            {
+                                continue;
+                            }
                             doc.Regenerate();
                             this.newEndCloser = doc.Create.NewFamilyInstance(connectorInfo.Connector.Origin, endClserSymbol, doc.GetElement(busbarDirectionInfoBag.Element.LevelId), StructuralType.NonStructural);
 
