@@ -776,11 +776,13 @@ namespace Busbar_2025.UserForms
                 var result = await handler.TaskSource.Task as Dictionary<string, string>;
                 if (result?.Count > 0)
                 {
+                    bool allSaved = true;
                     foreach (var kvp in result)
                     {
-                        projectSaveManager.CreateLine(GetUserInformations.Email(), Commands.App.UI.ActiveProject.Name, kvp.Key, kvp.Value);
+                        allSaved &= projectSaveManager.CreateLine(GetUserInformations.Email(), Commands.App.UI.ActiveProject.Name, kvp.Key, kvp.Value);
                     }
-                    MessageBox.Show("Lines saved successfully!", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    if (allSaved)
+                        MessageBox.Show("Lines saved successfully!", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     LoadActiveProjectValues();
                 }
             }

@@ -90,14 +90,30 @@ namespace Busbar_2025.Commands
             }
         }
 
-        public void CreateLine(string email, string projectName, string lineName, string lineContent)
+        public bool CreateLine(string email, string projectName, string lineName, string lineContent)
         {
             try
             {
                 string text = Helper.Sorgu("https://projects.example/plugin_projects/api/create_project_line.php", "key=YOUR_API_KEY&email=" + WebUtility.UrlEncode(email) + "&plugin_id=1&projectName=" + WebUtility.UrlEncode(projectName) + "&line_name=" + WebUtility.UrlEncode(lineName) + "&lineContent=" + WebUtility.UrlEncode(lineContent));
+                if (string.IsNullOrEmpty(text))
+                {
+                    ShowError("Create Line Error", "Empty response from server");
+                    return false;
+                }
+
+                JObject response = JObject.Parse(text);
+                if (response["success"]?.Value<bool>() == false)
+                {
+                    ShowError("Create Line Error", response["message"]?.ToString() ?? "Unknown error occurred");
+                    return false;
+                }
+                return true;
             }
             catch (System.Exception exception)
             {
+                LogError("CreateLine", exception.Message, exception);
+                ShowError("Create Line Error", exception.Message, exception);
+                return false;
             }
         }
 
