@@ -205,7 +205,7 @@ namespace Busbar_2025.Commands
                             {
                                 try
                                 {
-                                    RowContent += DataGridView.Rows[row].Cells[col].Value.ToString() + "new_row";
+                                    RowContent += Convert.ToString(DataGridView.Rows[row].Cells[col].Value) + "new_row";
                                 }
                                 catch
                                 {
@@ -240,7 +240,7 @@ namespace Busbar_2025.Commands
                             {
                                 try
                                 {
-                                    SupportRowContent += SupportView.Rows[row].Cells[col].Value.ToString() + "new_row";
+                                    SupportRowContent += Convert.ToString(SupportView.Rows[row].Cells[col].Value) + "new_row";
                                 }
                                 catch
                                 {
@@ -277,7 +277,7 @@ namespace Busbar_2025.Commands
                             {
                                 try
                                 {
-                                    RowContent += DataGridView.Rows[row].Cells[col].Value.ToString() + "new_row";
+                                    RowContent += Convert.ToString(DataGridView.Rows[row].Cells[col].Value) + "new_row";
                                 }
                                 catch
                                 {
