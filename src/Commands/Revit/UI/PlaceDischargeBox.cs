@@ -29,15 +29,16 @@ namespace Busbar_2025.Commands.App.UI
                 Symbol.Activate();
                 doc.Regenerate();
             }
+            DeleteIfExist(doc.GetElement(elements.First()));
             if (!UsedIds.Contains(doc.GetElement(elements.First()).LookupParameter("LineId").AsString()))
             {
-                DeleteIfExist(doc.GetElement(elements.First()));
                 UsedIds.Add(doc.GetElement(elements.First()).LookupParameter("LineId").AsString());
             }
         }
         private void DeleteIfExist(Element element)
         {
-            string id = string.Empty;
+            string id = element.LookupParameter("LineId").AsString();
+            if (string.IsNullOrEmpty(id)) return;
             for (int i = 0; i < UsedIds.Count(); i++)
             {
                 if (element.LookupParameter("LineId").AsString().Equals(UsedIds[i]))
@@ -48,7 +49,7 @@ namespace Busbar_2025.Commands.App.UI
             }
             var elemsToDelete = new FilteredElementCollector(doc)
                    .OfClass(typeof(FamilyInstance))
-                   .Where(a => a.LookupParameter(Language.Query("Comments")).AsString().Equals(id))
+                   .Where(a => string.Equals(a.LookupParameter(Language.Query("Comments")).AsString(), id))
                    .ToList();
             foreach (var elem in elemsToDelete)
             { doc.Delete(elem.Id); }
