@@ -330,7 +330,12 @@ namespace Busbar_2019_2020_2021.Commands
                         }
                     }
 
+                    var previousDirectionStatues = areconnectorDirectionsCorrect;
                     areconnectorDirectionsCorrect = ConnectorDirectionStatues(element2);
+                    if (previousDirectionStatues.SequenceEqual(areconnectorDirectionsCorrect))
+                    {
+                        break;
+                    }
                 }
             }
             else
@@ -352,6 +357,7 @@ namespace Busbar_2019_2020_2021.Commands
                         break;
                     }
 
+                    var previousDirectionStatues = areconnectorDirectionsCorrect;
                     /// Bu kısımda bir connectorın aynı directiona sahip olduğunu kontrol ediyorum.
                     /// Öncelikle controller değişkenlerimi varsayılan değerlerle initialize ediyorum.
                     var rotateAxisSet = false;
@@ -415,13 +421,18 @@ namespace Busbar_2019_2020_2021.Commands
                         }
                     }
                     areconnectorDirectionsCorrect = ConnectorDirectionStatues(element2);
+                    if (previousDirectionStatues.SequenceEqual(areconnectorDirectionsCorrect))
+                    {
+                        break;
+                    }
                 }
             }
 
             XYZ A = LineProps.NoutralDirection(element1);
             XYZ B = LineProps.NoutralDirection(element2);
 
-            var rotationLine = Line.CreateBound(newElementConnectorOrigins[0], newElementConnectorOrigins[1]);
+            var currentConnectors = LineProps.ElementConnectors(element2).OrderBy(c => c.Id).ToList();
+            var rotationLine = Line.CreateBound(currentConnectors[0].Origin, currentConnectors[1].Origin);
 
             var radians = AngleBetweenDirections(A, B);
 
@@ -432,7 +443,7 @@ namespace Busbar_2019_2020_2021.Commands
                 {
                     doc.Regenerate();
                     var tempNoutralDirection = AngleBetweenDirections(A, LineProps.NoutralDirection(element2));
-                    if (tempNoutralDirection != 0)
+                    if (Math.Abs(tempNoutralDirection) > doc.Application.AngleTolerance)
                     {
                         ElementTransformUtils.RotateElement(doc, element2.Id, rotationLine, -2 * radians);
                     }
