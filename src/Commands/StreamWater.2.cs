@@ -48,6 +48,7 @@ namespace Busbar_2019_2020_2021.Commands
                 }
                 else
                 {
+                    if (idSsProcess.Count > 1) return;
                     TMod(firstElement);
                 }
                 if (TModule.Count == 0)
@@ -363,8 +364,8 @@ namespace Busbar_2019_2020_2021.Commands
             GeometryElement gt = element.get_Geometry(op);
             foreach (GeometryObject obj in gt)
             {
-                GeometryInstance gi = (GeometryInstance)obj;
-                GeometryElement ge1 = gi.GetInstanceGeometry();
+                GeometryInstance gi = obj as GeometryInstance;
+                IEnumerable<GeometryObject> ge1 = gi != null ? (IEnumerable<GeometryObject>)gi.GetInstanceGeometry() : new[] { obj };
                 foreach (GeometryObject obj2 in ge1)
                 {
                     if (obj2 is Solid)
