@@ -41,6 +41,7 @@ namespace Busbar_2025.Commands
         public void Start() 
         {
             idSsProcess.Add(firstElement.Id);
+            var started = false;
             do
             {
                 var element = TModProcces();
@@ -48,10 +49,11 @@ namespace Busbar_2025.Commands
                 {
                     TMod(element);
                 }
-                else
+                else if (!started)
                 {
                     TMod(firstElement);
                 }
+                started = true;
             } while (TModule.Count !=0);
         }
         private Autodesk.Revit.DB.Element TMod(Autodesk.Revit.DB.Element item)
@@ -300,8 +302,9 @@ namespace Busbar_2025.Commands
                 }                                                         
                 ElementData.datas.Add(firstElement, elementFirst);
             }            
-            catch (Exception) 
+            catch (Exception exc) 
             {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), exc.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }                        
         }
         private Autodesk.Revit.DB.Connector NearDirection(XYZ selected) 
@@ -388,7 +391,8 @@ namespace Busbar_2025.Commands
 
             foreach (var geometry in element.get_Geometry(opt))
             {
-                var x = ((Autodesk.Revit.DB.GeometryInstance)geometry).GetInstanceGeometry();
+                var gi = geometry as Autodesk.Revit.DB.GeometryInstance;
+                IEnumerable<Autodesk.Revit.DB.GeometryObject> x = gi != null ? (IEnumerable<Autodesk.Revit.DB.GeometryObject>)gi.GetInstanceGeometry() : new[] { geometry };
                 foreach (var item in x)
                 {
                     if (item is Autodesk.Revit.DB.Solid)
