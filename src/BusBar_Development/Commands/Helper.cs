@@ -524,6 +524,7 @@ namespace Busbar_2025.Commands
                     WebClient client = new WebClient();
                     client.DownloadFile(ServerUrl(fileUrl_), folderpath + filename + ".zip");
                     client.Dispose();
+                    File.Delete(folderpath + filename + ".rfa");
                     ZipFile.ExtractToDirectory(folderpath + filename + ".zip", folderpath);
                 }
             }
@@ -572,6 +573,7 @@ namespace Busbar_2025.Commands
                     WebClient client = new WebClient();
                     client.DownloadFile(ServerUrl(fileUrl), folderpath + filename + ".zip");
                     client.Dispose();
+                    File.Delete(folderpath + filename + ".rfa");
                     ZipFile.ExtractToDirectory(folderpath + filename + ".zip", folderpath);
                 }
             }

@@ -115,12 +115,19 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                         WebClient client = new WebClient();
                         client.DownloadFile(Helper.ServerUrl(url), folderPath + filename + ".zip");
                         client.Dispose();
+                        File.Delete(folderPath + filename + ".rfa");
                         ZipFile.ExtractToDirectory(folderPath + filename + ".zip", folderPath);
                     }
                     catch (WebException ex)
                     {
+                        try { File.Delete(folderPath + filename + ".zip"); } catch (Exception) { }
                         ErrorLogger.LogElementError(ErrorCode.DownloadFailed, "Web exception when downloading family", null, null, ex, $"URL: {url}, Status: {ex.Status}, Filename: {filename}, ProductGroup: {productGroupName}");
                         return false;
+                    }
+                    catch (Exception)
+                    {
+                        try { File.Delete(folderPath + filename + ".zip"); } catch (Exception) { }
+                        throw;
                     }
                 }
             }
