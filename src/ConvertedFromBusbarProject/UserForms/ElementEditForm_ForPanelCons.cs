@@ -255,7 +255,8 @@ namespace Busbar_2025.UserForms
             // Type selection ComboBox - not shown for transformer connections
             int currentY = 40;
             string what = selectedProduct?["button_text"]?.ToString() ?? "";
-            if (what != "Transformer Connections")
+            string selectorProductName = selectedProduct?["product_name"]?.ToString() ?? "";
+            if (what != "Transformer Connections" && !lengthKeywords.Any(k => selectorProductName.Contains(k)))
             {
                 CreateTypeSelector(currentY);
             }
@@ -1282,17 +1283,27 @@ namespace Busbar_2025.UserForms
             }
             catch (Exception ex)
             {
-                this.Invoke(new Action(() => {
-                    MessageBox.Show($"Error during data loading: {ex.Message}", "Error");
-                }));
+                if (!this.IsDisposed && this.IsHandleCreated)
+                {
+                    this.Invoke(new Action(() => {
+                        MessageBox.Show($"Error during data loading: {ex.Message}", "Error");
+                    }));
+                }
             }
             finally
             {
                 // Close loading screen in any case - on UI thread
-                this.Invoke(new Action(() => {
-                    loadingForm.Close();
+                if (!this.IsDisposed && this.IsHandleCreated)
+                {
+                    this.Invoke(new Action(() => {
+                        loadingForm.Close();
+                        loadingForm.Dispose();
+                    }));
+                }
+                else
+                {
                     loadingForm.Dispose();
-                }));
+                }
             }
         }
 
