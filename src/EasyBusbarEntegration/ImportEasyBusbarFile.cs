@@ -124,6 +124,8 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration
                 {
                     ErrorLogger.LogError(ErrorCode.JsonParsingError, "Failed to read or deserialize JSON file", "Path: " + filePath, ex);
                     message = "Failed to read or deserialize JSON file: " + ex.Message;
+                    InstanceUpdater.Register();
+                    DuctUpdater.Register();
                     return Result.Failed;
                 }
 
