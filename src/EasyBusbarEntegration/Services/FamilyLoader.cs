@@ -115,9 +115,15 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
                         }
                         catch (WebException webEx)
                         {
+                            try { File.Delete(webUserName + filename + ".zip"); } catch (Exception) { }
                             ErrorLogger.LogElementError(ErrorCode.DownloadFailed, "Web exception when downloading family", null, null, webEx, 
                                 $"URL: {url}, Status: {webEx.Status}, Filename: {filename}, ProductGroup: {productGroupName}");
                             return false;
+                        }
+                        catch (Exception)
+                        {
+                            try { File.Delete(webUserName + filename + ".zip"); } catch (Exception) { }
+                            throw;
                         }
                     }
                 }
