@@ -21,7 +21,9 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
             GeometryElement geometryElement = ((Element)element).get_Geometry(options);
             foreach (GeometryObject geometryObject in geometryElement)
             {
-                GeometryInstance geometryInstance = (GeometryInstance)geometryObject;
+                GeometryInstance geometryInstance = geometryObject as GeometryInstance;
+                if (geometryInstance == null)
+                    continue;
                 GeometryElement geometryElement1 = geometryInstance.GetInstanceGeometry();
                 foreach (GeometryObject geometryObject1 in geometryElement1)
                 {
