@@ -235,20 +235,20 @@ namespace Busbar_2026.EasyBusbarEntegration.Services
                 if (!lineX.IsAlmostEqualTo(cabinetX))
                 {
                     axis = lineZ;
-                    angle = lineX.AngleTo(cabinetX);
+                    angle = lineX.CrossProduct(cabinetX).DotProduct(axis) < 0 ? -lineX.AngleTo(cabinetX) : lineX.AngleTo(cabinetX);
                 }
                 else if (!lineY.IsAlmostEqualTo(cabinetY))
                 {
                     axis = lineX;
-                    angle = lineY.AngleTo(cabinetY);
+                    angle = lineY.CrossProduct(cabinetY).DotProduct(axis) < 0 ? -lineY.AngleTo(cabinetY) : lineY.AngleTo(cabinetY);
                 }
                 else if (!lineZ.IsAlmostEqualTo(cabinetZ))
                 {
                     axis = lineY;
-                    angle = lineZ.AngleTo(cabinetZ);
+                    angle = lineZ.CrossProduct(cabinetZ).DotProduct(axis) < 0 ? -lineZ.AngleTo(cabinetZ) : lineZ.AngleTo(cabinetZ);
                 }
 
-                if (angle > doc.Application.ShortCurveTolerance)
+                if (Math.Abs(angle) > doc.Application.ShortCurveTolerance)
                 {
                     Line rotationAxis = Line.CreateBound(instanceTransform.Origin, instanceTransform.Origin + axis);
                     ElementTransformUtils.RotateElement(doc, instance.Id, rotationAxis, angle);
