@@ -165,17 +165,17 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
                 if (!lineBasisX.IsAlmostEqualTo(cabinetBasisX))
                 {
                     axis = lineBasisZ;
-                    angle = lineBasisX.AngleTo(cabinetBasisX);
+                    angle = lineBasisX.AngleOnPlaneTo(cabinetBasisX, lineBasisZ);
                 }
                 else if (!lineBasisY.IsAlmostEqualTo(cabinetBasisY))
                 {
                     axis = lineBasisX;
-                    angle = lineBasisY.AngleTo(cabinetBasisY);
+                    angle = lineBasisY.AngleOnPlaneTo(cabinetBasisY, lineBasisX);
                 }
                 else if (!lineBasisZ.IsAlmostEqualTo(cabinetBasisZ))
                 {
                     axis = lineBasisY;
-                    angle = lineBasisZ.AngleTo(cabinetBasisZ);
+                    angle = lineBasisZ.AngleOnPlaneTo(cabinetBasisZ, lineBasisY);
                 }
 
                 // Apply rotation if needed
@@ -352,7 +352,7 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
                 Transform transform = instance.GetTransform();
                 Quaternion rotationR = Quaternion.FromRotationMatrix(transform.BasisX, transform.BasisY, transform.BasisZ);
                 Quaternion rotationX180Degrees = new Quaternion(0, 0, 1, 0);
-                Quaternion combinedRotation = rotationX180Degrees * rotationR;
+                Quaternion combinedRotation = rotationX180Degrees;
                 Quaternion.QuaternionToAxisAngle(combinedRotation, out XYZ combinedRotationAxis, out double combinedRotationAngle);
                 if (!combinedRotationAxis.IsZeroLength() && Math.Abs(combinedRotationAngle) > 0.001)
                 {
