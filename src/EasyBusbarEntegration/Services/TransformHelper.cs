@@ -157,17 +157,17 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                 if (!lineBasisX.IsAlmostEqualTo(cabinetBasisX))
                 {
                     axis = lineBasisZ;
-                    angle = lineBasisX.AngleTo(cabinetBasisX);
+                    angle = lineBasisX.AngleOnPlaneTo(cabinetBasisX, lineBasisZ);
                 }
                 else if (!lineBasisY.IsAlmostEqualTo(cabinetBasisY))
                 {
                     axis = lineBasisX;
-                    angle = lineBasisY.AngleTo(cabinetBasisY);
+                    angle = lineBasisY.AngleOnPlaneTo(cabinetBasisY, lineBasisX);
                 }
                 else if (!lineBasisZ.IsAlmostEqualTo(cabinetBasisZ))
                 {
                     axis = lineBasisY;
-                    angle = lineBasisZ.AngleTo(cabinetBasisZ);
+                    angle = lineBasisZ.AngleOnPlaneTo(cabinetBasisZ, lineBasisY);
                 }
 
                 if (angle > doc.Application.ShortCurveTolerance)
@@ -371,7 +371,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
                 Quaternion pastRotation = Quaternion.FromRotationMatrix(instanceTransform.BasisX, instanceTransform.BasisY, instanceTransform.BasisZ);
 
                 Quaternion rotate180 = new Quaternion(0, 0, 1, 0);
-                Quaternion resultRotate = rotate180 * pastRotation;
+                Quaternion resultRotate = rotate180;
 
                 Quaternion.QuaternionToAxisAngle(resultRotate, out XYZ axis, out double angle);
                 if ((!axis.IsZeroLength() && Math.Abs(angle) > 0.001))
