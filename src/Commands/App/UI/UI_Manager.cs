@@ -200,7 +200,8 @@ namespace Busbar_2025.Commands.App.UI
                             }
                         }
 
-                        Buttons.AllButtons[i].ComboBox.Current = Buttons.AllButtons[i].ComboBox.GetItems()[ind];
+                        if (!bln)
+                            Buttons.AllButtons[i].ComboBox.Current = Buttons.AllButtons[i].ComboBox.GetItems()[ind];
                     }
                     return;
                 }

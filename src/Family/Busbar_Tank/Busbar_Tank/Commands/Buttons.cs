@@ -302,7 +302,8 @@ namespace Busbar_2025.Commands
                             }
                         }
                     }
-                    AllButtons[i].ComboBox.Current = AllButtons[i].ComboBox.GetItems()[counter];
+                    if (!set)
+                        AllButtons[i].ComboBox.Current = AllButtons[i].ComboBox.GetItems()[counter];
                     break;
                 }
             }
