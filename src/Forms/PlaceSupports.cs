@@ -212,7 +212,7 @@ namespace Busbar_2019_2020_2021.Forms
                                                         XYZ newPlacementPoint = midpoint + (lineDirection * moveAmount);
 
                                                         // Bunu family instance şeklinde eklediğimizi unutmayın
-                                                        Element instance = document.Create.NewFamilyInstance(newPlacementPoint, familySymbol, element, StructuralType.NonStructural);
+                                                        Element instance = document.Create.NewFamilyInstance(newPlacementPoint, line.FamilySymbol, element, StructuralType.NonStructural);
                                                         createdFamilyIds.Add(instance);
                                                         createdCount++;
                                                         #region RotationOperations
