@@ -265,7 +265,7 @@ namespace Busbar_2019_2020_2021.Commands
 
                         index = a;
 
-                        AllButtons[a].ComboBox.Current = AllButtons[a].ComboBox.GetItems()[trueindex];
+                        if (!isitfirst) { AllButtons[a].ComboBox.Current = AllButtons[a].ComboBox.GetItems()[trueindex]; }
                     }
                     break;
                 }
