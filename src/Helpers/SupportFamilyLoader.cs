@@ -132,6 +132,7 @@ namespace Busbar_2019_2020_2021.Forms
             }
             catch (Exception ex)
             {
+                DeleteIfExists(zipPath);
                 MessageBox.Show("İndirme ya da çıkartma sırasında hata oluştu:\n\n" + ex.Message, "İndirme Hatası", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
