@@ -50,6 +50,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             input_element = element;
             voltagedrop = forvoltagedrop;
             General_Voltage = voltage;
+            Dropped_Voltage = voltage;
         }                       
         public void OrganiseDirections() 
         {
@@ -137,10 +138,11 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
             if (HasTransiston)
             {
                 LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), "Please cehck your line, there is a transition angle element on it!", Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
-                transaction.RollBack();
+                if (!rollback)
+                    transaction.RollBack();
                 rollback = true;
             }
-            else
+            else if (!rollback)
             {
                 ElectricalDirectionCorrection();
                 SpecialFlow();
