@@ -135,7 +135,7 @@ namespace Busbar_2019_2020_2021.Commands
 
                                 bool directionChanged = false;
 
-                                if (!ductWidth.Equals(inputValues.First()))
+                                if (Math.Abs(ductWidth - inputValues.First()) > 0.0001)
                                 {
                                     directionChanged = true;
                                 }
@@ -632,7 +632,7 @@ namespace Busbar_2019_2020_2021.Commands
                 {
                     if (Helper.IsFamilyExist(doc, downloadedFileName))
                     {
-                        break;
+                        continue;
                     }
 
                     try
@@ -653,6 +653,8 @@ namespace Busbar_2019_2020_2021.Commands
 
                     }
                 }
+
+                ElbowElements.family = Helper.GetSymbol(doc, familyname, family_symbolname);
             }
 
             usage = new UsageCalculater();
