@@ -203,7 +203,7 @@ namespace Busbar_2019_2020_2021.UserForms
 				}
 			}
 
-			return this.supportTypes.First();
+			return this.supportTypes.FirstOrDefault(t => t.usuableProductGroup.Split(',').Contains(productGroup)) ?? this.supportTypes.First();
 		}
 		private void SetReadOnlyToColumns()
 		{
@@ -537,7 +537,7 @@ namespace Busbar_2019_2020_2021.UserForms
 				string sap_code = string.Empty;
 				foreach (SupportType item in this.supportTypes)
 				{
-					if (selectedOption.Equals(item.name))
+					if (item.name.Equals(selectedOption))
 					{
 						sap_code = item.sap_code;
 						break;
