@@ -651,31 +651,31 @@ namespace Busbar_2025.Commands
 
                                 if (oppositeProductNotExisted)
                                 {
-                                    MessageBox.Show("1");
+                                    System.Diagnostics.Debug.WriteLine("1");
                                     _doc.Regenerate();
                                     AlignDifferentProduct(_doc,
                                                           newInstance,
                                                           refBusbarProduct);
                                     _doc.Regenerate();
-                                    MessageBox.Show("2");
+                                    System.Diagnostics.Debug.WriteLine("2");
                                 }
                                 else
                                 {
-                                    MessageBox.Show("1");
+                                    System.Diagnostics.Debug.WriteLine("1");
                                     _doc.Regenerate();
                                     AlignMirroredInstance(_doc,
                                                           originalInstance,
                                                           newInstance,
                                                           mirrorPlane);
                                     _doc.Regenerate();
-                                    MessageBox.Show("2");
+                                    System.Diagnostics.Debug.WriteLine("2");
 
                                     CheckVerticalOrientation(_doc,
                                                              originalInstance,
                                                              newInstance,
                                                              mirrorPlane);
                                     _doc.Regenerate();
-                                    MessageBox.Show("3");
+                                    System.Diagnostics.Debug.WriteLine("3");
                                 }
                             }
                             else if (NewInstance is Duct || NewInstance is CurveElement)
