@@ -189,8 +189,7 @@ namespace Busbar_2019_2020_2021.SapExport
                     // Ondalık ayracı varsa silmek ve tekrar sayı formatına çevirmek
                     if (calculatedText.Contains(","))
                     {
-                        string removeComma = calculatedText.Replace(",", ""); // Virgülü sil
-                        return decimal.Parse(removeComma); // Sayı formatına çevir
+                        return Math.Round(calculatedQuantity, MidpointRounding.AwayFromZero);
                     }
                     
                     return calculatedQuantity;
@@ -213,7 +212,7 @@ namespace Busbar_2019_2020_2021.SapExport
                 // Boş bir liste ile test et
                 var testCodes = new List<string> { "TEST_CONNECTION" };
                 var result = await ValidateMaterialsAsync(testCodes);
-                return true; // Eğer exception atmadıysa bağlantı OK
+                return result != null && result.IsSuccess; // Servis başarılı yanıt verdiyse bağlantı OK
             }
             catch
             {
