@@ -93,9 +93,13 @@ namespace Busbar_2019_2020_2021.Commands
                 {
                     TMod(el, false);
                 }
-                else
+                else if (idSsProcess.Count == 1)
                 {
                     TMod(firstElement, false);
+                }
+                else
+                {
+                    break;
                 }
 
                 // Eğer modül sayısı 0 ise döngüyü bitir
