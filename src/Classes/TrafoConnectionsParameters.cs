@@ -98,7 +98,7 @@ namespace Busbar_2025.Commands
             if (string.IsNullOrEmpty(productName))
                 return false;
 
-            switch (parameterName.ToUpper())
+            switch (parameterName.ToUpperInvariant())
             {
                 case "STARTCUSTOM":
                 case "FINISHCUSTOM":

@@ -125,7 +125,7 @@ namespace Busbar_2019_2020_2021.Commands
                 return false;
 
             // Ortak parametreler - bunlar her zaman gösterilir
-            switch (parameterName.ToUpper())
+            switch (parameterName.ToUpperInvariant())
             {
                 case "STARTCUSTOM":
                 case "FINISHCUSTOM":
@@ -134,7 +134,7 @@ namespace Busbar_2019_2020_2021.Commands
             }
 
             // TR31, TR41, TR61, TR71 için özel parametreler
-            switch (parameterName.ToUpper())
+            switch (parameterName.ToUpperInvariant())
             {
                 case "L1N":
                 case "L2L1":
