@@ -387,7 +387,7 @@ namespace Busbar_2019_2020_2021.Commands
                     catch (Exception ex)
                     {
                         System.Windows.MessageBox.Show(ex.ToString());
-                        return;
+                        continue;
                     }
 
                     // === PHASE 1: Create all instances of the line ===
