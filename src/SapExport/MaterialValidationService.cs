@@ -190,7 +190,7 @@ namespace Busbar_2025.SapExport
                 }
                 else if (calculatedQuantityText.Contains(","))
                  {
-                    return decimal.Parse(calculatedQuantityText.Replace(",", ""));
+                    return Math.Round(calculatedQuantity, MidpointRounding.AwayFromZero);
                 }
                 else
                 {
@@ -214,9 +214,9 @@ namespace Busbar_2025.SapExport
                 }
 
                 var testMaterials = new List<string> { "TEST_CONNECTION" };
-                await ValidateMaterialsAsync(testMaterials);
+                var testResult = await ValidateMaterialsAsync(testMaterials);
 
-                return true;
+                return testResult.IsSuccess;
             }
             catch
             {
