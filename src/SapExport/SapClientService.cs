@@ -233,7 +233,11 @@ namespace Busbar_2025.SapExport
                     Language = "T"
                 };
 
-                await CheckQuotationStatusAsync(statusRequest.QuotationNumbers, statusRequest.Language);
+                var json = JsonConvert.SerializeObject(statusRequest, Formatting.Indented);
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                var response = await _httpClient.PostAsync("api/quotation/status", content);
+                if (!response.IsSuccessStatusCode)
+                    return ApiResult<bool>.Failure("Bağlantı testi başarısız", $"API Hatası: {response.StatusCode}");
                 return ApiResult<bool>.Success(true);
             }
             catch (Exception ex)
