@@ -126,7 +126,7 @@ namespace Busbar_2025.SapExport
         /// <summary>
         /// Otomatik veri ile SAP Export formunu açar
         /// </summary>
-        private async void OpenSapExportFormWithAutoData(AutoBusbarDataExtractor extractor)
+        private void OpenSapExportFormWithAutoData(AutoBusbarDataExtractor extractor)
         {
             try
             {
@@ -135,7 +135,12 @@ namespace Busbar_2025.SapExport
                 try
                 {
                     // AutoBusbarDataExtractor ile hat bazında gruplandırılmış teklif kalemlerini al
-                    var extractionResult = await extractor.ExtractGroupedQuotationItemsAsync();
+                    var extractionTask = extractor.ExtractGroupedQuotationItemsAsync();
+                    while (!extractionTask.IsCompleted)
+                    {
+                        System.Windows.Forms.Application.DoEvents(); // UI güncellemesi için
+                    }
+                    var extractionResult = extractionTask.GetAwaiter().GetResult();
 
                     loadingForm.Close();
 
