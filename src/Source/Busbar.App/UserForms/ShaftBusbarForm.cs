@@ -183,6 +183,8 @@ public partial class ShaftBusbarForm : MaterialForm
     {
         if (dataGridView1.Rows.Count > 0 && Elevation.Text.Length > 0)
         {
+            try
+            {
             for (int i = 0; i < dataGridView1.Rows.Count; i++)
             {
                 FictiveLevel f = new FictiveLevel()
@@ -196,6 +198,13 @@ public partial class ShaftBusbarForm : MaterialForm
                 };
 
                 levels.Add(f);
+            }
+            }
+            catch (Exception)
+            {
+                levels.Clear();
+                new MaterialSnackBar("Please enter valid values in all cells !", 4000).Show(this);
+                return;
             }
             externalEvent.Raise();
             Close();
