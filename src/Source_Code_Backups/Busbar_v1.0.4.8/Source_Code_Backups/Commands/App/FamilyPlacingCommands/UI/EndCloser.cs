@@ -129,7 +129,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                     EndClosers.Add(Closer);
                 }
 
-                catch (Exception message) { LineProps.TaskDialog(Autodesk.Revit.UI.TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), message.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); }
+                catch (Exception message) { LineProps.TaskDialog(Autodesk.Revit.UI.TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), message.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); empty_elements.RemoveAt(i); i--; }
 
             }
         }
