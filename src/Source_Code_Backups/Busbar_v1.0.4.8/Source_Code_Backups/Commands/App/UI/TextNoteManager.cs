@@ -72,7 +72,7 @@ namespace Busbar_2025.Commands.App.UI
                 if (textColorParam != null && !textColorParam.IsReadOnly)
                 {
                     // Convert the Color to an integer
-                    int colorValue = (textColor.Red << 16) | (textColor.Green << 8) | textColor.Blue;
+                    int colorValue = textColor.Red | (textColor.Green << 8) | (textColor.Blue << 16);
                     textColorParam.Set(colorValue);
                 }
                 else
