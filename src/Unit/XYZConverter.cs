@@ -34,13 +34,13 @@ namespace Busbar_2025.Commands
                         switch (propertyName)
                         {
                             case "X":
-                                x = (double)(reader.Value ?? 0.0);
+                                x = Convert.ToDouble(reader.Value ?? 0.0);
                                 break;
                             case "Y":
-                                y = (double)(reader.Value ?? 0.0);
+                                y = Convert.ToDouble(reader.Value ?? 0.0);
                                 break;
                             case "Z":
-                                z = (double)(reader.Value ?? 0.0);
+                                z = Convert.ToDouble(reader.Value ?? 0.0);
                                 break;
                         }
                     }
