@@ -190,7 +190,7 @@ namespace Busbar_2019_2020_2021.UserForms
             {
                 if (!string.IsNullOrEmpty(materialCombo.Text))
                 {
-                    if (token[1].Equals(ProductStandarts.Main_Group) && materialCombo.Text.Equals(token[2]))
+                    if (token[1].Equals(changeMainGroupCheckBox.Checked ? mainGroupComboBox.Text : ProductStandarts.Main_Group) && materialCombo.Text.Equals(token[2]))
                     {
                         value = true;
                         break;
@@ -543,10 +543,10 @@ namespace Busbar_2019_2020_2021.UserForms
             {
                 List<string> data = PreviousDesigns.SelectedItem.ToString().Split('|').ToList();
                 this.textBox2.Text = data[0].ToString();
-                this.busbarCodeCombo.Text = data[1].ToString();
                 this.materialCombo.Text = data[2].ToString();
                 this.degreeCombo.Text = data[3].ToString();
                 this.amperRateCombo.Text = data[4].ToString();
+                this.busbarCodeCombo.Text = data[1].ToString();
                 this.conductorCombo.Text = data[5].ToString();
             }
         }
