@@ -16,6 +16,8 @@ namespace Busbar_2025.UserForms
 {
     public partial class UpdateForm : MaterialForm
     {
+        private bool updateFailed;
+
         public UpdateForm()
         {
             InitializeComponent();
@@ -40,6 +42,11 @@ namespace Busbar_2025.UserForms
             await Task.Delay(1500);
             await AddinUpdateAsync();
             await DownloadNewVersionFilesAsync();
+            if (updateFailed)
+            {
+                this.Close();
+                return;
+            }
             UpdateProgressBar(100);
             downloadProcessLabel.Text = Language.Query("Completed");
             downloadProcessLabel.Location = new Point(downloadProcessLabel.Location.X-55, downloadProcessLabel.Location.Y);
@@ -87,16 +94,6 @@ namespace Busbar_2025.UserForms
             string downloadPath = "C:\\Users\\" + App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + App.revitversion + "\\";
             string localPath = "Busbar_" + Commands.App.Version.latest_version + ".addin";
 
-            if (File.Exists(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin"))
-            {
-                File.Delete(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin");
-            }
-
-            if (File.Exists(downloadPath + "Busbar.addin"))
-            {
-                File.Delete(downloadPath + "Busbar.addin");
-            }
-
             try
             {
                 using (WebClient webClient = new WebClient())
@@ -109,9 +106,20 @@ namespace Busbar_2025.UserForms
                     await webClient.DownloadFileTaskAsync(new Uri(Helper.ServerUrl(url)), downloadPath + localPath);
                     webClient.Dispose();
                 }
+
+                if (localPath != "Busbar_" + Commands.App.Version.current_version + ".addin" && File.Exists(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin"))
+                {
+                    File.Delete(downloadPath + "Busbar_" + Commands.App.Version.current_version + ".addin");
+                }
+
+                if (File.Exists(downloadPath + "Busbar.addin"))
+                {
+                    File.Delete(downloadPath + "Busbar.addin");
+                }
             }
             catch (Exception ex)
             {
+                updateFailed = true;
                 LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
         }
@@ -150,6 +158,7 @@ namespace Busbar_2025.UserForms
             }
             catch (Exception e)
             {
+                updateFailed = true;
                 LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), e.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
         }
