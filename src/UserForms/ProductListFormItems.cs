@@ -227,7 +227,7 @@ namespace Busbar_2025.UserForms
                 }
             }
 
-            return supportTypes.First();
+            return supportTypes.FirstOrDefault(t => t.usuableProductGroup.Split(',').Contains(productGroup)) ?? supportTypes.First();
         }
 
         private void SetReadOnlyToColumns()
@@ -289,6 +289,10 @@ namespace Busbar_2025.UserForms
                     {
                         comboBoxCell.Items.Add(type.name);
                     }
+                }
+                if (comboBoxCell.Items.Count == 0)
+                {
+                    comboBoxCell.Items.Add(supportTypes.First().name);
                 }
                 comboBoxCell.Value = comboBoxCell.Items[0];
             }
