@@ -46,8 +46,9 @@ namespace Busbar_2025.UserForms
                     string filterName = data.FilterName;
                     if (string.IsNullOrEmpty(filterName))
                     {
-                        var allFilters = new FilteredElementCollector(doc).OfClass(typeof(ParameterFilterElement)).Cast<ParameterFilterElement>();
+                        var allFilters = new FilteredElementCollector(doc).OfClass(typeof(ParameterFilterElement)).Cast<ParameterFilterElement>().ToList();
                         int count = allFilters.Count(f => f.Name.StartsWith("VELVEREN_BB_"));
+                        while (allFilters.Any(f => f.Name == $"VELVEREN_BB_{count + 1}")) count++;
                         filterName = $"VELVEREN_BB_{count + 1}";
                     }
 
