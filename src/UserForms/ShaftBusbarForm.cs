@@ -214,6 +214,8 @@ namespace Busbar_2019_2020_2021.UserForms
         {
             if (dataGridView1.Rows.Count > 0 && Elevation.Text.Length > 0)
             {
+                try
+                {
                 for (int i = 0; i < dataGridView1.Rows.Count; i++)
                 {
                     FictiveLevel fictiveLevel = new FictiveLevel()
@@ -227,6 +229,14 @@ namespace Busbar_2019_2020_2021.UserForms
                     };
 
                     levels.Add(fictiveLevel);
+                }
+                }
+                catch (Exception)
+                {
+                    levels.Clear();
+                    MaterialSnackBar SnackBarMessage = new MaterialSnackBar("Please enter valid values !", 4000);
+                    SnackBarMessage.Show(this);
+                    return;
                 }
 
                 x.Raise();
