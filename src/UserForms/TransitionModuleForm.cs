@@ -287,7 +287,10 @@ namespace Busbar_2019_2020_2021.UserForms
                     conductorCombo2.Items.AddRange(item["configurations"].ToString().Split(','));
 
                     conductorCombo.SelectedIndex = 0;
-                    conductorCombo2.SelectedIndex = 0;
+                    if (conductorCombo2.Items.Count > 0)
+                    {
+                        conductorCombo2.SelectedIndex = 0;
+                    }
                     break;
                 }
             }
