@@ -614,6 +614,9 @@ namespace Busbar_2025.UserForms
             if (e.RowIndex < 0)
                 return;
 
+            if (currentMode != FormMode.View)
+                return;
+
             if (currentMode == FormMode.View)
             {
                 PopulateDetailsFromRow(e.RowIndex);
@@ -999,6 +1002,7 @@ namespace Busbar_2025.UserForms
                     MessageBox.Show(isAddMode ? "Project added successfully!" : "Project updated successfully!",
                         "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     InsertProjectValues();
+                    SetFormMode(FormMode.View);
 
                     if (isAddMode && !string.IsNullOrEmpty(newProjectId))
                     {
@@ -1020,8 +1024,11 @@ namespace Busbar_2025.UserForms
                         SelectFirstRow();
                     }
 
-                    SetFormMode(FormMode.View);
                     editingProjectId = "";
+                }
+                else
+                {
+                    MessageBox.Show($"Error saving project: {responseObject["message"]?.ToString()}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             catch (Exception ex)
