@@ -930,18 +930,28 @@ namespace Busbar_2025.UserForms
             }
             catch (Exception ex)
             {
-                this.Invoke(new Action(() =>
+                if (!this.IsDisposed && !this.Disposing)
                 {
-                    MessageBox.Show($"Error during data loading: {ex.Message}", "Error");
-                }));
+                    this.Invoke(new Action(() =>
+                    {
+                        MessageBox.Show($"Error during data loading: {ex.Message}", "Error");
+                    }));
+                }
             }
             finally
             {
-                this.Invoke(new Action(() =>
+                if (!this.IsDisposed && !this.Disposing)
                 {
-                    loadingForm.Close();
+                    this.Invoke(new Action(() =>
+                    {
+                        loadingForm.Close();
+                        loadingForm.Dispose();
+                    }));
+                }
+                else
+                {
                     loadingForm.Dispose();
-                }));
+                }
             }
         }
 
