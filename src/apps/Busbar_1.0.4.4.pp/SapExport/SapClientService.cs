@@ -287,7 +287,19 @@ namespace Busbar_2019_2020_2021.SapExport
             try
             {
                 // Test teklif numarası ile durum sorgulaması yaparak bağlantıyı test et
-                var testResult = await CheckQuotationStatusAsync(new List<string> { "TEST_CONNECTION" });
+                var testRequest = new CheckStatusRequest
+                {
+                    QuotationNumbers = new List<string> { "TEST_CONNECTION" },
+                    Language = "T"
+                };
+                var testContent = new StringContent(
+                    JsonConvert.SerializeObject(testRequest, Formatting.Indented), Encoding.UTF8, "application/json");
+                var testResult = await _httpClient.PostAsync("api/quotation/status", testContent);
+                if (!testResult.IsSuccessStatusCode)
+                {
+                    var errorContent = await testResult.Content.ReadAsStringAsync();
+                    return ApiResult<bool>.Failure($"API Hatası: {testResult.StatusCode}", errorContent);
+                }
                 
                 // Bağlantı başarılı, içerik önemli değil
                 return ApiResult<bool>.Success(true);
