@@ -136,7 +136,7 @@ namespace Busbar_2019_2020_2021.SapExport
         /// <summary>
         /// Otomatik extraction ile SAP Export form'unu açar
         /// </summary>
-        private async void OpenSapExportFormWithAutoData(AutoBusbarDataExtractor extractor)
+        private void OpenSapExportFormWithAutoData(AutoBusbarDataExtractor extractor)
         {
             try
             {
@@ -146,7 +146,12 @@ namespace Busbar_2019_2020_2021.SapExport
                 try
                 {
                     // Otomatik extraction yap
-                    var extractionResult = await extractor.ExtractGroupedQuotationItemsAsync();
+                    var extractionTask = extractor.ExtractGroupedQuotationItemsAsync();
+                    while (!extractionTask.IsCompleted)
+                    {
+                        System.Windows.Forms.Application.DoEvents(); // UI güncellemesi için
+                    }
+                    var extractionResult = extractionTask.GetAwaiter().GetResult();
                     
                     loadingForm.Close();
 
