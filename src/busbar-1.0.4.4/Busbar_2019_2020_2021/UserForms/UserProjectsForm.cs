@@ -633,6 +633,7 @@ namespace Busbar_2019_2020_2021.UserForms
         private void DataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0) return;
+            if (currentMode != FormMode.View) return;
             
             if (currentMode == FormMode.View)
             {
@@ -1040,6 +1041,7 @@ namespace Busbar_2019_2020_2021.UserForms
                     string successMessage = isAddingNew ? "Project added successfully!" : "Project updated successfully!";
                     MessageBox.Show(successMessage, "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     
+                    SetFormMode(FormMode.View);
                     InsertProjectValues(); // Refresh grid
                     
                     if (isAddingNew && !string.IsNullOrEmpty(newProjectId))
@@ -1070,6 +1072,10 @@ namespace Busbar_2019_2020_2021.UserForms
                     SetFormMode(FormMode.View);
                     
                     editingProjectId = ""; // Clear editing ID
+                }
+                else
+                {
+                    MessageBox.Show($"Error saving project: {jObject["message"]?.ToString()}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             catch (Exception ex)
