@@ -69,6 +69,19 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void PVers_keeps_the_installed_addin_and_asks_no_restart_when_the_download_fails()
+        {
+            string addins = @"C:\Users\" + Busbar_2025.App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\2025\";
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Busbar_2025.App).Assembly.Location), "Busbar.addin"), addins + "Busbar.addin", true); // the installed manifest
+            string output = session.Run(new PVers(), "Ok\n");
+            System.Environment.SetEnvironmentVariable("BUSBAR_SERVER", "http://127.0.0.1:1"); // the connection drops
+            try { output += Session.Console(() => Session.Pump(() => Session.Open<UpdateForm>() == null)); }
+            finally { System.Environment.SetEnvironmentVariable("BUSBAR_SERVER", session.BaseUrl); }
+            Assert.True(File.Exists(addins + "Busbar.addin"), output);
+            Assert.DoesNotContain("restart", output);
+        }
+
+        [Fact]
         public void VersionCheck_offers_no_update_when_the_versions_match()
         {
             string latest = Version.latest_version;

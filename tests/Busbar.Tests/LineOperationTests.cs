@@ -53,6 +53,42 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void Split_of_an_already_split_line_leaves_the_updaters_on_for_the_next_line()
+        {
+            LineTests.DrawLine(session, "S2", "0 150 0\n20 150 0\n20 160 0\n\n");
+            string lineId = Ducts("S2")[0].LookupParameter("LineId").AsString();
+            Run(new Split(), "Split", Ducts("S2")[0].Id.Value + "\n\n");
+            FamilyInstance feeder = Instances(lineId).First(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder"));
+            string output = "";
+            try
+            {
+                // not through Run: its finally would turn the updaters back on itself
+                InterfaceItems.ClickedButtonsName = "Split";
+                try { Session.DismissingMessageBoxes(() => output = session.Run(new Split(), feeder.Id.Value + "\n")); }
+                finally { Split.SplitUsingNow = false; }
+                output += LineTests.DrawLine(session, "S3", "0 250 0\n10 250 0\n\n");
+                Assert.True(Ducts("S3").Length == 1, output); // the duct updater gives a drawn duct its line's name
+            }
+            finally { DuctUpdater.Register(); InstanceUpdater.Register(); }
+        }
+
+        [Fact]
+        public void SwitchNeutral_on_a_KD_line_finishes_without_an_error_or_an_open_transaction()
+        {
+            string output = "";
+            KdDesignTests.WithKdGroup(session, () =>
+            {
+                LineTests.BuildLine(session, "K1");
+                KdDesignTests.Design(session, () => "1", () => "0 320 0", () => "-10 320 0", () => KdDesignTests.Std(Doc), () => KdDesignTests.Std(Doc), () => "", () => "");
+                FamilyInstance straight = new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                    .First(f => f.LookupParameter("Line Name")?.AsString() == "K1" && f.Symbol.FamilyName.EndsWith("STD_X_Feeder"));
+                output = Run(new SwitchNeutral(), "Neutral", straight.Id.Value + "\n");
+            });
+            Assert.DoesNotContain("Exception", output);
+            Assert.False(Doc.IsModifiable, output); // no transaction left open
+        }
+
+        [Fact]
         public void RotateLine_swaps_width_and_height_along_the_line()
         {
             LineTests.DrawLine(session, "R1", "0 130 0\n20 130 0\n20 140 0\n\n");

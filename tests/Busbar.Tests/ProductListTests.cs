@@ -107,6 +107,31 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void The_export_works_from_a_floor_plan_and_leaves_the_default_text_note_type_as_it_was()
+        {
+            string desktop = Path.Combine(session.WorkDir, "Desktop-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            List<FamilyInstance> listed = BusbarLine.Place(doc, "L1", 0, 3000, 1850);
+            session.UIApplication.ActiveUIDocument.ActiveView = new FilteredElementCollector(doc).OfClass(typeof(ViewPlan)).Cast<ViewPlan>().Single(v => v.Name == "Level 1");
+            Parameter color = doc.GetElement(doc.GetDefaultElementTypeId(ElementTypeGroup.TextNoteType)).get_Parameter(BuiltInParameter.LEADER_COLOR);
+            int defaultColor = color.AsInteger();
+            QuantityForm form = OpenList("selectedLineButton", listed[0].Id + "\n", out _);
+
+            Answering<DwgNameQueryForm>(query =>
+            {
+                Session.Field<MaterialTextBox2>(query, "nameBox").Text = "Plan";
+                Session.Field<MaterialButton>(query, "okButton").PerformClick();
+            }, () =>
+            {
+                Session.Field<MaterialButton>(form, "exportDwgButton").PerformClick();
+                ExternalEvent.RunPending();
+            });
+
+            Assert.Matches(@"VELVEREN_DWG_Export_\d+_Plan\.dwg$", Directory.GetFiles(desktop).Single());
+            Assert.Equal(defaultColor, color.AsInteger());
+        }
+
+        [Fact]
         public void A_picked_line_is_listed_only_once_split_and_an_export_without_a_name_is_cancelled()
         {
             List<FamilyInstance> line = BusbarLine.Place(doc, "L1", 0, 3000, 1850);

@@ -102,6 +102,28 @@ namespace Busbar.Tests
             }
         }
 
+        [Fact]
+        public void A_converted_quantity_is_rounded_in_the_vendors_turkish_culture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+            try
+            {
+                // a sales unit other than the base unit, 5 to 2: 1 becomes 2.5 ("2,5" in Turkish)
+                using (var service = new MaterialValidationService())
+                    Assert.Equal(3m, service.CalculateQuantity(1m, new MalzemeDto { Vrkme = "ST", Meins = "M", Katsy = 5, Umrez = 2 }));
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public async Task The_material_catalog_connection_test_fails_when_the_server_is_unreachable()
+        {
+            System.Environment.SetEnvironmentVariable("BUSBAR_SERVER", "http://127.0.0.1:1");
+            try { Assert.False(await new RevitToSapDataExtractor().TestValidationConnectionAsync()); }
+            finally { System.Environment.SetEnvironmentVariable("BUSBAR_SERVER", session.BaseUrl); }
+        }
+
         // A new project whose STD feeder family the program downloaded from the server (Helper.DownladFile) and Revit loaded.
         // The ribbon's "Products" split button (which CreateI would build) names the product group the download folder is for.
         Document NewDocument(out FamilySymbol symbol)

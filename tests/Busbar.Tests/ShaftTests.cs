@@ -39,5 +39,23 @@ namespace Busbar.Tests
             Assert.NotEqual("", Assert.Single(feeders.Select(f => f.LookupParameter("LineId").AsString()).Distinct()));
             Assert.All(feeders, f => Assert.Equal((0.5, 0.45), (f.LookupParameter("D_Width").AsDouble(), f.LookupParameter("D_Height").AsDouble())));
         }
+
+        [Fact]
+        public void A_level_whose_thickness_was_cleared_keeps_the_form_open_without_creating_levels()
+        {
+            session.Run(new Check());
+            ShaftBusbarForm form = Session.Open<ShaftBusbarForm>();
+            Session.Field<MaterialTextBox2>(form, "Elevation").Text = "3000";
+            Session.Field<MaterialTextBox2>(form, "Thickness").Text = "300";
+            Session.Field<MaterialTextBox2>(form, "FloorCount").Text = "2";
+            Session.Field<MaterialButton>(form, "materialButton1").PerformClick();
+            Session.Field<System.Windows.Forms.DataGridView>(form, "dataGridView1").Rows[1].Cells[2].Value = "";
+
+            Session.Field<MaterialButton>(form, "velverenButton1").PerformClick();
+
+            Assert.Empty(ShaftBusbarForm.levels);
+            Assert.False(Session.Field<ExternalEvent>(form, "externalEvent").IsPending);
+            Assert.False(form.IsDisposed);
+        }
     }
 }
