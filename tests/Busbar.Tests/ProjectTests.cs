@@ -97,6 +97,40 @@ namespace Busbar.Tests
             Assert.DoesNotContain("4712", Projects());
         }
 
+        [Fact]
+        public void Clicking_another_row_while_editing_keeps_the_typed_values_for_the_edited_project()
+        {
+            session.LogIn();
+            session.EnsureRibbon();
+            session.Run(new OpenActiveProjects());
+            var form = Session.Open<UserProjectsForm>();
+            foreach (var (name, number) in new[] { ("Izmir Airport", "5101"), ("Bursa Mall", "5102") })
+            {
+                Session.Field<Button>(form, "AddNewBtn").PerformClick();
+                Fill(form, name, number);
+                Session.DismissingMessageBoxes(() => Session.Field<Button>(form, "SaveBtn").PerformClick());
+            }
+
+            ClickRow(form, "Izmir Airport");
+            Session.DismissingMessageBoxes(() => Session.Field<Button>(form, "EditBtn").PerformClick());
+            Session.Field<TextBox>(form, "projectNameTxtBox").Text = "Izmir Airport Terminal 2";
+            ClickRow(form, "Bursa Mall");
+            Session.DismissingMessageBoxes(() => Session.Field<Button>(form, "SaveBtn").PerformClick());
+            form.Close();
+
+            Assert.Contains("Izmir Airport Terminal 2", Projects());
+        }
+
+        // a mouse click on a cell of the project's row in the grid
+        private static void ClickRow(UserProjectsForm form, string projectName)
+        {
+            var grid = Session.Field<DataGridView>(form, "dataGridView1");
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["project_name"].Value == projectName);
+            grid.CurrentCell = row.Cells[1];
+            typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(1, row.Index) });
+        }
+
         private static void Fill(UserProjectsForm form, string name, string number)
         {
             Session.Field<TextBox>(form, "projectNameTxtBox").Text = name;

@@ -68,6 +68,20 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void Save_new_lines_shows_the_servers_refusal_instead_of_success()
+        {
+            DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
+            // the active project was chosen earlier and is no longer on the server
+            ActiveProject.Set("0", "Gone-No", "Gone-" + Guid.NewGuid().ToString("N").Substring(0, 6), "", "", "", "");
+            ProjectSaverForm form = OpenForm();
+
+            List<string> shown = Answering(() => { Session.Field<Button>(form, "saveNewLineBtn").PerformClick(); Idle(); });
+
+            Assert.Contains(shown, m => m.Contains("Project not found."));
+            Assert.DoesNotContain("Lines saved successfully!", shown);
+        }
+
+        [Fact]
         public void Load_line_rebuilds_it_in_a_new_document_placed_turned_sized_and_connected()
         {
             List<FamilyInstance> line = DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
@@ -167,6 +181,25 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void Insert_project_rebuilds_the_readable_lines_when_a_saved_line_is_cut_short()
+        {
+            List<FamilyInstance> line = DrawLine(BusbarLine.NewActiveDocument(session), "line-1", "L1");
+            string project = NewActiveProject("Cut");
+            SaveLines();
+            string content = (string)ServerLines(project).Single()["line_content"];
+            // a second line whose stored content was cut off half way
+            new ProjectSaveManager().CreateLine(App.Client_Name, ActiveProject.Name, "L2", content.Substring(0, content.Length / 2));
+            Document doc = BusbarLine.NewActiveDocument(session);
+            ProjectSaverForm form = OpenForm();
+            TreeView saved = Session.Field<TreeView>(form, "activeProjectBusbarTree_savedLines");
+            saved.SelectedNode = saved.Nodes[0];
+
+            Answering(() => { Session.Field<Button>(form, "insertActiveProjectBtn").PerformClick(); Idle(); });
+
+            Assert.Equal(line.Select(i => i.Symbol.FamilyName), Instances(doc).Select(i => i.Symbol.FamilyName));
+        }
+
+        [Fact]
         public void Only_the_projects_of_this_plugin_are_listed()
         {
             string mine = NewActiveProject("Mine");
@@ -249,20 +282,23 @@ namespace Busbar.Tests
             do { for (int i = 0; i < 5; i++) Application.DoEvents(); } while (ExternalEvent.RunPending() > 0);
         });
 
-        // Answers the message boxes the action shows as a user would: Yes where asked, OK otherwise.
-        static void Answering(Action action)
+        // Answers the message boxes the action shows as a user would: Yes where asked, OK otherwise; returns their texts.
+        static List<string> Answering(Action action)
         {
+            var shown = new List<string>();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                 {
+                    shown.Add(box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(box) as string ?? box.Text);
                     Button yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
                     if (yes != null) yes.PerformClick(); else box.Close();
                 }
             };
             timer.Start();
             try { action(); } finally { timer.Stop(); }
+            return shown;
         }
 
         static List<FamilyInstance> Instances(Document doc) =>

@@ -117,6 +117,46 @@ namespace Busbar.Tests
         }
 
         [Fact]
+        public void A_sheet_is_also_made_when_a_plan_is_the_active_view()
+        {
+            List<FamilyInstance> line = BusbarLine.Place(doc, "L1", 0, 3000, 1850);
+            session.UIApplication.ActiveUIDocument.ActiveView = All<ViewPlan>().First(v => v.Name == "Level 1");
+
+            Session.DismissingMessageBoxes(() => session.Run(new CreateSheet(), line[0].Id + "\n"));
+
+            Assert.Equal("L1's Sheet", Assert.Single(All<ViewSheet>()).Name);
+        }
+
+        [Fact]
+        public void A_route_filter_without_a_name_is_a_new_filter_beside_the_ones_already_there()
+        {
+            List<FamilyInstance> line = BusbarLine.Place(doc, "L1", 0, 3000);
+            FamilyInstance other = BusbarLine.Place(doc, "L2", 10, 3000)[0];
+            ParameterFilterElement existing;
+            using (var t = new Transaction(doc, "Filter"))
+            {
+                t.Start();
+                existing = ParameterFilterElement.Create(doc, "VELVEREN_BB_2", new[] { new ElementId(BuiltInCategory.OST_DuctFitting) },
+                    new ElementParameterFilter(ParameterFilterRuleFactory.CreateEqualsRule(other.LookupParameter("Line Name").Id, "L2")));
+                t.Commit();
+            }
+
+            session.Run(new CreateFilterOpener());
+            RouteFilterForm form = Session.Open<RouteFilterForm>();
+            Session.Console(() => Session.Field<MaterialButton>(form, "btnSelectElement").PerformClick(), line[0].Id + "\n");
+            Session.Field<MaterialComboBox>(form, "cmbViews").SelectedItem = All<View3D>().Single(v => v.Name == "{3D}");
+            Session.Field<MaterialComboBox>(form, "cmbParameters").SelectedItem = "Line Name";
+            Session.Field<MaterialComboBox>(form, "cmbConditions").SelectedItem = "Equals";
+            Session.Field<MaterialTextBox>(form, "txtValue").Text = "L1";
+            Session.Field<MaterialButton>(form, "btnCreateFilter").PerformClick();
+            ExternalEvent.RunPending();
+
+            Assert.Equal(2, All<ParameterFilterElement>().Count);
+            Assert.True(existing.GetElementFilter().PassesFilter(other));
+            Assert.False(existing.GetElementFilter().PassesFilter(line[0]));
+        }
+
+        [Fact]
         public void A_route_filter_on_all_views_can_also_write_its_value_on_the_whole_line()
         {
             List<FamilyInstance> line = BusbarLine.Place(doc, "L1", 0, 3000, 1850);
