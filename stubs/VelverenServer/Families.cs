@@ -22,7 +22,7 @@ namespace VelverenServer
             return Reply.File(Zip((name + ".rfa", File.ReadAllBytes(rfa))), "application/zip");
         }
 
-        /// <summary>§7.6: installation_files/&lt;revit&gt;/Busbar_&lt;version&gt;.addin and Version.zip.</summary>
+        /// <summary>installation_files/&lt;revit&gt;/Busbar_&lt;version&gt;.addin and Version.zip.</summary>
         public static Reply Installation(Server server, string path)
         {
             var parts = path.Trim('/').Split('/');

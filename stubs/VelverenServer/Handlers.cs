@@ -17,7 +17,7 @@ namespace VelverenServer
             server.Table("accounts")["Accounts"]?.OfType<JObject>()
                 .FirstOrDefault(a => f.Readings("email").Any(e => Same(e, (string)a["email"])));
 
-        // §5.1 account.php: "Login" (raw values) and "userQuery" (escaped values).
+        // account.php: "Login" (raw values) and "userQuery" (escaped values).
         public Reply Account(Request r)
         {
             var f = r.Form;
@@ -31,7 +31,7 @@ namespace VelverenServer
             return Reply.Text("Success: Login Succesful");
         }
 
-        // §5.2 userlog: "1" signed in and active, "2" waiting for activation, "0" unknown.
+        // userlog: "1" signed in and active, "2" waiting for activation, "0" unknown.
         public Reply UserLog(Request r)
         {
             store.Log("userlog.log", r.Body);
@@ -39,14 +39,14 @@ namespace VelverenServer
             return Reply.Text(acc == null ? "0" : (string)acc["activated"] == "1" ? "1" : "2");
         }
 
-        // §5.3 plugin_post_log (and the §6 upload tools): appended to state/logs.
+        // plugin_post_log (and the upload_* tools): appended to state/logs.
         public Reply PostLog(Request r)
         {
             store.Log(r.FileName.Replace(".php", ".log"), r.Body);
             return Reply.Json(new JObject { ["success"] = 1 });
         }
 
-        // §2.13 user messages: the messages a user sent from the contact form; a "message" field sends a new one.
+        // user messages: the messages a user sent from the contact form; a "message" field sends a new one.
         public Reply UserMessages(Request r)
         {
             string email = r.Form.Get("email");
@@ -60,7 +60,7 @@ namespace VelverenServer
             return Reply.Json(new JObject { ["Busbar_PlugIn_User_Messages"] = rows });
         }
 
-        // §3 get_user_infos: one row, always; every licence/authority flag "0".
+        // get_user_infos: one row, always; every licence/authority flag "0".
         public Reply UserInfos(Request r)
         {
             var row = (JObject)server.Table("get_user_infos")["UserInfos"][0].DeepClone();
@@ -71,7 +71,7 @@ namespace VelverenServer
             return Reply.Json(new JObject { ["UserInfos"] = new JArray(row) });
         }
 
-        // §2.24/2.25 insert_element: rows of data/insertions.json for the button (and group).
+        // insert_element: rows of data/insertions.json for the button (and group).
         public Reply Insertion(Request r)
         {
             string button = r.Form.Get("button_name").Replace("\r", " ").Replace("\n", " ").Trim();
@@ -82,7 +82,7 @@ namespace VelverenServer
             return Reply.Json(new JObject { ["Insertion"] = new JArray(pick.Select(x => new JObject { ["product_name"] = x["product_name"], ["product_symbol_name"] = x["product_symbol_name"] })) });
         }
 
-        // ---- §4 projects, stored per user in state/projects.json ----
+        // ---- projects, stored per user in state/projects.json ----
         static string Email(Form f) => f.Get("email").Trim().ToLowerInvariant();
 
         static JArray Arr(JObject o, string k) => (JArray)(o[k] ?? (o[k] = new JArray()));

@@ -1,4 +1,4 @@
-// Part of the stand-in of the vendor's back end: the SAP and module services (§9), computed from the server's own tables.
+// Part of the stand-in of the vendor's back end: the SAP and module services, computed from the server's own tables.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;

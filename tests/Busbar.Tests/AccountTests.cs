@@ -9,7 +9,7 @@ using Version = Busbar_2025.Commands.App.Version;
 
 namespace Busbar.Tests
 {
-    /// <summary>Account, version check, links and the small ribbon commands (jobs B1-B7, C1).</summary>
+    /// <summary>Account, version check, links and the small ribbon commands.</summary>
     [Collection("session")]
     public class AccountTests
     {

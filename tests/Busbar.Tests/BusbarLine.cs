@@ -13,8 +13,8 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Busbar lines as the program leaves them once drawn and split (the drawing, issue 5, and the split, issue 6,
-    /// are not in this branch yet; replace this with them): STD feeder modules that the program downloaded
+    /// <summary>Busbar lines as the program leaves them once drawn and split, placed here directly
+    /// rather than through the drawing and the split: STD feeder modules that the program downloaded
     /// (Helper.DownladFile) and Revit loaded, placed at their pieces' middles end to end along X with the updaters off as the split does, connected,
     /// each with the line's LineId, Line Name, size and EL_* values (KX 1250 A aluminium), Straight = 1 and "A custom" its length (STDFeederGenerator).</summary>
     public static class BusbarLine
@@ -22,7 +22,7 @@ namespace Busbar.Tests
         public const double Mm = 304.8;
         const string Feeder = "1 631_VELVEREN_KX_STD_X_Feeder";
 
-        /// <summary>A new project made the active one, its {3D} view open (the user's, for the jobs that make 3D views).</summary>
+        /// <summary>A new project made the active one, its {3D} view open (the user's, for the commands that make 3D views).</summary>
         public static Document NewActiveDocument(Session session)
         {
             Document doc = session.UIApplication.Application.NewProjectDocument(UnitSystem.Metric);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Connect and disconnect elements of drawn lines (jobs D8, D9).</summary>
+    /// <summary>Connect and disconnect elements of drawn lines.</summary>
     [Collection("session")]
     public class ConnectTests
     {

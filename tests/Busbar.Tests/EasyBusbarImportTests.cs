@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>F9: ImportEasyBusbarFile, run by class name (its button needs the EasyBusbar authority, which the server never grants).</summary>
+    /// <summary>ImportEasyBusbarFile, run by class name (its button needs the EasyBusbar authority, which the server never grants).</summary>
     [Collection("session")]
     public class EasyBusbarImportTests
     {

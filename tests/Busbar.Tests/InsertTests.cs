@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Jobs E1-E6: equipment placed by the program at points the user gives (the stand-in asks them on the console).</summary>
+    /// <summary>Equipment placed by the program at points the user gives (the stand-in asks them on the console).</summary>
     [Collection("session")]
     public class InsertTests : LineDocumentTests
     {

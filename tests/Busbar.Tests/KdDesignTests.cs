@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>The E-LINE KD line design that Continue starts for a KD group (job D2, ElineKdDesigner).</summary>
+    /// <summary>The E-LINE KD line design that Continue starts for a KD group (ElineKdDesigner).</summary>
     [Collection("session")]
     public class KdDesignTests
     {

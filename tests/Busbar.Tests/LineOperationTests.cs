@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Line operations on a drawn line: split, rotate, switch neutral, voltage drop, join, swap (jobs D3-D7, D11).</summary>
+    /// <summary>Line operations on a drawn line: split, rotate, switch neutral, voltage drop, join, swap.</summary>
     [Collection("session")]
     public class LineOperationTests
     {

@@ -12,7 +12,7 @@ using ComboBox = Autodesk.Revit.UI.ComboBox;
 
 namespace Busbar.Tests
 {
-    /// <summary>Build a line configuration and draw busbar lines (jobs D1, D2, A2).</summary>
+    /// <summary>Build a line configuration and draw busbar lines.</summary>
     [Collection("session")]
     public class LineTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Mirror a drawn line and a split one (job D12). BusbarMirrorBuilder runs the manager after its login check
+    /// <summary>Mirror a drawn line and a split one. BusbarMirrorBuilder runs the manager after its login check
     /// (Query_of_User); the manager behind the check is run directly, as the command does.</summary>
     [Collection("session")]
     public class MirrorTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Replace modules with plug-in feeders (job D10), on a split line (BusbarLine: modules, as the split leaves them).</summary>
+    /// <summary>Replace modules with plug-in feeders, on a split line (BusbarLine: modules, as the split leaves them).</summary>
     [Collection("session")]
     public class PlugInFeederTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Jobs F1-F3: the product list (ListOpener, QuantityForm, ProductListExHandler), placing supports from it
+    /// <summary>The product list (ListOpener, QuantityForm, ProductListExHandler), placing supports from it
     /// (LineSelectionForm, PlaceSupportsEvent, PlaceSupports) and its DWG export (ExportDWG), on lines of a new project.</summary>
     [Collection("session")]
     public class ProductListTests : LineDocumentTests

@@ -11,7 +11,7 @@ using TextBox = System.Windows.Forms.TextBox;
 
 namespace Busbar.Tests
 {
-    /// <summary>Product group selection and the active project (jobs C1, C2).</summary>
+    /// <summary>Product group selection and the active project.</summary>
     [Collection("session")]
     public class ProjectTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Job F8: SAP export. The ribbon offers the button only with the SAP authority, which the server never grants,
+    /// <summary>SAP export. The ribbon offers the button only with the SAP authority, which the server never grants,
     /// so the tests call what SapExporter and SapExportForm call: AutoBusbarDataExtractor, then SapClientService.</summary>
     [Collection("session")]
     public class SapExportTests

@@ -16,7 +16,7 @@ using Button = System.Windows.Forms.Button;
 
 namespace Busbar.Tests
 {
-    /// <summary>F7: saved projects and the line library, from OpenSavedProjectsForm through ProjectSaverForm, whose Revit work
+    /// <summary>Saved projects and the line library, from OpenSavedProjectsForm through ProjectSaverForm, whose Revit work
     /// (DynamicMethodInvoker → RevitLineManager) runs as a raised external event when Revit is idle.</summary>
     [Collection("session")]
     public class SavedProjectsTests : IDisposable
@@ -211,7 +211,7 @@ namespace Busbar.Tests
             Assert.DoesNotContain(listed, p => p.Id == others);
         }
 
-        // A busbar line as the program leaves it after drawing and splitting (stands in for issue 5's drawing until it is in):
+        // A busbar line as the program leaves it after drawing and splitting, placed here directly rather than through the drawing:
         // an STD feeder along +X, the RLUD elbow at its end and a second feeder turned to run along +Y from the elbow, joined
         // end to end, all of one LineId and Line Name; placed with the updaters off, as the program places lines.
         List<FamilyInstance> DrawLine(Document doc, string lineId, string lineName, double y = 0)

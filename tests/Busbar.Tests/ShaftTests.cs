@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Shaft busbar (job D13): the user fills the level grid in the form, then picks the shaft's point.</summary>
+    /// <summary>Shaft busbar: the user fills the level grid in the form, then picks the shaft's point.</summary>
     [Collection("session")]
     public class ShaftTests : LineDocumentTests
     {

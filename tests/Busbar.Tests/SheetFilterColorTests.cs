@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Busbar.Tests
 {
-    /// <summary>Jobs F4-F6: a sheet of a line (CreateSheet), a route filter (CreateFilterOpener, RouteFilterForm,
+    /// <summary>A sheet of a line (CreateSheet), a route filter (CreateFilterOpener, RouteFilterForm,
     /// RouteFilterEventHandler) and recolouring a line (RecolorOpener, ColorChanger, ColorEvent).</summary>
     [Collection("session")]
     public class SheetFilterColorTests : LineDocumentTests
