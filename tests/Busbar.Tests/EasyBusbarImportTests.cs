@@ -16,7 +16,6 @@ namespace Busbar.Tests
     [Collection("session")]
     public class EasyBusbarImportTests
     {
-        private const double Mm = 304.8;
         private readonly Session session;
 
         public EasyBusbarImportTests(Session session)
@@ -63,12 +62,12 @@ namespace Busbar.Tests
             // each product takes its length (UZUNLUK, mm); the L elbow turns to the neutral side, the rest runs on.
             Near(new XYZ(10, 20, 0), End(first, 0).Origin);
             Near(XYZ.BasisY, first.GetTransform().BasisX);
-            Near(new XYZ(10, 20 + 3000 / Mm, 0), End(second, 1).Origin);
-            Near(new XYZ(9, 21 + 3000 / Mm, 0), End(elbow, 1).Origin);
+            Near(new XYZ(10, 20 + 3000 / BusbarLine.Mm, 0), End(second, 1).Origin);
+            Near(new XYZ(9, 21 + 3000 / BusbarLine.Mm, 0), End(elbow, 1).Origin);
             Near(-XYZ.BasisX, End(elbow, 1).CoordinateSystem.BasisZ);
             Near(-XYZ.BasisX, feeder.GetTransform().BasisX);
             Near(-XYZ.BasisY, feeder.GetTransform().BasisY);
-            Near(new XYZ(9 - 1.64 - 1500 / Mm, 21 + 3000 / Mm, 0), End(feeder, 1).Origin);
+            Near(new XYZ(9 - 1.64 - 1500 / BusbarLine.Mm, 21 + 3000 / BusbarLine.Mm, 0), End(feeder, 1).Origin);
             Assert.All(placed.Skip(1), i => Assert.True(End(placed[placed.IndexOf(i) - 1], 1).IsConnectedTo(End(i, 0))));
 
             // the line's values on every product (mm to feet, material and current codes), each product's own on it;
@@ -77,15 +76,15 @@ namespace Busbar.Tests
             {
                 bool reduced = i == reduction || i == feeder;
                 Assert.Equal("L1", i.LookupParameter("Line Name").AsString());
-                Assert.Equal((reduced ? 122 : 182) / Mm, Number(i, "D_Width"), 9);
+                Assert.Equal((reduced ? 122 : 182) / BusbarLine.Mm, Number(i, "D_Width"), 9);
                 Assert.Equal(i == feeder ? 8 : 12, Number(i, "EL_NominalCurrentCode"));
                 Assert.Equal(1, Number(i, "EL_BusbarMaterial"));
             });
             Assert.Equal(8, Number(reduction, "NominalCurrentCode_Output"));
-            Assert.Equal(2000 / Mm, Number(first, "A custom"), 9);
+            Assert.Equal(2000 / BusbarLine.Mm, Number(first, "A custom"), 9);
             Assert.Equal(1, Number(first, "Special edition A"));
             Assert.Equal("3016103", elbow.LookupParameter("G_ProductCode").AsString());
-            Assert.Equal(400 / Mm, Number(feeder, "PA custom"), 9);
+            Assert.Equal(400 / BusbarLine.Mm, Number(feeder, "PA custom"), 9);
             Assert.Equal(new[] { 1.0, 1, 1, 0 }, new[] { "Plugin_Type", "Special Edition PA", "1. window", "2. window" }.Select(n => Number(feeder, n)));
 
             // the product with no family: its download fails, it is logged (and written to the day's log) and skipped

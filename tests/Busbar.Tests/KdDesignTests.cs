@@ -79,7 +79,7 @@ namespace Busbar.Tests
                 .SequenceEqual(line.Select(f => f.Symbol.FamilyName)), output);
             Assert.Single(line.Select(f => f.LookupParameter("LineId").AsString()).Distinct());
             Assert.All(line, f => Assert.All(f.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected)));
-            Assert.All(line.Skip(1).Take(2), f => Assert.Equal(3000 / 304.8, f.LookupParameter("A custom").AsDouble(), 6));
+            Assert.All(line.Skip(1).Take(2), f => Assert.Equal(3000 / BusbarLine.Mm, f.LookupParameter("A custom").AsDouble(), 6));
             Assert.Equal(-20.015, line[3].GetTransform().Origin.X, 3); // 0.33 ft feed unit + 2 x 3000 mm toward the direction point
             Assert.Equal(new[] { "1", "2", "2", "3" }, line.Select(f => f.LookupParameter("Position").AsString()));
             Assert.Equal(1, line[2].LookupParameter("End Closer").AsInteger());

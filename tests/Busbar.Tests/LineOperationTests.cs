@@ -44,12 +44,12 @@ namespace Busbar.Tests
             // 19 ft and 9 ft runs (elbow between), max 3000 mm: a full feeder and a custom one, then one custom feeder
             var feeders = Instances(lineId).Where(f => f.Symbol.FamilyName.EndsWith("STD_X_Feeder")).ToArray();
             Assert.Equal(new[] { 0, 1, 1 }, feeders.Select(f => f.LookupParameter("Special edition A").AsInteger()));
-            Assert.Equal(19 - 3000 / 304.8, feeders[1].LookupParameter("A custom").AsDouble(), 6);
+            Assert.Equal(19 - 3000 / BusbarLine.Mm, feeders[1].LookupParameter("A custom").AsDouble(), 6);
             Assert.Equal(9, feeders[2].LookupParameter("A custom").AsDouble(), 6);
             Assert.Equal(2, Instances(lineId).Count(f => f.Symbol.FamilyName.EndsWith("End Closer")));
             // connected end to end, and a full feeder is the group's max_length long (its connectors at its ends)
             Assert.All(Instances(lineId).SelectMany(f => f.MEPModel.ConnectorManager.Connectors.Cast<Connector>()), c => Assert.True(c.IsConnected));
-            Assert.Equal(3000 / 304.8, feeders[0].LookupParameter("Length").AsDouble(), 6);
+            Assert.Equal(3000 / BusbarLine.Mm, feeders[0].LookupParameter("Length").AsDouble(), 6);
         }
 
         [Fact]

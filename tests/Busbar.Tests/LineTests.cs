@@ -58,7 +58,7 @@ namespace Busbar.Tests
             var elbow = Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(f => f.LookupParameter("LineId")?.AsString() == lineId));
             Assert.Equal("631_VELVEREN_KX_Elbow", elbow.Symbol.FamilyName);
             Assert.All(elbow.MEPModel.ConnectorManager.Connectors.Cast<Connector>(), c => Assert.True(c.IsConnected));
-            Assert.Equal(ProductFormSelectedValues.ProductWidth / 304.8, ducts[0].Width, 6);
+            Assert.Equal(ProductFormSelectedValues.ProductWidth / BusbarLine.Mm, ducts[0].Width, 6);
         }
 
         [Fact]

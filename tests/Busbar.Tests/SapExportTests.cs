@@ -158,7 +158,7 @@ namespace Busbar.Tests
                 if (!symbol.IsActive) symbol.Activate();
                 foreach (double mm in piecesMm)
                 {
-                    double length = mm / 304.8;
+                    double length = mm / BusbarLine.Mm;
                     FamilyInstance fi = doc.Create.NewFamilyInstance(new XYZ(x + length / 2, 0, 0), symbol, level, StructuralType.NonStructural);
                     fi.LookupParameter("Special edition A").Set(mm < 3000 ? 1 : 0);
                     if (mm < 3000) fi.LookupParameter("A custom").Set(length);
