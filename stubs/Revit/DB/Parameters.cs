@@ -341,7 +341,7 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => items.Count == 0;
         public Category get_Item(BuiltInCategory categoryId) => items.TryGetValue(categoryId, out var c) ? c : null;
         public Category get_Item(string name) => items.Values.FirstOrDefault(c => c.Name == name);
-        internal Category ById(ElementId id) => id == null ? null : get_Item((BuiltInCategory)(int)id.Value);
+        internal Category ById(ElementId id) => id == null ? null : get_Item((BuiltInCategory)id.Value);
         public bool Contains(string name) => get_Item(name) != null;
         public Category NewSubcategory(Category parentCategory, string name)
         {

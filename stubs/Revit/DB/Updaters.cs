@@ -121,7 +121,7 @@ namespace Autodesk.Revit.DB
         internal static void RunUpdaters(Document doc, Transaction tx)
         {
             var entries = Entries.Where(e => e.enabled && (e.doc == null || e.doc == doc))
-                                 .OrderBy(e => (int)e.updater.GetChangePriority()).ToList();
+                                 .OrderBy(e => e.updater.GetChangePriority()).ToList();
             foreach (UpdaterEntry entry in entries)
             {
                 var added = new List<ElementId>(); var modified = new List<ElementId>(); var deleted = new List<ElementId>();

@@ -126,11 +126,6 @@ namespace Autodesk.Revit.DB
             doc.AddElement(copy);
             return copy.Id;
         }
-        internal override Element CloneElement()
-        {
-            var v = (View)base.CloneElement();
-            return v;
-        }
     }
 
     public enum TemporaryViewMode { TemporaryHideIsolate = 1, RevealHiddenElements = 2, WorksharingDisplay = 3, RevealConstraints = 4 }

@@ -70,7 +70,7 @@ namespace Autodesk.Revit.UI
 
             var choices = new List<(TaskDialogResult Result, string Text, string Label)>();
             foreach (var link in links)
-                choices.Add(((TaskDialogResult)(int)link.Key,
+                choices.Add(((TaskDialogResult)link.Key,
                     link.Value.Instruction + (string.IsNullOrEmpty(link.Value.Supporting) ? "" : " (" + link.Value.Supporting + ")"), link.Value.Instruction));
             foreach (TaskDialogCommonButtons b in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.No,
                                                          TaskDialogCommonButtons.Retry, TaskDialogCommonButtons.Cancel, TaskDialogCommonButtons.Close })
