@@ -1,6 +1,5 @@
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using Application = Autodesk.Revit.UI.UIApplication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
