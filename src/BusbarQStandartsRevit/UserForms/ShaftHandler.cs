@@ -17,35 +17,35 @@ public class ShaftHandler : IExternalEventHandler
 {
     public void Execute(UIApplication ap)
     {
-        var right_ = ap.ActiveUIDocument;
+        var uidoc = ap.ActiveUIDocument;
         var doc_ = ap.ActiveUIDocument.Document;
         var unit_mgr = new UnitType(doc_);
         var group_members = new List<ElementId>();
         var family_ListShaft = new List<ElementId>();
-        var family_ListMetals = new List<ElementId>();
+        var ddtInstanceIds = new List<ElementId>();
         var group_elements = new List<ElementId>();
         var transactions = new Transaction(doc_, "Creating Busbar Inside Shaft");
         transactions.Start();
         try
         {
-        var ptre = right_.Selection.PickPoint("Pick a point in the model");
-        if (ptre != null)
+        var pickedPoint = uidoc.Selection.PickPoint("Pick a point in the model");
+        if (pickedPoint != null)
         {
             //----> 1.SHAFT
             for (var i = 0; i < ShaftBusbarForm.levels.Count(); i++)
                 try
                 {
                     var family_shaft = Helper.InsertElement(doc_, "Shaft", "Shaft");
-                    var loc_base_shaf = new XYZ(ptre.X, ptre.Y,
+                    var loc_base_shaf = new XYZ(pickedPoint.X, pickedPoint.Y,
                         double.Parse(ShaftBusbarForm.levels[i].Up.ToString()) / unit_mgr.UnitFactor);
 
                     if (family_shaft != null)
                     {
                         if (!family_shaft.IsActive)
                             family_shaft.Activate();
-                        var ff_ = doc_.Create.NewFamilyInstance(
+                        var shaftInstance = doc_.Create.NewFamilyInstance(
                             loc_base_shaf, family_shaft, StructuralType.NonStructural);
-                        family_ListShaft.Add(ff_.Id);
+                        family_ListShaft.Add(shaftInstance.Id);
                     }
                 }
                 catch
@@ -71,19 +71,19 @@ public class ShaftHandler : IExternalEventHandler
         for (var i = 0; i < ShaftBusbarForm.levels.Count(); i++)
             try
             {
-                var family_metal = Helper.InsertElement(doc_, "DDT",
+                var ddtSymbol = Helper.InsertElement(doc_, "DDT",
                     "Standard");
 
-                if (family_metal != null)
-                    if (!family_metal.IsActive)
-                        family_metal.Activate();
+                if (ddtSymbol != null)
+                    if (!ddtSymbol.IsActive)
+                        ddtSymbol.Activate();
 
-                var loc_distbox = new XYZ(ptre.X, ptre.Y,
+                var loc_distbox = new XYZ(pickedPoint.X, pickedPoint.Y,
                     double.Parse((ShaftBusbarForm.levels[i].Up - ShaftBusbarForm.levels[i].Thickness - 200 - 350)
                         .ToString()) / unit_mgr.UnitFactor);
-                var dba = doc_.Create.NewFamilyInstance(
-                    loc_distbox, family_metal, StructuralType.NonStructural);
-                family_ListMetals.Add(dba.Id);
+                var ddtInstance = doc_.Create.NewFamilyInstance(
+                    loc_distbox, ddtSymbol, StructuralType.NonStructural);
+                ddtInstanceIds.Add(ddtInstance.Id);
             }
             catch (Exception ex)
             {
@@ -93,18 +93,18 @@ public class ShaftHandler : IExternalEventHandler
 
         transactions.Commit();
         transactions.Start();
-        for (var i = 0; i < family_ListMetals.Count(); i++)
-            LineProps.RotateVertically(doc_, doc_.GetElement(family_ListMetals[i]), new XYZ(0, 0, 1));
+        for (var i = 0; i < ddtInstanceIds.Count(); i++)
+            LineProps.RotateVertically(doc_, doc_.GetElement(ddtInstanceIds[i]), new XYZ(0, 0, 1));
         transactions.Commit();
         transactions.Start();
 
-        var connectorz = LineProps.ElementConnectorPoints(doc_.GetElement(family_ListMetals.Last()));
+        var ddtConnectorPoints = LineProps.ElementConnectorPoints(doc_.GetElement(ddtInstanceIds.Last()));
         var conector_heightAll = new List<double>();
-        for (var j = 0; j < connectorz.Count(); j++) conector_heightAll.Add(connectorz[j].Z);
+        for (var j = 0; j < ddtConnectorPoints.Count(); j++) conector_heightAll.Add(ddtConnectorPoints[j].Z);
         var pipe = LineProps.CreatePipe(doc_,
-            new XYZ(ptre.X, ptre.Y,
+            new XYZ(pickedPoint.X, pickedPoint.Y,
                 double.Parse(ShaftBusbarForm.levels.First().Bottom.ToString()) / unit_mgr.UnitFactor),
-            new XYZ(ptre.X, ptre.Y, conector_heightAll.Max()));
+            new XYZ(pickedPoint.X, pickedPoint.Y, conector_heightAll.Max()));
         var busbar_indexs = new List<int>();
         var bus_leng = new List<double>();
         Connector s_con = null;
@@ -128,12 +128,12 @@ public class ShaftHandler : IExternalEventHandler
 
             if (i.Equals(0))
             {
-                var tr = LineProps.ElementConnectors(doc_.GetElement(family_ListMetals[i]));
+                var ddtConnectors = LineProps.ElementConnectors(doc_.GetElement(ddtInstanceIds[i]));
                 var conector_height = new List<double>();
-                for (var j = 0; j < tr.Count(); j++) conector_height.Add(tr[j].Origin.Z);
-                var main_connect_down = tr[conector_height.IndexOf(conector_height.Min())];
-                s_con = tr[conector_height.IndexOf(conector_height.Max())];
-                var con_point = new XYZ(ptre.X, ptre.Y,
+                for (var j = 0; j < ddtConnectors.Count(); j++) conector_height.Add(ddtConnectors[j].Origin.Z);
+                var main_connect_down = ddtConnectors[conector_height.IndexOf(conector_height.Min())];
+                s_con = ddtConnectors[conector_height.IndexOf(conector_height.Max())];
+                var con_point = new XYZ(pickedPoint.X, pickedPoint.Y,
                     double.Parse(ShaftBusbarForm.levels[i].Bottom.ToString()) / unit_mgr.UnitFactor);
 
                 try
@@ -194,10 +194,10 @@ public class ShaftHandler : IExternalEventHandler
             }
             else
             {
-                var tr = LineProps.ElementConnectors(doc_.GetElement(family_ListMetals[i]));
+                var ddtConnectors = LineProps.ElementConnectors(doc_.GetElement(ddtInstanceIds[i]));
                 var conector_height = new List<double>();
-                for (var j = 0; j < tr.Count(); j++) conector_height.Add(tr[j].Origin.Z);
-                var main_connect_down = tr[conector_height.IndexOf(conector_height.Min())];
+                for (var j = 0; j < ddtConnectors.Count(); j++) conector_height.Add(ddtConnectors[j].Origin.Z);
+                var main_connect_down = ddtConnectors[conector_height.IndexOf(conector_height.Min())];
                 var distances = Seperator(
                     main_connect_down.Origin, s_con.Origin,
                     max_leght, unit_mgr.UnitFactor);
@@ -242,7 +242,7 @@ public class ShaftHandler : IExternalEventHandler
                         }
                     }
 
-                s_con = tr[conector_height.IndexOf(conector_height.Max())];
+                s_con = ddtConnectors[conector_height.IndexOf(conector_height.Max())];
             }
         }
 
@@ -253,13 +253,13 @@ public class ShaftHandler : IExternalEventHandler
             SpecialFeeder(doc_.GetElement(group_elements[busbar_indexs[i]]), bus_leng[i]);
 
         doc_.Regenerate();
-        var t = false;
+        var needsVerticalTurn = false;
         try
         {
             if (group_elements.Count > 0)
             {
-                var t_moveD = LineProps.MoveDirection(doc_.GetElement(group_elements[0]));
-                if (Math.Abs(t_moveD.X) > 0 || Math.Abs(t_moveD.Y) > 0) t = true;
+                var moveDirection = LineProps.MoveDirection(doc_.GetElement(group_elements[0]));
+                if (Math.Abs(moveDirection.X) > 0 || Math.Abs(moveDirection.Y) > 0) needsVerticalTurn = true;
             }
         }
         catch (Exception ex)
@@ -268,7 +268,7 @@ public class ShaftHandler : IExternalEventHandler
                 ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
         }
 
-        if (t)
+        if (needsVerticalTurn)
         {
             for (var i = 0; i < group_elements.Count(); i++)
                 LineProps.RotateVertically(doc_, doc_.GetElement(group_elements[i]), new XYZ(0, 0, 1));
@@ -279,7 +279,7 @@ public class ShaftHandler : IExternalEventHandler
         }
 
         var ElementsInside = TouchedElements(pipe);
-        var clt = new List<ElementInfo>();
+        var insideElementInfos = new List<ElementInfo>();
         for (var i = 0; i < ElementsInside.Count(); i++)
             try
             {
@@ -292,33 +292,33 @@ public class ShaftHandler : IExternalEventHandler
                     MidPoint_Z = LineProps.MidPoint(doc_.GetElement(ElementsInside[i])).Z,
                     Location = doc_.GetElement(ElementsInside[i]).Location
                 };
-                clt.Add(neweledata);
+                insideElementInfos.Add(neweledata);
             }
             catch
             {
                 // ignored
             }
 
-        clt = clt.OrderByDescending(info => info.MidPoint_Z).ToList();
+        insideElementInfos = insideElementInfos.OrderByDescending(info => info.MidPoint_Z).ToList();
 
-        for (var i = 0; i < clt.Count(); i++)
-            if (i < clt.Count - 1)
+        for (var i = 0; i < insideElementInfos.Count(); i++)
+            if (i < insideElementInfos.Count - 1)
                 try
                 {
-                    var conectory = LineProps.ElementConnectors(doc_.GetElement(clt[i].Id));
+                    var upperConnectors = LineProps.ElementConnectors(doc_.GetElement(insideElementInfos[i].Id));
 
                     Connector first_busbar = null;
                     Connector second_busbar = null;
                     var conector_height = new List<double>();
-                    for (var j = 0; j < conectory.Count(); j++) conector_height.Add(conectory[j].Origin.Z);
-                    var tindx = conector_height.IndexOf(conector_height.Min());
-                    first_busbar = conectory[tindx];
+                    for (var j = 0; j < upperConnectors.Count(); j++) conector_height.Add(upperConnectors[j].Origin.Z);
+                    var lowestIndex = conector_height.IndexOf(conector_height.Min());
+                    first_busbar = upperConnectors[lowestIndex];
 
-                    var conectory2 = LineProps.ElementConnectors(doc_.GetElement(clt[i + 1].Id));
+                    var lowerConnectors = LineProps.ElementConnectors(doc_.GetElement(insideElementInfos[i + 1].Id));
                     var conector_height2 = new List<double>();
-                    for (var j = 0; j < conectory2.Count(); j++) conector_height2.Add(conectory2[j].Origin.Z);
-                    var tindx2 = conector_height2.IndexOf(conector_height2.Max());
-                    second_busbar = conectory2[tindx2];
+                    for (var j = 0; j < lowerConnectors.Count(); j++) conector_height2.Add(lowerConnectors[j].Origin.Z);
+                    var highestIndex = conector_height2.IndexOf(conector_height2.Max());
+                    second_busbar = lowerConnectors[highestIndex];
 
                     first_busbar.ConnectTo(second_busbar);
                 }
@@ -338,11 +338,11 @@ public class ShaftHandler : IExternalEventHandler
         doc_.Regenerate();
         transactions.Commit();
 
-        Editor edt = new Editor(doc_, doc_.GetElement(group_elements.First()));
-        edt.OrganiseDirections();
+        Editor editor = new Editor(doc_, doc_.GetElement(group_elements.First()));
+        editor.OrganiseDirections();
         transactions.Start();
         group_members.AddRange(family_ListShaft);
-        group_members.AddRange(family_ListMetals);
+        group_members.AddRange(ddtInstanceIds);
         group_members.AddRange(group_elements);
         doc_.Create.NewGroup(group_members);
         transactions.Commit();
@@ -360,26 +360,26 @@ public class ShaftHandler : IExternalEventHandler
 
     private void SetParameters(string guid, string linename, Document doc, ElementId elementId)
     {
-        var trfamfirst = doc.GetElement(elementId);
+        var element = doc.GetElement(elementId);
         try
         {
-            trfamfirst.LookupParameter("Straight").Set(1);
-            trfamfirst.LookupParameter("LineId").Set(guid);
-            trfamfirst.LookupParameter("Line Name").Set(linename);
-            trfamfirst.LookupParameter("D_Width")
-                .Set(trfamfirst.LookupParameter("Busduct_Height").AsDouble());
-            trfamfirst.LookupParameter("D_Height")
-                .Set(trfamfirst.LookupParameter("Busduct_Width").AsDouble());
+            element.LookupParameter("Straight").Set(1);
+            element.LookupParameter("LineId").Set(guid);
+            element.LookupParameter("Line Name").Set(linename);
+            element.LookupParameter("D_Width")
+                .Set(element.LookupParameter("Busduct_Height").AsDouble());
+            element.LookupParameter("D_Height")
+                .Set(element.LookupParameter("Busduct_Width").AsDouble());
         }
         catch
         {
             // ignored
         }
 
-        if (!((FamilyInstance)trfamfirst).Symbol.FamilyName.Equals("DDT"))
+        if (!((FamilyInstance)element).Symbol.FamilyName.Equals("DDT"))
             try
             {
-                trfamfirst.LookupParameter(Language.Query("Comments")).Set("x");
+                element.LookupParameter(Language.Query("Comments")).Set("x");
             }
             catch
             {
@@ -500,24 +500,24 @@ public class ShaftHandler : IExternalEventHandler
     public List<double> Seperator(XYZ point_1, XYZ point_2, double segmenth_lenght, double unitfactor)
     {
         var distanceList = new List<double>();
-        var java = LineProps.Distance(point_1, point_2);
-        var istenenboy = java / segmenth_lenght;
+        var remainingLength = LineProps.Distance(point_1, point_2);
+        var istenenboy = remainingLength / segmenth_lenght;
         try
         {
             if (double.Parse(Math.Round(istenenboy).ToString()) != 0)
                 for (var i = 0; i < istenenboy; i++)
                 {
-                    var sumeRe = segmenth_lenght;
-                    var tempValue = java - sumeRe;
+                    var segmentLength = segmenth_lenght;
+                    var tempValue = remainingLength - segmentLength;
                     if (tempValue < 350 / unitfactor)
                     {
                         if (tempValue < 0)
                         {
-                            distanceList.Add(java);
+                            distanceList.Add(remainingLength);
                             break;
                         }
 
-                        var remaining = java;
+                        var remaining = remainingLength;
                         if (distanceList.Count > 0)
                         {
                             remaining += distanceList[distanceList.Count - 1];
@@ -530,8 +530,8 @@ public class ShaftHandler : IExternalEventHandler
                         break;
                     }
 
-                    distanceList.Add(sumeRe);
-                    java = tempValue;
+                    distanceList.Add(segmentLength);
+                    remainingLength = tempValue;
                 }
         }
         catch (Exception ex)
