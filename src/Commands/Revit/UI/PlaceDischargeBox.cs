@@ -66,9 +66,9 @@ namespace Busbar_2025.Commands.App.UI
                     lineLength += ElementLength(element);
                     if (lineLength >= DISCHARGE_BOX_SPACING)
                     {
-                        FamilyInstance axd = (FamilyInstance)doc.Create.NewFamilyInstance(Location, Symbol, Direction, element, StructuralType.NonStructural);
-                        Parameter prr = axd.LookupParameter(Language.Query("Comments"));
-                        prr.Set(element.LookupParameter("LineId").AsString());
+                        FamilyInstance dischargeBox = (FamilyInstance)doc.Create.NewFamilyInstance(Location, Symbol, Direction, element, StructuralType.NonStructural);
+                        Parameter commentsParameter = dischargeBox.LookupParameter(Language.Query("Comments"));
+                        commentsParameter.Set(element.LookupParameter("LineId").AsString());
                         lineLength = 0;
                     }
                 }
@@ -82,18 +82,18 @@ namespace Busbar_2025.Commands.App.UI
         {
             var trans = ((Autodesk.Revit.DB.Instance)element).GetTransform();
             var connectors = Helper.GetConnectors(element);
-            List<Connector> pLeSet = new List<Connector>();
+            List<Connector> connectorList = new List<Connector>();
             double length = 0;
             foreach (Connector connector in connectors)
             {
-                pLeSet.Add(connector);
+                connectorList.Add(connector);
             }
-            for (int i = 0; i < pLeSet.Count(); i++)
+            for (int i = 0; i < connectorList.Count(); i++)
             {
-                length += trans.Origin.DistanceTo(pLeSet[i].Origin);
+                length += trans.Origin.DistanceTo(connectorList[i].Origin);
 
             }
-            Direction = Line.CreateBound(pLeSet.First().Origin, pLeSet.Last().Origin).Direction;
+            Direction = Line.CreateBound(connectorList.First().Origin, connectorList.Last().Origin).Direction;
             Location = trans.Origin;
             return length;
         }
