@@ -306,21 +306,21 @@ namespace Busbar_2025.Commands
         {
             try
             {
-                List<RoutingPreferenceRuleGroupType> excepts = new List<RoutingPreferenceRuleGroupType> { RoutingPreferenceRuleGroupType.Elbows, RoutingPreferenceRuleGroupType.Junctions, RoutingPreferenceRuleGroupType.Transitions, RoutingPreferenceRuleGroupType.Unions, RoutingPreferenceRuleGroupType.Caps };
+                List<RoutingPreferenceRuleGroupType> ruleGroups = new List<RoutingPreferenceRuleGroupType> { RoutingPreferenceRuleGroupType.Elbows, RoutingPreferenceRuleGroupType.Junctions, RoutingPreferenceRuleGroupType.Transitions, RoutingPreferenceRuleGroupType.Unions, RoutingPreferenceRuleGroupType.Caps };
                 for (int i = 1; i < familySymbols.Count; i++)
                 {
                     try
                     {
                         var item = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                         .Where(xx => xx.FamilyName.Contains(familySymbols[i].FamilyName)).FirstOrDefault();
-                        var allFamilyTypesXYZ = ductType.RoutingPreferenceManager;
-                        allFamilyTypesXYZ.AddRule(excepts[i - 1], new RoutingPreferenceRule(item.Id, RevitElementCategories.GetCategoryById(doc, ((int)BuiltInCategory.OST_DuctFitting).ToString()).Name.ToString()));
-                        int sayi = allFamilyTypesXYZ.GetNumberOfRules(excepts[i - 1]);
+                        var routingPreferenceManager = ductType.RoutingPreferenceManager;
+                        routingPreferenceManager.AddRule(ruleGroups[i - 1], new RoutingPreferenceRule(item.Id, RevitElementCategories.GetCategoryById(doc, ((int)BuiltInCategory.OST_DuctFitting).ToString()).Name.ToString()));
+                        int sayi = routingPreferenceManager.GetNumberOfRules(ruleGroups[i - 1]);
                         if (sayi > 1)
                         {
                             for (int j = 0; j < sayi - 1; j++)
                             {
-                                allFamilyTypesXYZ.RemoveRule(excepts[i - 1], 0);
+                                routingPreferenceManager.RemoveRule(ruleGroups[i - 1], 0);
                             }
                         }
                     }
@@ -417,13 +417,13 @@ namespace Busbar_2025.Commands
         }
         private FamilySymbol InsertElement(Document doc, string familyname, string family_symbolname, string newPrGroupName)
         {
-            bool en = false;
+            bool downloadFailed = false;
             if (Helper.GetSymbol(doc, familyname, family_symbolname) == null)
             {
-                en = DownladFile(familyname, newPrGroupName);
+                downloadFailed = DownladFile(familyname, newPrGroupName);
             }
             App.UI.ElbowElements.ClearAll();
-            if (!en)
+            if (!downloadFailed)
             {
                 string filePath = "C:\\Users\\" + Busbar_2025.App.userName_ + "\\AppData\\Roaming\\Autodesk\\Revit\\Addins\\" + Busbar_2025.App.revitversion + "\\VELVEREN Busbar\\" + newPrGroupName + "\\Families\\" + familyname + ".rfa";
                 try
@@ -497,7 +497,7 @@ namespace Busbar_2025.Commands
                 if (!System.IO.File.Exists(filePath + filename + ".zip"))
                 {
                     System.Net.WebClient client = new System.Net.WebClient();
-                    bool blbo = false;
+                    bool downloadFailed = false;
                     try
                     {
                         client.DownloadFile(URL, filePath + filename + ".zip");
@@ -507,10 +507,10 @@ namespace Busbar_2025.Commands
                     }
                     catch
                     {
-                        blbo = true;
+                        downloadFailed = true;
                         client.Dispose();
                     }
-                    return blbo;
+                    return downloadFailed;
                 }
             }
             catch (Exception ex) { LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc.")); }
