@@ -19,8 +19,8 @@ namespace Busbar_2025.Commands.App.UI
         {
             if (Helper.DocumentIsRevitProject(commandData))
             {
-                UIDocument beforeclick = commandData.Application.ActiveUIDocument;
-                Document doc = beforeclick.Document;
+                UIDocument uidoc = commandData.Application.ActiveUIDocument;
+                Document doc = uidoc.Document;
 
                 TaskDialog mainDialog = new TaskDialog("Connect Elements")
                 {
@@ -37,11 +37,11 @@ namespace Busbar_2025.Commands.App.UI
                 
                 if (result == TaskDialogResult.CommandLink1)
                 {
-                    SingleConnect(doc, beforeclick);
+                    SingleConnect(doc, uidoc);
                 }
                 else if (result == TaskDialogResult.CommandLink2)
                 {
-                    MultiConnect(doc, beforeclick);
+                    MultiConnect(doc, uidoc);
                 }
 
                 #region ANALYTICS
@@ -98,14 +98,14 @@ namespace Busbar_2025.Commands.App.UI
                                 {
                                     ConnectorSet connectors1 = Helper.GetConnectors(element1);
                                     ConnectorSet connectors2 = Helper.GetConnectors(element2);
-                                    List<Connector> els1 = new List<Connector>();
-                                    List<Connector> els2 = new List<Connector>();
+                                    List<Connector> freeConnectors1 = new List<Connector>();
+                                    List<Connector> freeConnectors2 = new List<Connector>();
 
                                     foreach (Connector con in connectors1)
                                     {
                                         if (con.IsConnected.Equals(false))
                                         {
-                                            els1.Add(con);
+                                            freeConnectors1.Add(con);
                                         }
                                     }
 
@@ -113,57 +113,57 @@ namespace Busbar_2025.Commands.App.UI
                                     {
                                         if (con.IsConnected.Equals(false))
                                         {
-                                            els2.Add(con);
+                                            freeConnectors2.Add(con);
                                         }
                                     }
 
-                                    List<CoonectElementValues> coons = new List<CoonectElementValues>();
+                                    List<CoonectElementValues> candidatePairs = new List<CoonectElementValues>();
 
-                                    for (int i = 0; i < els1.Count(); i++)
+                                    for (int i = 0; i < freeConnectors1.Count(); i++)
                                     {
-                                        for (int j = 0; j < els2.Count(); j++)
+                                        for (int j = 0; j < freeConnectors2.Count(); j++)
                                         {
                                             try
                                             {
-                                                double boboubound = Line.CreateBound(els1[i].Origin, els2[j].Origin).Length;
-                                                CoonectElementValues coon = new CoonectElementValues
+                                                double connectorDistance = Line.CreateBound(freeConnectors1[i].Origin, freeConnectors2[j].Origin).Length;
+                                                CoonectElementValues candidatePair = new CoonectElementValues
                                                 {
-                                                    Bound_Lenght = boboubound,
-                                                    connector1 = els1[i],
-                                                    connector2 = els2[j],
+                                                    Bound_Lenght = connectorDistance,
+                                                    connector1 = freeConnectors1[i],
+                                                    connector2 = freeConnectors2[j],
                                                     con1_index = i,
                                                     con2_index = j,
 
                                                 };
-                                                coons.Add(coon);
+                                                candidatePairs.Add(candidatePair);
                                             }
                                             catch (Exception s)
                                             {
-                                                CoonectElementValues coon = new CoonectElementValues
+                                                CoonectElementValues candidatePair = new CoonectElementValues
                                                 {
                                                     Bound_Lenght = 0,
-                                                    connector1 = els1[i],
-                                                    connector2 = els2[j],
+                                                    connector1 = freeConnectors1[i],
+                                                    connector2 = freeConnectors2[j],
                                                     con1_index = i,
                                                     con2_index = j,
 
                                                 };
-                                                coons.Add(coon);
+                                                candidatePairs.Add(candidatePair);
 
                                             }
                                         }
                                     }
 
                                     List<double> lengths = new List<double>();
-                                    for (int i = 0; i < coons.Count(); i++)
+                                    for (int i = 0; i < candidatePairs.Count(); i++)
                                     {
-                                        lengths.Add(coons[i].Bound_Lenght);
+                                        lengths.Add(candidatePairs[i].Bound_Lenght);
                                     }
 
                                     int index = lengths.IndexOf(lengths.Min());
 
-                                    Connector conTarget = coons[index].connector1;
-                                    Connector conSource = coons[index].connector2;
+                                    Connector conTarget = candidatePairs[index].connector1;
+                                    Connector conSource = candidatePairs[index].connector2;
 
                                     try
                                     {
@@ -339,11 +339,11 @@ namespace Busbar_2025.Commands.App.UI
         {
             if (con.IsConnected)
             {
-                foreach (Connector wronggo in con.AllRefs)
+                foreach (Connector connectedConnector in con.AllRefs)
                 {
-                    if (wronggo.Owner.Id != intendedPartnerId && wronggo.Owner.Id != con.Owner.Id)
+                    if (connectedConnector.Owner.Id != intendedPartnerId && connectedConnector.Owner.Id != con.Owner.Id)
                     {
-                        con.DisconnectFrom(wronggo);
+                        con.DisconnectFrom(connectedConnector);
                     }
                 }
             }
