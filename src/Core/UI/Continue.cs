@@ -20,8 +20,8 @@ namespace Busbar_2025.Commands.App.UI
             if (Helper.DocumentIsRevitProject(commandData))
             {
                 UIApplication uiapp = commandData.Application;
-                UIDocument beforeclick = uiapp.ActiveUIDocument;
-                Document doc = beforeclick.Document;
+                UIDocument uidoc = uiapp.ActiveUIDocument;
+                Document doc = uidoc.Document;
 
                 if (Helper.Query_of_User() == "1")
                 {
@@ -35,7 +35,7 @@ namespace Busbar_2025.Commands.App.UI
                         {
                             if (Buttons.MaingGroupName.Contains("KD"))
                             {
-                                new ElineKdDesigner(doc, beforeclick, commandData).StartDesign();
+                                new ElineKdDesigner(doc, uidoc, commandData).StartDesign();
                                 return Result.Succeeded;
                             }
                             else
@@ -100,7 +100,7 @@ namespace Busbar_2025.Commands.App.UI
 
                                 Busbar.CanBeHidden(doc.ActiveView);
 
-                                beforeclick.Selection.SetElementIds(new List<ElementId> { Busbar.Id });
+                                uidoc.Selection.SetElementIds(new List<ElementId> { Busbar.Id });
 
                                 trans.Commit();
 
@@ -187,11 +187,11 @@ namespace Busbar_2025.Commands.App.UI
             DuctType dct_manuel = new FilteredElementCollector(doc).OfClass(typeof(DuctType)).Cast<DuctType>().
                     Where(a => a.FamilyName.Contains(Language.Query("Rectangular"))).ElementAt(0);
 
-            int d_index = new FilteredElementCollector(doc).OfClass(typeof(DuctType)).Cast<DuctType>().Where(a => a.FamilyName.Contains(Language.Query("Rectangular"))).Count();
+            int rectangularTypeCount = new FilteredElementCollector(doc).OfClass(typeof(DuctType)).Cast<DuctType>().Where(a => a.FamilyName.Contains(Language.Query("Rectangular"))).Count();
 
             bool DublicateStringControl = false;
 
-            for (int i = 0; i < d_index; i++)
+            for (int i = 0; i < rectangularTypeCount; i++)
             {
                 if (new FilteredElementCollector(doc).OfClass(typeof(DuctType)).Cast<DuctType>().Where(a => a.FamilyName.Contains(Language.Query("Rectangular"))).ElementAt(i).Name == productName)
                 {
