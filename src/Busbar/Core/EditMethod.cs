@@ -21,14 +21,14 @@ namespace Busbar_2025.Commands
 
         public void Edit()
         {
-            Transaction transGroup = null;
+            Transaction transaction = null;
             try
             {
-                transGroup = new Transaction(doc, Language.Query("Edit"));
-                transGroup.Start();
+                transaction = new Transaction(doc, Language.Query("Edit"));
+                transaction.Start();
 
-                TransitionAngleController tectiller = new TransitionAngleController(doc, uidoc, Selected, true);
-                tectiller.RemoveTransitions();
+                TransitionAngleController initialTransitionController = new TransitionAngleController(doc, uidoc, Selected, true);
+                initialTransitionController.RemoveTransitions();
                 doc.Regenerate();
 
                 var lineElements = LineProps.GetAllConnectedElements(Selected);
@@ -108,14 +108,14 @@ namespace Busbar_2025.Commands
                     doc.Regenerate();
                 }
 
-                TransitionAngleController tectill = new TransitionAngleController(doc, uidoc, Selected, true);
-                tectill.RemoveTransitions();
+                TransitionAngleController finalTransitionController = new TransitionAngleController(doc, uidoc, Selected, true);
+                finalTransitionController.RemoveTransitions();
                 doc.Regenerate();
 
                 LineProps.MoveForwardAndBack(doc, lineElements);
 
                 doc.Regenerate();
-                transGroup.Commit();
+                transaction.Commit();
 
                 var items = LineProps.GetUnicInstancesOfLine(Selected);
                 try
@@ -136,9 +136,9 @@ namespace Busbar_2025.Commands
             }
             catch (Exception ex)
             {
-                if (transGroup != null && transGroup.GetStatus() == TransactionStatus.Started)
+                if (transaction != null && transaction.GetStatus() == TransactionStatus.Started)
                 {
-                    transGroup.RollBack();
+                    transaction.RollBack();
                 }
                 LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), ex.ToString(), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
             }
