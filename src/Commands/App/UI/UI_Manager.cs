@@ -179,8 +179,8 @@ namespace Busbar_2025.Commands.App.UI
                     if (Buttons.Combinations.Count() > 0)
                     {
 
-                        bool bln = true;
-                        int ind = 0;
+                        bool noVisibleYet = true;
+                        int firstVisibleIndex = 0;
                         for (int j = 0; j < Buttons.AllButtons[i].ComboBox.GetItems().Count(); j++)
                         {
                             // If the current combination doesn't match with the selected product, hide it
@@ -192,16 +192,16 @@ namespace Busbar_2025.Commands.App.UI
                             {
                                 Buttons.AllButtons[i].ComboBox.GetItems()[j].Visible = true;
 
-                                if (bln)
+                                if (noVisibleYet)
                                 {
-                                    ind = j;
-                                    bln = false;
+                                    firstVisibleIndex = j;
+                                    noVisibleYet = false;
                                 }
                             }
                         }
 
-                        if (!bln)
-                            Buttons.AllButtons[i].ComboBox.Current = Buttons.AllButtons[i].ComboBox.GetItems()[ind];
+                        if (!noVisibleYet)
+                            Buttons.AllButtons[i].ComboBox.Current = Buttons.AllButtons[i].ComboBox.GetItems()[firstVisibleIndex];
                     }
                     return;
                 }
