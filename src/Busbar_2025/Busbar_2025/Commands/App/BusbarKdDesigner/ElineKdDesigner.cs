@@ -1010,12 +1010,12 @@ namespace Busbar_2025.Commands.App.UI
             var tModuleStart = tModuleLines[tModuleLines.Count() - 2].Line as ModelCurve;
             XYZ tStartPoint = (tModuleStart.GeometryCurve.GetEndPoint(0) + tModuleStart.GeometryCurve.GetEndPoint(1)) / 2 + (-connectorDirection * length) / 2;
 
-            RectangleModelCurveCreator bS = new RectangleModelCurveCreator(document, plane);
-            var bSModel = bS.CreateRectangle(tStartPoint, 0.6, 1, this.GetPrependicularVector(connectorDirection));
+            RectangleModelCurveCreator rectangleCreator = new RectangleModelCurveCreator(document, plane);
+            var rectangleCurves = rectangleCreator.CreateRectangle(tStartPoint, 0.6, 1, this.GetPrependicularVector(connectorDirection));
 
 
             bool tPointAdded = false;
-            foreach (var item in bSModel)
+            foreach (var item in rectangleCurves)
             {
                 DirectionLine bSLine = new DirectionLine()
                 {
@@ -1110,7 +1110,7 @@ namespace Busbar_2025.Commands.App.UI
         private void CreateArrowModelLine(DirectionLine currentLine, SketchPlane sketchPlane, double arrowLength)
         {
             var curveD = currentLine.Line as ModelCurve;
-            XYZ deg = Line.CreateBound(curveD.GeometryCurve.GetEndPoint(0), curveD.GeometryCurve.GetEndPoint(1)).Direction * arrowLength;
+            XYZ arrowVector = Line.CreateBound(curveD.GeometryCurve.GetEndPoint(0), curveD.GeometryCurve.GetEndPoint(1)).Direction * arrowLength;
 
             var line = Line.CreateBound(
                                         curveD.GeometryCurve.GetEndPoint(1),
@@ -1122,7 +1122,7 @@ namespace Busbar_2025.Commands.App.UI
                 Line = CreateModelLine(document,
                 sketchPlane,
                 curveD.GeometryCurve.GetEndPoint(1),
-                curveD.GeometryCurve.GetEndPoint(1) - deg),
+                curveD.GeometryCurve.GetEndPoint(1) - arrowVector),
                 Name = currentLine.Name,
                 HostedFamily = currentLine.HostedFamily,
                 hostedConnector = currentLine.hostedConnector,
@@ -1142,7 +1142,7 @@ namespace Busbar_2025.Commands.App.UI
                 Line = CreateModelLine(document,
                 sketchPlane,
                 curveD.GeometryCurve.GetEndPoint(1),
-                curveD.GeometryCurve.GetEndPoint(1) - deg),
+                curveD.GeometryCurve.GetEndPoint(1) - arrowVector),
                 Name = currentLine.Name,
                 HostedFamily = currentLine.HostedFamily,
                 hostedConnector = currentLine.hostedConnector,
