@@ -59,11 +59,11 @@ namespace Busbar_2025.Commands
 
             if (connector.IsConnected)
             {
-                foreach (Connector ropateConnector in connector.AllRefs)
+                foreach (Connector connectedConnector in connector.AllRefs)
                 {
-                    if (ropateConnector.Owner.Id != connector.Owner.Id)
+                    if (connectedConnector.Owner.Id != connector.Owner.Id)
                     {
-                        connector.DisconnectFrom(ropateConnector);
+                        connector.DisconnectFrom(connectedConnector);
                         break;
                     }
                 }
@@ -883,22 +883,22 @@ namespace Busbar_2025.Commands
                 XYZ YonDoğrultusu1 = MoveDirection(elements.First());
                 ElementId[] ids = elements.Select(e => e.Id).ToArray();
 
-                XYZ transform = new XYZ();
+                XYZ nudge = new XYZ();
                 if (Math.Round(YonDoğrultusu1.X, 2) > 0 && Math.Round(YonDoğrultusu1.Y, 2) == 0)
                 {
-                    transform = new XYZ(0.1, 0, 0);
+                    nudge = new XYZ(0.1, 0, 0);
                 }
                 else if (Math.Round(YonDoğrultusu1.X, 2) > 0 && Math.Round(YonDoğrultusu1.Y, 2) > 0)
                 {
-                    transform = new XYZ(0, 0.1, 0);
+                    nudge = new XYZ(0, 0.1, 0);
                 }
                 else
                 {
-                    transform = new XYZ(0, 0, 0.1);
+                    nudge = new XYZ(0, 0, 0.1);
                 }
 
-                ElementTransformUtils.MoveElements(doc, ids, transform);
-                ElementTransformUtils.MoveElements(doc, ids, transform.Negate());
+                ElementTransformUtils.MoveElements(doc, ids, nudge);
+                ElementTransformUtils.MoveElements(doc, ids, nudge.Negate());
             }
             catch (System.Exception ex)
             {
