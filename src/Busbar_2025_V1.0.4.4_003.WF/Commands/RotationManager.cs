@@ -226,8 +226,8 @@ namespace Busbar_2025.Commands
                     {
                         if (areconnectorDirectionsCorrect[i])
                         {
-                            Line transform = Line.CreateBound(newElementOrigin, newElementConnectorOrigins[i]);
-                            RotateElement(element2, transform, 1, 360, i);
+                            Line rotationAxis = Line.CreateBound(newElementOrigin, newElementConnectorOrigins[i]);
+                            RotateElement(element2, rotationAxis, 1, 360, i);
                             break;
                         }
                     }
@@ -273,8 +273,8 @@ namespace Busbar_2025.Commands
                         {
                             if (areconnectorDirectionsCorrect[i])
                             {
-                                Line transform = Line.CreateBound(newElementOrigin, newElementConnectorOrigins[i]);
-                                RotateElement(element2, transform, 1, 360, controlConnectorId);
+                                Line rotationAxis = Line.CreateBound(newElementOrigin, newElementConnectorOrigins[i]);
+                                RotateElement(element2, rotationAxis, 1, 360, controlConnectorId);
                                 areconnectorDirectionsCorrect = ConnectorDirectionStatues(element2);
                                 doc.Regenerate();
                                 break;
