@@ -59,7 +59,7 @@ namespace Busbar_2025.Commands
         private Autodesk.Revit.DB.Element TMod(Autodesk.Revit.DB.Element item)
         {
             firstElement = item;
-            bool boolean;
+            bool steppedToNext;
 
             do 
             {
@@ -90,14 +90,14 @@ namespace Busbar_2025.Commands
                     return firstElement;
                 }
 
-                boolean = false;                   
+                steppedToNext = false;                   
                 foreach (Connector connector in c)
                 {
                     if (connector.IsConnected) 
                     {
                         var connectorSetIterator = connector.AllRefs.ForwardIterator();
                                          
-                        var vals = 0; 
+                        var alreadyVisited = 0; 
                         while (connectorSetIterator.MoveNext())
                         {
                             var connection = connectorSetIterator.Current as Autodesk.Revit.DB.Connector;                           
@@ -107,22 +107,22 @@ namespace Busbar_2025.Commands
                             foreach (var id in idSsProcess)
                             {
                                 if (connection.Owner.Id == id)
-                                    vals = 1;                                
+                                    alreadyVisited = 1;                                
                             }                            
                             
-                            if (vals != 1) 
+                            if (alreadyVisited != 1) 
                             {
                                 idSsProcess.Add(connection.Owner.Id);
                                 firstElement = connection.Owner;
-                                boolean = true;                                                                                    
+                                steppedToNext = true;                                                                                    
                                 break;
                             }                                                    
                         }
-                        if (boolean)                        
+                        if (steppedToNext)                        
                             break;                                                   
                     }
                 }                           
-            } while (boolean);
+            } while (steppedToNext);
             return null;
         }    
         private Autodesk.Revit.DB.Element TModProcces()
@@ -140,7 +140,7 @@ namespace Busbar_2025.Commands
                     {
                         var connectorSetIterator = connector.AllRefs.ForwardIterator();
 
-                        var vals = 0;
+                        var alreadyVisited = 0;
 
                         while (connectorSetIterator.MoveNext())
                         {
@@ -153,9 +153,9 @@ namespace Busbar_2025.Commands
                             foreach (var id in idSsProcess)
                             {
                                 if (val == id)
-                                    vals = 1;                                
+                                    alreadyVisited = 1;                                
                             }
-                            if (vals != 1)
+                            if (alreadyVisited != 1)
                             {
                                 firstInstance = TModule.First();
                                 value = values.First();
@@ -249,8 +249,8 @@ namespace Busbar_2025.Commands
                     
                 }
                 
-                var boolean = false;
-                var boolean2 = false;
+                var firstMatches = false;
+                var secondMatches = false;
 
                 var vectorsAndPoints = CalculateDistance(elementFirst, elementLast);
                 
@@ -261,9 +261,9 @@ namespace Busbar_2025.Commands
                 var second = vectorsAndPoints[3].X.ToString("0.00000000") + vectorsAndPoints[3].Y.ToString("0.00000000") + vectorsAndPoints[3].Z.ToString("0.00000000");
 
                 if (first.Equals(directionFirst))                                                    
-                    boolean = true;
+                    firstMatches = true;
 
-                if (!boolean) 
+                if (!firstMatches) 
                 {
                     for (int i = 0; i < elementFirst.Count; i++)
                     {
@@ -274,13 +274,13 @@ namespace Busbar_2025.Commands
                 }
 
                 if (directionSecond.Equals(second))
-                    boolean2 = true;
+                    secondMatches = true;
                 
-                if (!boolean2) 
+                if (!secondMatches) 
                 {
-                    var tt = Helper.GetConnectors(firstElement);
+                    var firstConnectors = Helper.GetConnectors(firstElement);
                     
-                    if (tt.Size < 3)
+                    if (firstConnectors.Size < 3)
                     {                                                           
                         for (int i = 0; i < elementFirst.Count; i++)
                         {
