@@ -1421,8 +1421,8 @@ namespace Busbar_2025.Commands
         {
             try
             {
-                var ss = WebRequest.Create(ServerUrl(url));
-                var response = ss.GetResponse();
+                var request = WebRequest.Create(ServerUrl(url));
+                var response = request.GetResponse();
                 var stream = response.GetResponseStream();
                 var bitmap = (Bitmap)Image.FromStream(stream);
                 stream.Close();
