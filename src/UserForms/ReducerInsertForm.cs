@@ -16,8 +16,8 @@ namespace Busbar_2025.UserForms
 	public class ReducerInsertForm : MaterialForm
 	{
 		private bool needToClose;
-		private ExternalEvent xx;
-		private UIApplication uu;
+		private ExternalEvent insertEvent;
+		private UIApplication uiApplication;
 		private System.ComponentModel.IContainer components;
 		private MaterialCard materialCard2;
 		private MaterialTextBox2 velverenTextBox1;
@@ -26,10 +26,10 @@ namespace Busbar_2025.UserForms
 		private MaterialButton materialButton1;
 		private VELVERENHeader velverenHeader1;
 		
-		public ReducerInsertForm(ExternalEvent x, UIApplication u)
+		public ReducerInsertForm(ExternalEvent insertEvent, UIApplication uiApplication)
 		{
-			xx = x;
-			uu = u;
+			this.insertEvent = insertEvent;
+			this.uiApplication = uiApplication;
 			InitializeComponent();
 			MaterialSkinInitialize();
 			GeneralInitialize();
@@ -52,7 +52,7 @@ namespace Busbar_2025.UserForms
 			{
                 ReducerLineProperties.Product_Output_Amper = amper.SelectedItem.ToString();
                 ReducerLineProperties.Product_Output_Code = code.SelectedItem.ToString();
-                xx.Raise();
+                insertEvent.Raise();
                 Close();
             }
             else
