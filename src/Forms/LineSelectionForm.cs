@@ -12,8 +12,8 @@ namespace Busbar_2025.Forms
 {
     public class LineSelectionForm : MaterialForm
     {
-        ExternalEvent xx;
-        UIApplication u;       
+        ExternalEvent placeSupportsEvent;
+        UIApplication uiApplication;       
         UIDocument uidoc;
         Autodesk.Revit.DB.Document doc;
         public static MaterialForm activeForm;
@@ -29,10 +29,10 @@ namespace Busbar_2025.Forms
 
         private List<MaterialCheckbox> materialCheckboxes = new List<MaterialCheckbox>();
 
-        public LineSelectionForm(ExternalEvent e, UIApplication a, UIDocument UIdocument, Autodesk.Revit.DB.Document _doc, Form OwnerForm, DataGridView dataGridView)
+        public LineSelectionForm(ExternalEvent placeSupportsEvent, UIApplication uiApplication, UIDocument UIdocument, Autodesk.Revit.DB.Document _doc, Form OwnerForm, DataGridView dataGridView)
         {
-            xx = e;
-            u = a;
+            this.placeSupportsEvent = placeSupportsEvent;
+            this.uiApplication = uiApplication;
             uidoc = UIdocument;
             doc = _doc;
             ownerForm = OwnerForm;
@@ -176,7 +176,7 @@ namespace Busbar_2025.Forms
 
         private void placeSupportsBtn_Click_1(object sender, EventArgs e)
         {
-            xx.Raise();
+            placeSupportsEvent.Raise();
             activeForm.Hide();
            
         }
