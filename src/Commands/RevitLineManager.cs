@@ -239,7 +239,7 @@ namespace Busbar_2025.Commands
                 try
                 {
                     var newLocation = item.Position;
-                    string newPrGroupName = item.Parameters.FirstOrDefault(idk => idk.Key == "G_ProductGroup").Value;
+                    string newPrGroupName = item.Parameters.FirstOrDefault(parameter => parameter.Key == "G_ProductGroup").Value;
 
                     var productname = item.ProductName;
 
@@ -342,7 +342,7 @@ namespace Busbar_2025.Commands
                     try
                     {
                         var newLocation = item.Position;
-                        string newPrGroupName = item.Parameters.FirstOrDefault(idk => idk.Key == "G_ProductGroup").Value;
+                        string newPrGroupName = item.Parameters.FirstOrDefault(parameter => parameter.Key == "G_ProductGroup").Value;
 
                         var productname = item.ProductName;
 
