@@ -22,7 +22,7 @@ namespace Busbar_2025.Commands.App.UI
                 Autodesk.Revit.UI.UIDocument uidoc = commandData.Application.ActiveUIDocument;
                 Autodesk.Revit.DB.Document doc = uidoc.Document;
 
-                Autodesk.Revit.UI.TaskDialog taskelement = new Autodesk.Revit.UI.TaskDialog("Disconnect Elements")
+                Autodesk.Revit.UI.TaskDialog disconnectDialog = new Autodesk.Revit.UI.TaskDialog("Disconnect Elements")
                 {
                     MainIcon = Autodesk.Revit.UI.TaskDialogIcon.TaskDialogIconInformation,
                     Title = Language.Query("Disconnect Elements"),
@@ -31,10 +31,10 @@ namespace Busbar_2025.Commands.App.UI
                     FooterText = Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."),
                 };
 
-                taskelement.AddCommandLink(Autodesk.Revit.UI.TaskDialogCommandLinkId.CommandLink1, Language.Query("Single Disconnect"), Language.Query("Disconnect a single element from its neighbors."));
-                taskelement.AddCommandLink(Autodesk.Revit.UI.TaskDialogCommandLinkId.CommandLink2, Language.Query("Multi Disconnect"), Language.Query("Select multiple elements and disconnect them all."));
+                disconnectDialog.AddCommandLink(Autodesk.Revit.UI.TaskDialogCommandLinkId.CommandLink1, Language.Query("Single Disconnect"), Language.Query("Disconnect a single element from its neighbors."));
+                disconnectDialog.AddCommandLink(Autodesk.Revit.UI.TaskDialogCommandLinkId.CommandLink2, Language.Query("Multi Disconnect"), Language.Query("Select multiple elements and disconnect them all."));
 
-                Autodesk.Revit.UI.TaskDialogResult res = taskelement.Show();
+                Autodesk.Revit.UI.TaskDialogResult res = disconnectDialog.Show();
 
                 if (res == Autodesk.Revit.UI.TaskDialogResult.CommandLink1)
                 {
