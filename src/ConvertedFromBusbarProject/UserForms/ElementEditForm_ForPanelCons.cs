@@ -254,9 +254,9 @@ namespace Busbar_2025.UserForms
 
             // Type selection ComboBox - not shown for transformer connections
             int currentY = 40;
-            string what = selectedProduct?["button_text"]?.ToString() ?? "";
+            string buttonText = selectedProduct?["button_text"]?.ToString() ?? "";
             string selectorProductName = selectedProduct?["product_name"]?.ToString() ?? "";
-            if (what != "Transformer Connections" && !lengthKeywords.Any(k => selectorProductName.Contains(k)))
+            if (buttonText != "Transformer Connections" && !lengthKeywords.Any(k => selectorProductName.Contains(k)))
             {
                 CreateTypeSelector(currentY);
             }
