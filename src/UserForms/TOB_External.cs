@@ -57,7 +57,7 @@ namespace Busbar_2025.UserForms
         {
             var uiDocument = ap.ActiveUIDocument;
             var doc = ap.ActiveUIDocument.Document;
-            var busbarDICT = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\VELVEREN Busbar\" + Helper.GetSelectedProductName() + @"\Families";
+            var familiesFolder = @"C:\Users\" + App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\" + App.revitversion + @"\VELVEREN Busbar\" + Helper.GetSelectedProductName() + @"\Families";
             switch (ProcesCase)
             {
                 case 1: // Tob Creator
@@ -69,7 +69,7 @@ namespace Busbar_2025.UserForms
                         tran.Start();
                         if (Helper.GetSymbol(doc, SelectedTOB.fileName, SelectedTOB.productSymbolName) == null)
                         {
-                            doc.LoadFamilySymbol(busbarDICT + @"\" + SelectedTOB.fileName + ".rfa", SelectedTOB.productSymbolName, new FamilyLoadingOverwriteOption(), out _familySymbol);
+                            doc.LoadFamilySymbol(familiesFolder + @"\" + SelectedTOB.fileName + ".rfa", SelectedTOB.productSymbolName, new FamilyLoadingOverwriteOption(), out _familySymbol);
                         }
                         else
                         {
@@ -114,7 +114,7 @@ namespace Busbar_2025.UserForms
                         {
                             if (Helper.GetSymbol(doc, fileName, symbol) == null)
                             {
-                                var file_load = doc.LoadFamilySymbol(busbarDICT + @"\" + fileName + ".rfa", symbol, new FamilyLoadingOverwriteOption(), out _familySymbol);
+                                var file_load = doc.LoadFamilySymbol(familiesFolder + @"\" + fileName + ".rfa", symbol, new FamilyLoadingOverwriteOption(), out _familySymbol);
                             }
                             else
                             {
