@@ -43,17 +43,17 @@ namespace Busbar_2025.Forms
 
                     foreach (var choosedRow in ChoosedSupportRows.choosedRows)
                     {
-                        var pipes = choosedRow.Split('|').ToList();
+                        var rowCells = choosedRow.Split('|').ToList();
                         foreach (var row in rows)
                         {
-                            if (pipes[0].Equals(row.SapCode) &&
-                                pipes[1].Equals(row.LineName) &&
-                                pipes[2].Equals(row.CableTrayWidth) &&
-                                pipes[3].Equals(row.LineLength) &&
-                                pipes[4].Equals(row.RecommendedSupport) &&
-                                pipes[5].Equals(row.ChoosedSupportType) &&
-                                pipes[6].Equals(row.DistanceBetweenSupports) &&
-                                pipes[7].Equals(row.Count))
+                            if (rowCells[0].Equals(row.SapCode) &&
+                                rowCells[1].Equals(row.LineName) &&
+                                rowCells[2].Equals(row.CableTrayWidth) &&
+                                rowCells[3].Equals(row.LineLength) &&
+                                rowCells[4].Equals(row.RecommendedSupport) &&
+                                rowCells[5].Equals(row.ChoosedSupportType) &&
+                                rowCells[6].Equals(row.DistanceBetweenSupports) &&
+                                rowCells[7].Equals(row.Count))
                             {
                                 selectedRows.Add(row);
                             }
