@@ -39,7 +39,7 @@ namespace Busbar_2025.Commands.App.UI
 
             trans.Start("Vertical Offset Changing");
 
-            SeconMethod();
+            PlaceVerticalOffset();
             trans.Commit();
 
         }
@@ -145,7 +145,7 @@ namespace Busbar_2025.Commands.App.UI
             }
         }
         #endregion
-        private void SeconMethod()
+        private void PlaceVerticalOffset()
         {
             Element element0= doc.GetElement(uidoc.Selection.PickObject(ObjectType.Element));
             Element element1=doc.GetElement(uidoc.Selection.PickObject(ObjectType.Element));
