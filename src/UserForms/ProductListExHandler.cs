@@ -407,8 +407,8 @@ namespace Busbar_2025.UserForms
                 }
                 else if (parameterType.Equals("double") && item.StorageType == StorageType.Double)
                 {
-                    double num2 = current.LookupParameter(parameterName).AsDouble();
-                    if (num2.ToString().Length > 0)
+                    double doubleValue = current.LookupParameter(parameterName).AsDouble();
+                    if (doubleValue.ToString().Length > 0)
                     {
                         if (parameterName.Equals("EL_BarCount"))
                         {
@@ -416,12 +416,12 @@ namespace Busbar_2025.UserForms
                         }
                         else if (parameterName.Contains("Angle") && parameterName.Contains("custom"))
                         {
-                            string text = item.AsValueString();
-                            if (!string.IsNullOrEmpty(text))
+                            string angleText = item.AsValueString();
+                            if (!string.IsNullOrEmpty(angleText))
                             {
                                 try
                                 {
-                                    obj = Convert.ToInt32(Convert.ToDouble(text.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture)).ToString() + "°";
+                                    obj = Convert.ToInt32(Convert.ToDouble(angleText.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture)).ToString() + "°";
                                 }
                                 catch
                                 {
@@ -430,14 +430,14 @@ namespace Busbar_2025.UserForms
                         }
                         else if (parameterName.Contains("Angle"))
                         {
-                            string text2 = item.AsValueString();
-                            if (!string.IsNullOrEmpty(text2))
+                            string angleText = item.AsValueString();
+                            if (!string.IsNullOrEmpty(angleText))
                             {
                                 try
                                 {
-                                    double num3 = Convert.ToDouble(text2.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture);
-                                    double num4 = 180.0 - num3;
-                                    obj = num4.ToString() + "°";
+                                    double angle = Convert.ToDouble(angleText.Replace("°", "").Replace(",", ".").Trim(), CultureInfo.InvariantCulture);
+                                    double supplementaryAngle = 180.0 - angle;
+                                    obj = supplementaryAngle.ToString() + "°";
                                 }
                                 catch
                                 {
