@@ -301,35 +301,35 @@ namespace Busbar_2025.Commands.App.UI
 				{
 					continue;
 				}
-				List<int> list = new List<int> { editorElementsList[i].Special_Edition_C, editorElementsList[i].Special_Edition_O, editorElementsList[i].Special_Edition_AO, editorElementsList[i].Special_Edition_AC };
-				int num = list.Count((int x) => x == 1);
-				int num2 = 0;
+				List<int> specialEditionFlags = new List<int> { editorElementsList[i].Special_Edition_C, editorElementsList[i].Special_Edition_O, editorElementsList[i].Special_Edition_AO, editorElementsList[i].Special_Edition_AC };
+				int specialEditionCount = specialEditionFlags.Count((int x) => x == 1);
+				int specialEditionIndex = 0;
 				Element element = doc_Editor.GetElement(editorElementsList[i].ElementId);
-				if (num <= 0)
+				if (specialEditionCount <= 0)
 				{
 					continue;
 				}
-				if (num.Equals(1))
+				if (specialEditionCount.Equals(1))
 				{
-					for (int j = 0; j < list.Count; j++)
+					for (int j = 0; j < specialEditionFlags.Count; j++)
 					{
-						if (list[j].Equals(1))
+						if (specialEditionFlags[j].Equals(1))
 						{
-							num2 = j;
+							specialEditionIndex = j;
 							break;
 						}
 					}
-					if (num2.Equals(0))
+					if (specialEditionIndex.Equals(0))
 					{
 						editorElementsList[i].Special_Edition_C = 0;
 						editorElementsList[i].Special_Edition_O = 1;
 					}
-					else if (num2.Equals(1))
+					else if (specialEditionIndex.Equals(1))
 					{
 						editorElementsList[i].Special_Edition_C = 1;
 						editorElementsList[i].Special_Edition_O = 0;
 					}
-					else if (num2.Equals(2))
+					else if (specialEditionIndex.Equals(2))
 					{
 						editorElementsList[i].Special_Edition_AC = 1;
 						editorElementsList[i].Special_Edition_AO = 0;
@@ -365,31 +365,31 @@ namespace Busbar_2025.Commands.App.UI
 
 		private void ChangeLegLengts(Element element)
 		{
-			string[] array = new string[4] { "O custom", "C custom", "AO custom", "AC custom" };
-			List<double> list = new List<double>();
-			int num = 0;
-			for (int i = 0; i < array.Length; i++)
+			string[] customLegParameterNames = new string[4] { "O custom", "C custom", "AO custom", "AC custom" };
+			List<double> legLengths = new List<double>();
+			int lastReadIndex = 0;
+			for (int i = 0; i < customLegParameterNames.Length; i++)
 			{
 				try
 				{
-					double num2 = element.LookupParameter(array[i]).AsDouble();
-					list.Add(num2);
-					num = i;
+					double legLength = element.LookupParameter(customLegParameterNames[i]).AsDouble();
+					legLengths.Add(legLength);
+					lastReadIndex = i;
 				}
 				catch (Exception)
 				{
-					list.Add(0.0);
+					legLengths.Add(0.0);
 				}
 			}
-			if (num > 1)
+			if (lastReadIndex > 1)
 			{
-				element.LookupParameter(array[2]).Set(list[3]);
-				element.LookupParameter(array[3]).Set(list[2]);
+				element.LookupParameter(customLegParameterNames[2]).Set(legLengths[3]);
+				element.LookupParameter(customLegParameterNames[3]).Set(legLengths[2]);
 			}
 			else
 			{
-				element.LookupParameter(array[0]).Set(list[1]);
-				element.LookupParameter(array[1]).Set(list[0]);
+				element.LookupParameter(customLegParameterNames[0]).Set(legLengths[1]);
+				element.LookupParameter(customLegParameterNames[1]).Set(legLengths[0]);
 			}
 		}
 
@@ -1006,25 +1006,25 @@ namespace Busbar_2025.Commands.App.UI
 			visited.Add(currentId);
 			Element element = doc_Editor.GetElement(currentId);
 			AddEditorElementList(element, editorElementsList);
-			List<ElementId> list = LineProps.ConnectedElements(element).Select((Element e) => e.Id).Where((ElementId id) => !visited.Contains(id))
+			List<ElementId> unvisitedNeighbourIds = LineProps.ConnectedElements(element).Select((Element e) => e.Id).Where((ElementId id) => !visited.Contains(id))
 				.ToList();
 			if (LineProps.ElementIsTModule(element) && fromId != ElementId.InvalidElementId)
 			{
-				List<ElementId> list2 = list.Take(1).ToList();
-				List<ElementId> list3 = list.Skip(1).ToList();
+				List<ElementId> firstNeighbourIds = unvisitedNeighbourIds.Take(1).ToList();
+				List<ElementId> otherNeighbourIds = unvisitedNeighbourIds.Skip(1).ToList();
 				{
-					foreach (ElementId item in list2)
+					foreach (ElementId item in firstNeighbourIds)
 					{
 						TraverseRecursive(item, currentId, visited, editorElementsList);
 					}
-					foreach (ElementId item3 in list3)
+					foreach (ElementId item3 in otherNeighbourIds)
 					{
 						TraverseRecursive(item3, currentId, visited, editorElementsList);
 					}
 					return;
 				}
 			}
-			foreach (ElementId item2 in list)
+			foreach (ElementId item2 in unvisitedNeighbourIds)
 			{
 				TraverseRecursive(item2, currentId, visited, editorElementsList);
 			}
