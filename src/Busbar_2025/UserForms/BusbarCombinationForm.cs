@@ -545,22 +545,22 @@ public class BusbarCombinationForm : MaterialForm
             {
                 if (productValue[1].Equals(newProductGroupName) && materialCombo.Text.Equals(productValue[2]) && productValue[3].Equals(amperRateCombo.SelectedItem.ToString()) && productValue[4].Equals(busbarCodeCombo.SelectedItem.ToString()))
                 {
-                    string[] array = productValue[5].Split('-');
-                    ProductFormSelectedValues.ProductWidth = Convert.ToDouble(array[0]);
-                    ProductFormSelectedValues.ProductHeight = Convert.ToDouble(array[1]);
+                    string[] widthHeight = productValue[5].Split('-');
+                    ProductFormSelectedValues.ProductWidth = Convert.ToDouble(widthHeight[0]);
+                    ProductFormSelectedValues.ProductHeight = Convert.ToDouble(widthHeight[1]);
                     break;
                 }
             }
             ProductFormSelectedValues.ProductDegree = Convert.ToInt32(degreeCombo.Text.Replace("IP", ""));
             ProductFormSelectedValues.LineName = textBox2.Text;
-            List<string> item2 = new List<string> { busbarCodeCombo.SelectedItem.ToString(), materialCombo.SelectedItem.ToString(), degreeCombo.SelectedItem.ToString(), amperRateCombo.SelectedItem.ToString(), conductorCombo.SelectedItem.ToString(), textBox2.Text.ToString() };
+            List<string> editedCombination = new List<string> { busbarCodeCombo.SelectedItem.ToString(), materialCombo.SelectedItem.ToString(), degreeCombo.SelectedItem.ToString(), amperRateCombo.SelectedItem.ToString(), conductorCombo.SelectedItem.ToString(), textBox2.Text.ToString() };
             if (changeMainGroup)
             {
                 Close();
                 changeExternal.Raise();
                 return;
             }
-            CreatedCombinations.combinations.Add(item2);
+            CreatedCombinations.combinations.Add(editedCombination);
             Buttons.CurrentCombination = App.selectedproduct + "|" + busbarCodeCombo.SelectedItem.ToString() + "|" + materialCombo.SelectedItem.ToString() + "|" + degreeCombo.SelectedItem.ToString() + "|" + amperRateCombo.SelectedItem.ToString() + "|" + ProductFormSelectedValues.ProductConfuguration.ToString() + "|" + ProductFormSelectedValues.LineName;
             Buttons.RefreshTextBoxes();
             Close();
@@ -582,16 +582,16 @@ public class BusbarCombinationForm : MaterialForm
         {
             if (productValue2[1].Equals(ProductStandarts.Main_Group) && materialCombo.Text.Equals(productValue2[2]) && productValue2[3].Equals(amperRateCombo.SelectedItem.ToString()) && productValue2[4].Equals(busbarCodeCombo.SelectedItem.ToString()))
             {
-                string[] array2 = productValue2[5].Split('-');
-                ProductFormSelectedValues.ProductWidth = Convert.ToDouble(array2[0]);
-                ProductFormSelectedValues.ProductHeight = Convert.ToDouble(array2[1]);
+                string[] widthHeight = productValue2[5].Split('-');
+                ProductFormSelectedValues.ProductWidth = Convert.ToDouble(widthHeight[0]);
+                ProductFormSelectedValues.ProductHeight = Convert.ToDouble(widthHeight[1]);
                 break;
             }
         }
         ProductFormSelectedValues.ProductDegree = Convert.ToInt32(degreeCombo.Text.Replace("IP", ""));
         ProductFormSelectedValues.LineName = textBox2.Text;
-        List<string> item4 = new List<string> { busbarCodeCombo.SelectedItem.ToString(), materialCombo.SelectedItem.ToString(), degreeCombo.SelectedItem.ToString(), amperRateCombo.SelectedItem.ToString(), conductorCombo.SelectedItem.ToString(), textBox2.Text.ToString() };
-        CreatedCombinations.combinations.Add(item4);
+        List<string> newCombination = new List<string> { busbarCodeCombo.SelectedItem.ToString(), materialCombo.SelectedItem.ToString(), degreeCombo.SelectedItem.ToString(), amperRateCombo.SelectedItem.ToString(), conductorCombo.SelectedItem.ToString(), textBox2.Text.ToString() };
+        CreatedCombinations.combinations.Add(newCombination);
         Buttons.CurrentCombination = App.selectedproduct + "|" + busbarCodeCombo.SelectedItem.ToString() + "|" + materialCombo.SelectedItem.ToString() + "|" + degreeCombo.SelectedItem.ToString() + "|" + amperRateCombo.SelectedItem.ToString() + "|" + ProductFormSelectedValues.ProductConfuguration.ToString() + "|" + ProductFormSelectedValues.LineName;
         Buttons.RefreshTextBoxes();
         Close();
