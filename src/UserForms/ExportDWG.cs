@@ -189,7 +189,7 @@ namespace Busbar_2025.UserForms
                 // Error handling if TextNoteType is not found
                 TaskDialog.Show("Error", "TextNoteType could not be found.");
             }
-            textNoteType = GetExportTextNoteType(doc, textNoteType);
+            textNoteType = Commands.App.UI.ScheduleCreationForBusbars.GetBusbarTextNoteType(doc, textNoteType, "VELVEREN_DWG_Export_Text");
             textNote.ChangeTypeId(textNoteType.Id);
 
             // Set the Text Color parameter
@@ -235,13 +235,6 @@ namespace Busbar_2025.UserForms
             // ---- Add Custom Text Node End ----
 
             return textNote;
-        }
-
-        private TextNoteType GetExportTextNoteType(Document doc, TextNoteType baseType)
-        {
-            string typeName = "VELVEREN_DWG_Export_Text";
-            TextNoteType existing = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(t => t.Name == typeName);
-            return existing ?? baseType.Duplicate(typeName) as TextNoteType;
         }
 
         //Filtering View From Unnesessary Objects

@@ -671,9 +671,8 @@ namespace Busbar_2025.Commands.App.UI
             return textNote;
         }
 
-        private TextNoteType GetBusbarTextNoteType(Document doc, TextNoteType baseType)
+        internal static TextNoteType GetBusbarTextNoteType(Document doc, TextNoteType baseType, string typeName = "VELVEREN_Busbar_TextNote")
         {
-            string typeName = "VELVEREN_Busbar_TextNote";
             TextNoteType existing = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Cast<TextNoteType>().FirstOrDefault(t => t.Name == typeName);
             return existing ?? baseType.Duplicate(typeName) as TextNoteType;
         }
