@@ -84,10 +84,9 @@ namespace Busbar_2025.Commands
                             }
                         }
                     }
-                    famDoc.LoadFamily(document, new FamilyLoadingOverwriteOption());
-
                     trans.Commit();
                 }
+                famDoc.LoadFamily(document, new FamilyLoadingOverwriteOption());
 
                 if (ProductStandarts.Main_Group.Contains("KD"))
                 {

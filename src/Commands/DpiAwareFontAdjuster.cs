@@ -48,17 +48,17 @@ namespace Busbar_2025.Commands
             {
                 foreach (Control control in controls)
                 {
+                    // Alt kontrolleri de yönet ve font boyutlarını düzenle (önce, miras aldıkları font henüz ölçeklenmeden)
+                    if (control.HasChildren)
+                    {
+                        AdjustControlFonts(control.Controls, scaleFactor);
+                    }
+
                     control.Font = new Font(
                                         control.Font.FontFamily,
                                         control.Font.Size * scaleFactor, // Dinamik font boyutu düzenlemesi
                                         control.Font.Style
                                         );
-
-                    // Alt kontrolleri de yönet ve font boyutlarını düzenle
-                    if (control.HasChildren)
-                    {
-                        AdjustControlFonts(control.Controls, scaleFactor);
-                    }
                 }
             }
         }

@@ -1,6 +1,7 @@
 using Microsoft.CSharp;
 using System.CodeDom.Compiler;
 using System;
+using System.Linq;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
@@ -23,7 +24,7 @@ namespace Busbar_2025.Commands
             parameters.ReferencedAssemblies.Add("System.dll");
             try
             {
-                parameters.ReferencedAssemblies.Add("C:\\Users\\template.user\\Desktop\\TemplateFile\\Busbar.dll");
+                parameters.ReferencedAssemblies.Add(typeof(CodeExecutor).Assembly.Location);
             }
             catch (Exception e)
             {
@@ -32,8 +33,9 @@ namespace Busbar_2025.Commands
             parameters.ReferencedAssemblies.Add("System.Xml.Linq.dll");
             parameters.ReferencedAssemblies.Add("System.Core.dll");
             CompilerResults results = provider.CompileAssemblyFromSource(parameters, code);
-            if (results.Errors.Count > 0)
+            if (results.Errors.HasErrors)
             {
+                LineProps.TaskDialog(TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()), Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
                 return;
             }
             else

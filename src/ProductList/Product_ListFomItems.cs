@@ -283,6 +283,10 @@ namespace Busbar_2019_2020_2021.UserForms
 
 				}
 
+				if (comboBox.Items.Count == 0)
+				{
+					comboBox.Items.Add(this.supportTypes.First().name);
+				}
 				comboBox.Value = comboBox.Items[0];
 			}
 			else

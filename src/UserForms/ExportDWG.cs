@@ -214,11 +214,11 @@ namespace Busbar_2025.UserForms
 
 
 
-            // Set the Text Background Option to 1 (e.g., Opaque)
-            Parameter textBGOptionParam = textNoteType.get_Parameter(BuiltInParameter.LEADER_OFFSET_SHEET); // Use Text Background Option parameter
+            // Set the Text Background Option to 0 (Opaque)
+            Parameter textBGOptionParam = textNoteType.get_Parameter(BuiltInParameter.TEXT_BACKGROUND); // Use Text Background Option parameter
             if (textBGOptionParam != null && !textBGOptionParam.IsReadOnly)
             {
-                textBGOptionParam.Set(1); // Set to "Opaque Background"
+                textBGOptionParam.Set(0); // Set to "Opaque Background"
             }
             else
             {

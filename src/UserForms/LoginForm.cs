@@ -5,6 +5,8 @@ using Busbar_2025.Commands;
 using Busbar_2025.UserForms.Components;
 using Busbar_2025.MaterialSkinFiles.Controls;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Busbar_2025.UserForms
 {
@@ -113,7 +115,7 @@ namespace Busbar_2025.UserForms
                             FileManager passfile = new FileManager(Files.Pass_path);
                             loginfile.WriteToFile("1");
                             userfile.WriteToFile(textBox1.Text);
-                            passfile.WriteToFile(textBox2.Text);
+                            passfile.WriteToFile(Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(textBox2.Text), null, DataProtectionScope.CurrentUser)));
                             this.Close();
                         }
                         else if (userLog.Contains("2"))

@@ -84,9 +84,9 @@ namespace Busbar_2025.UserForms
                         if (_familySymbol != null)
                         {
                             _addedElementIds.Clear();
-                            ap.Application.DocumentChanged += applicationOnDocumentChanged;
+                            ap.Application.DocumentChanged -= applicationOnDocumentChanged; // the placement posted last time is over
+                            ap.Application.DocumentChanged += applicationOnDocumentChanged; // kept: the posted placement runs after this handler
                             uiDocument.PostRequestForElementTypePlacement(_familySymbol);
-                            ap.Application.DocumentChanged -= applicationOnDocumentChanged;
                         }
                     }
                     catch (Exception ex)

@@ -22,6 +22,7 @@ namespace Busbar.Tests
             session.LogIn();
             Assert.Equal("1", File.ReadAllText(Files.Login_path).Trim());
             Assert.Equal("engineer@example.com", File.ReadAllText(Files.User_path).Trim());
+            Assert.DoesNotContain("Busbar2025!", File.ReadAllText(Files.Pass_path));
             Assert.Equal("1", Helper.Query_of_User());
             Assert.Contains("email=engineer%40example.com", File.ReadAllText(Path.Combine(session.WorkDir, "server-state", "logs", "userlog.log")));
         }
@@ -32,6 +33,8 @@ namespace Busbar.Tests
             foreach (string file in new[] { Files.Login_path, Files.User_path, Files.Pass_path }) File.WriteAllText(file, "");
             session.Run(new AccountFormOpener());
             var form = Session.Open<LoginForm>();
+            // the button takes the card's font, and its size is scaled once, as the card's
+            Assert.Equal(Session.Field<Control>(form, "materialCard2").Font.Size, Session.Field<Control>(form, "velverenButton1").Font.Size);
             Session.Field<TextBox>(form, "textBox1").Text = "engineer@example.com";
             Session.Field<TextBox>(form, "textBox2").Text = "wrong";
             Session.Field<Button>(form, "velverenButton1").PerformClick();
@@ -61,11 +64,15 @@ namespace Busbar.Tests
         public void PVers_downloads_the_new_version_and_swaps_the_addin()
         {
             string addins = @"C:\Users\" + Busbar_2025.App.userName_ + @"\AppData\Roaming\Autodesk\Revit\Addins\2025\";
+            string notes = Path.Combine(addins + @"VELVEREN Busbar\", "Busbar_1.0.4.5", "ReleaseNotes.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(notes));
+            File.WriteAllText(notes, "installed"); // a file of the installed version
             string output = session.Run(new PVers(), "Ok\n");
             Assert.Contains("Latest version :1.0.4.5", output);
             Session.Pump(() => Session.Open<UpdateForm>() == null);
             Assert.True(File.Exists(addins + "Busbar_1.0.4.5.addin"));
             Assert.True(File.Exists(addins + @"VELVEREN Busbar\Version.zip"));
+            Assert.Contains("Stand-in update package", File.ReadAllText(notes));
         }
 
         [Fact]

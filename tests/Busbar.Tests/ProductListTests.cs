@@ -104,6 +104,9 @@ namespace Busbar.Tests
             // a note with each module's product name and length, in the export's view
             Assert.Equal(new[] { "KX STD X Feeder | Length : 1850 mm", "KX STD X Feeder | Length : 3000 mm" }, new FilteredElementCollector(doc, view.Id)
                 .OfClass(typeof(TextNote)).Cast<TextNote>().Where(n => exported.Any(l => l.StartsWith("  " + n.Id + " TextNote"))).Select(n => n.Text).OrderBy(t => t));
+            // on an opaque background of the export's own text type
+            Element noteType = new FilteredElementCollector(doc).OfClass(typeof(TextNoteType)).Single(t => t.Name == "VELVEREN_DWG_Export_Text");
+            Assert.Equal(0, noteType.get_Parameter(BuiltInParameter.TEXT_BACKGROUND).AsInteger());
         }
 
         [Fact]

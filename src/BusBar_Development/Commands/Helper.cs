@@ -11,6 +11,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Security.Claims;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using System;
@@ -701,9 +702,9 @@ namespace Busbar_2025.Commands
                     parameterController.ControlParameters();
 
                     ElbowElements._addedElementIds.Clear();
-                    uiapp.Application.DocumentChanged += applicationOnDocumentChanged;
+                    uiapp.Application.DocumentChanged -= applicationOnDocumentChanged; // the placement posted last time is over
+                    uiapp.Application.DocumentChanged += applicationOnDocumentChanged; // kept: the posted placement runs after this command
                     uiDocument.PostRequestForElementTypePlacement(ElbowElements.family); 
-                    uiapp.Application.DocumentChanged -= applicationOnDocumentChanged;
                     return ElbowElements.family;
                 }
                 else
@@ -753,6 +754,18 @@ namespace Busbar_2025.Commands
                 return null;
         }
 
+        private static string UnprotectedPassword(string storedPassword)
+        {
+            try
+            {
+                return System.Text.Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(storedPassword), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return storedPassword; // written before the login form protected it
+            }
+        }
+
         private static void applicationOnDocumentChanged(object sender, DocumentChangedEventArgs documentChangedEventArgs)
         {
             ElbowElements._addedElementIds.AddRange(documentChangedEventArgs.GetAddedElementIds());
@@ -795,7 +808,7 @@ namespace Busbar_2025.Commands
             FileManager file_pas = new FileManager(UserForms.Files.Pass_path);
             FileManager file_login = new FileManager(UserForms.Files.Login_path);
             String user_email = file_user.ReadFromFile();
-            String user_pass = file_pas.ReadFromFile();
+            String user_pass = UnprotectedPassword(file_pas.ReadFromFile());
             String With_me = file_login.ReadFromFile();
             string pluginId = "1";
             string post_Datas = "key=YOUR_API_KEY" + "&question=userQuery" + "&email=" + Uri.EscapeDataString(user_email ?? string.Empty) + "&password=" + Uri.EscapeDataString(user_pass ?? string.Empty) + "&pluginId=" + pluginId + "";

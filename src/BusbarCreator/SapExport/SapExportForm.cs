@@ -1,5 +1,5 @@
 using Autodesk.Revit.DB;
-using Busbar_2019_2020_2021.SapExport.Models;
+using Busbar_2025.SapExport.Models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -21,7 +21,7 @@ namespace Busbar_2019_2020_2021.Commands
             parameters.ReferencedAssemblies.Add("System.dll");
             try
             {
-                parameters.ReferencedAssemblies.Add("C:\\Users\\sample.user\\Desktop\\TemplateFile\\Busbar.dll");
+                parameters.ReferencedAssemblies.Add(typeof(CodeExecutor).Assembly.Location);
             }
             catch (Exception ex)
             {
@@ -31,7 +31,12 @@ namespace Busbar_2019_2020_2021.Commands
             parameters.ReferencedAssemblies.Add("System.Xml.Linq.dll");
             parameters.ReferencedAssemblies.Add("System.Core.dll");
             CompilerResults results = codeProvider.CompileAssemblyFromSource(parameters, code);
-            if (results.Errors.Count == 0)
+            if (results.Errors.HasErrors)
+            {
+                LineProps.TaskDialog(Autodesk.Revit.UI.TaskDialogIcon.TaskDialogIconInformation, Language.Query("Information"), string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<CompilerError>(results.Errors)),
+                    Language.Query("Copyrights © 2024 All Rights Reserved by VELVEREN Inc."));
+            }
+            else
             {
                 Type t = results.CompiledAssembly.GetType(_namespace + "." + classname);
                 System.Reflection.MethodInfo m = t.GetMethod(voidname);

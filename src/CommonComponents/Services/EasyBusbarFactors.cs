@@ -16,7 +16,7 @@ namespace Busbar_2025.EasyBusbarEntegration.Services
 
         public static XYZ ConvertToMillimeters(XYZ input)
         {
-            return input.Multiply(CoordinateFactor);
+            return input.Multiply(CoordinateFactor * 10);
         }
     }
 }

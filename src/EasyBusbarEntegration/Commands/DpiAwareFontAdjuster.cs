@@ -65,14 +65,14 @@ namespace Busbar_2019_2020_2021.Commands
         {
             foreach (Control control in controls)
             {
-                // Adjust font size based on scale factor
-                control.Font = new Font(control.Font.FontFamily, control.Font.Size * scaleFactor, control.Font.Style);
-
-                // Recursively adjust child controls
+                // Recursively adjust child controls first, while the font they inherit is not yet scaled
                 if (control.HasChildren)
                 {
                     AdjustControlFonts(control.Controls, scaleFactor);
                 }
+
+                // Adjust font size based on scale factor
+                control.Font = new Font(control.Font.FontFamily, control.Font.Size * scaleFactor, control.Font.Style);
             }
         }
     }

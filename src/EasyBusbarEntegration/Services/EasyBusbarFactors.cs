@@ -17,7 +17,7 @@ namespace Busbar_2019_2020_2021.EasyBusbarEntegration.Services
 
         public static XYZ ConvertToMillimeters(XYZ input)
         {
-            return input.Multiply(CoordinateFactor);
+            return input.Multiply(CoordinateFactor * 10);
         }
 
     }

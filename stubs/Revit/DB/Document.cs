@@ -164,6 +164,7 @@ namespace Autodesk.Revit.DB
             if (IsFamilyDocument && familyDocument != null && !familyDocument.IsFamilyDocument)
             {   // Revit's form: called on the family document, loading it into the target document (in a transaction of its own)
                 Document target = familyDocument;
+                if (activeTx != null) throw new Exceptions.InvalidOperationException("The family document has an open transaction.");
                 if (target.activeTx != null) throw new Exceptions.InvalidOperationException("The target document has an open transaction.");
                 var tx = new Transaction(target, "Load Family"); tx.Start();
                 Family loaded = target.LoadFamily(this.AsClosedCopy(), familyLoadOptions);

@@ -120,9 +120,9 @@ namespace Busbar_2019_2020_2021.UserForms
                     if (_familySymbol != null)
                     {
                         _addedElementIds.Clear();
-                        ap.Application.DocumentChanged += applicationOnDocumentChanged;
+                        ap.Application.DocumentChanged -= applicationOnDocumentChanged; // the placement posted last time is over
+                        ap.Application.DocumentChanged += applicationOnDocumentChanged; // kept: the posted placement runs after this handler
                         uiDoc.PostRequestForElementTypePlacement(_familySymbol);
-                        ap.Application.DocumentChanged -= applicationOnDocumentChanged;
                     }
                 }
                 catch (Exception exception)

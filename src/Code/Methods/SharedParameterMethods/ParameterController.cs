@@ -96,10 +96,9 @@ namespace Busbar_2019_2020_2021.Commands
                         }
                     }
 
-                    famDoc.LoadFamily(document, new FamilyLoadingOverwriteOption());
-
                     t.Commit();
                 }
+                famDoc.LoadFamily(document, new FamilyLoadingOverwriteOption());
 
                 if (ProductStandarts.Main_Group.Contains("KD"))
                 {

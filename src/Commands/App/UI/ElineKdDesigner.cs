@@ -737,7 +737,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 }
             }
 
-            if (!refLinePlacedDirection.ToString().Equals(current_direction))
+            if (!refLinePlacedDirection.ToString().Equals(current_direction.ToString()))
             {
                 // if not rotate it again because of lock failure to get the direction, and best way to fix direction causing nearest old line
                 ElementTransformUtils.RotateElement(document, newFamilyInstance.Id, axis, Math.PI);

@@ -147,13 +147,17 @@ namespace Busbar_2025.UserForms
                     await webClient.DownloadFileTaskAsync(new Uri(Helper.ServerUrl(url)), localPath + fileName);
                 }
 
-                try
+                using (ZipArchive archive = ZipFile.OpenRead(localPath + fileName))
                 {
-                    ZipFile.ExtractToDirectory(localPath + fileName, localPath);
-                }
-                catch
-                {
-                    // ignored
+                    foreach (ZipArchiveEntry entry in archive.Entries)
+                    {
+                        string target = Path.GetFullPath(Path.Combine(localPath, entry.FullName));
+                        if (!target.StartsWith(Path.GetFullPath(localPath)))
+                            throw new IOException("The archive entry " + entry.FullName + " is outside the folder.");
+                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        if (entry.Name.Length > 0)
+                            entry.ExtractToFile(target, true);
+                    }
                 }
             }
             catch (Exception e)

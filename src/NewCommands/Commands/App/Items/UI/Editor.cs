@@ -604,14 +604,15 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
 
                 for (int i = 0; i < Tmodules.Count(); i++)
                 {
-                    var connecteds = LineProps.ConnectedElements(doc_Editor.GetElement(Tmodules[i].ElementId));
+                    var tmodule = Tmodules[i];
+                    var connecteds = LineProps.ConnectedElements(doc_Editor.GetElement(tmodule.ElementId));
                     for (int j = 0; j < connecteds.Count(); j++)
                     {
                         if (!checking_.Contains(connecteds[j].Id))
                         {
                             if (LineProps.ElementIsTModule(doc_Editor.GetElement(connecteds[j].Id)))
                             {
-                                UpdateTModuleCount(ref i);
+                                DecrementTModule(Tmodules, tmodule, ref i);
                                 AddEditorElementList(connecteds[j], Tmodules);
                                 AddEditorElementList(connecteds[j], editorElementsList);
                                 LineProps.AddElementToList(checking_, connecteds[j].Id);
@@ -621,7 +622,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                             {
                                 if (LineProps.ElementsEmptyConnectors(doc_Editor.GetElement(connecteds[j].Id)).Count>0)
                                 {
-                                    UpdateTModuleCount(ref i);
+                                    DecrementTModule(Tmodules, tmodule, ref i);
                                     LineProps.AddElementToList(checking_, connecteds[j].Id);
                                     AddEditorElementList(connecteds[j], editorElementsList);
                                     VoltageDrop(editorElementsList.Last());
@@ -629,9 +630,9 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                 else
                                 {
                                     AddEditorElementList(connecteds[j], editorElementsList);
-                                    DirectionCorrecter(Tmodules[i].ElementId, connecteds[j].Id);
+                                    DirectionCorrecter(tmodule.ElementId, connecteds[j].Id);
                                     LineProps.AddElementToList(checking_, connecteds[j].Id);
-                                    Dropped_Voltage = Tmodules[i].Voltage;
+                                    Dropped_Voltage = tmodule.Voltage;
                                     VoltageDrop(editorElementsList.Last());
                                     var checkings = LineProps.ConnectedElements(connecteds[j]);
                                     for (int k = 0; k < checkings.Count(); k++)
@@ -643,7 +644,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                                 AddEditorElementList(checkings[k], Tmodules);
                                                 AddEditorElementList(checkings[k], editorElementsList);
                                                 LineProps.AddElementToList(checking_, checkings[k].Id);
-                                                UpdateTModuleCount(ref i);
+                                                DecrementTModule(Tmodules, tmodule, ref i);
                                                 DirectionCorrecter(editorElementsList[editorElementsList.Count() - 2].ElementId, editorElementsList[editorElementsList.Count() - 1].ElementId);
                                                 VoltageDrop(editorElementsList.Last());
                                                 break;
@@ -654,7 +655,7 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                                                 {
                                                     AddEditorElementList(checkings[k], editorElementsList);
                                                     LineProps.AddElementToList(checking_, checkings[k].Id);
-                                                    UpdateTModuleCount(ref i);
+                                                    DecrementTModule(Tmodules, tmodule, ref i);
                                                     DirectionCorrecter(editorElementsList[editorElementsList.Count() - 2].ElementId, editorElementsList[editorElementsList.Count() - 1].ElementId);
                                                     VoltageDrop(editorElementsList.Last());
                                                     break;
@@ -730,6 +731,14 @@ namespace Busbar_2019_2020_2021.Commands.App.UI
                 index = index - 1;
             }
         }        
+        private void DecrementTModule(List<EditorElement> modules, EditorElement module, ref int index)
+        {
+            module.UsageCount = module.UsageCount - 1;
+            if (module.UsageCount.Equals(0) && modules.Remove(module))
+            {
+                index = index - 1;
+            }
+        }
         private void AddEditorElementList(Element element, List<EditorElement> customlist)
         {
             EditorElement editorelement = new EditorElement
